@@ -1,0 +1,79 @@
+using System;
+using Assets.Scripts.Services;
+using UnityEngine;
+
+namespace Assets.Scripts.Player.Weapons
+{
+    public sealed class Knives : Weapon
+    {
+        [SerializeField] private ThrowingKnifeShellScript _knifeProjectilePrefab;
+        [SerializeField] private LevelParameters[] _levelParameters;
+        [SerializeField] private AudioSource _audioSource;
+
+        public override int MaxLevel
+        {
+            get { return _levelParameters.Length; }
+        }
+
+        public override WeaponType Type
+        {
+            get { return WeaponType.Knives; }
+        }
+            
+        protected override void Start()
+        {
+            base.Start();
+            _audioSource = GetComponent<AudioSource>();
+        }
+
+        public override void Use()
+        {
+            // While the owner cannot shoot, no knives spawn and no sound plays.
+            if (Owner.StopShooting == true) 
+            {
+                return;
+            }
+
+            // Offsets set the knife count; KnivesProjectiles needs at least as many entries for
+            // this level.
+            for (int i = 0; i <= _levelParameters[(int)Level -1].KnivesOffsets.Length -1 ; i++)
+            {
+                // Each knife keeps its prefab's rotation, so direction comes from the prefab.
+                ThrowingKnifeShellScript knife = Instantiate(_levelParameters[(int)Level -1].KnivesProjectiles[i],
+                    Owner.CachedTransform.position + _levelParameters[(int)Level - 1].KnivesOffsets[i],
+                    _levelParameters[(int)Level - 1].KnivesProjectiles[i].transform.rotation);
+            }
+
+            if (GameData.Settings.IsSoundsTurnedOff == false)
+            {
+                _audioSource.Play();
+            }
+        }
+
+        public override void Drop(Vector3 dropPosition)
+        {
+            // Drop is called three times, creating three separate base drops.
+            for (int i = 0; i < 3; i++)
+            {
+                base.Drop(dropPosition);
+            }
+        }
+            
+        [Serializable]
+        private sealed class LevelParameters
+        {
+            [SerializeField] private Vector3[] _knivesOffsets;
+            [SerializeField] private ThrowingKnifeShellScript[] _knivesProjectiles; 
+
+            public ThrowingKnifeShellScript[] KnivesProjectiles
+            {
+                get { return _knivesProjectiles; }
+            }
+                
+            public Vector3[] KnivesOffsets
+            {
+                get { return _knivesOffsets; }
+            }
+        }
+    }
+}

@@ -1,0 +1,45 @@
+using System.Collections.Generic;
+using UnityEngine;
+
+/// <summary>
+/// Static ring of 50 boulder fragments, reused in the same way as the blood pool.
+/// </summary>
+public class BoulderPartsPullScript : MonoBehaviour
+{
+	private static List<BloodScript> BoulderPartList = new List<BloodScript>();
+
+	[SerializeField]
+	private BloodScript BoulderPart;
+	private static int _curBloodNum;
+	// Use this for initialization
+	void Start ()
+	{
+		for (int i = 0; i < 50; i++)
+		{
+			BoulderPartList.Add((BloodScript)Instantiate(BoulderPart, BoulderPart.transform.position, Quaternion.identity));
+			BoulderPartList[i].gameObject.transform.parent = gameObject.transform;
+		}
+	}
+	
+	// Update is called once per frame
+	void Update () {
+	
+	}
+
+	public static void BloodSpawn(int count, Vector3 pos)
+	{
+		// Inclusive loop fires count + 1 parts; the index advances before use and wraps after the
+		// last list slot.
+		for (int i = 0; i <= count; i++)
+		{
+			_curBloodNum++;
+			BoulderPartList[_curBloodNum].transform.position = pos;
+			BoulderPartList[_curBloodNum].gameObject.SetActive(true);
+			BoulderPartList[_curBloodNum].Shot();
+			if (_curBloodNum == BoulderPartList.Count - 1)
+			{
+				_curBloodNum = 0;
+			}
+		}
+	}
+}

@@ -1,8 +1,6 @@
 using UnityEngine;
-using States;
 using Assets.Scripts.UI.Panels;
 using Assets.Scripts.Services.GameData;
-using Assets.Scripts.Services.Social;
 
 
 /// <summary>

@@ -1,9 +1,7 @@
 using UnityEngine;
-using States;
 using GameAnalyticsSDK;
 using System.Linq;
 using System;
-using Assets.Scripts.UI.Panels;
 using Assets.Scripts.Extentions;
 using Assets.Scripts.UI.LockedChests;
 using Assets.Scripts.Services.GameData;

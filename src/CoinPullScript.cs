@@ -1,4 +1,3 @@
-using States;
 using System.Collections.Generic;
 using GameAnalyticsSDK;
 using UnityEngine;

@@ -1,4 +1,3 @@
-using States;
 using GameAnalyticsSDK;
 using Assets.Scripts.Services.GameData;
 using UnityEngine;

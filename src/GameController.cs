@@ -11,7 +11,6 @@ using Assets.Scripts.PushNotificationsSystem;
 using Assets.Scripts.Services;
 using Assets.Scripts.Services.ContentSharing;
 using Assets.Scripts.Services.Facebook;
-using Assets.Scripts.Services.InAppPurchases;
 using Assets.Scripts.Services.ServerAPI;
 using Assets.Scripts.Tutorial;
 using Assets.Scripts.UI;

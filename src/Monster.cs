@@ -2,7 +2,6 @@ using System;
 using UnityEngine;
 using UnityEngine.UI;
 using Assets.Scripts.Units;
-using Assets.Scripts.DeveloperKit;
 using Assets.Scripts;
 using Assets.Scripts.Player.Weapons;
 using Assets.Scripts.Extentions;

@@ -1,6 +1,6 @@
 using System;
 using Assets.Scripts.Services;
-using SA.iOS.StoreKit;
+using Assets.Scripts.Player.Weapons;
 using UnityEngine;
 using UnityEngine.Purchasing;
 using UnityEngine.Serialization;

@@ -124,7 +124,7 @@ namespace Assets.Scripts.UI
       _isShown = true;
     }
 
-    public void Hide(bool immediately)
+    public void Hide(bool immediately = false)
     {
       _restartButton.Hide(immediately);
       _openLeaderboardButton.Hide(immediately);

@@ -1,7 +1,6 @@
 using Assets.Scripts.Extentions;
 using Assets.Scripts.PushNotificationsSystem;
 using Assets.Scripts.Services;
-using Assets.Scripts.Services.Levels;
 using System;
 using System.Collections.Generic;
 using UnityEngine;

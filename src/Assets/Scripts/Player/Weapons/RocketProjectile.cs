@@ -1,6 +1,5 @@
 using System;
 using Assets.Scripts.Services;
-using SA.iOS.StoreKit;
 using UnityEngine;
 
 

@@ -89,14 +89,14 @@ namespace Assets.Scripts.Services.ProgressSavingSystem
 
                         #region Prepare sync values
 
-                        var localHighScore = GameData.Highscore;
+                        var localHighScore = global::GameData.Highscore;
                         var localAvailableHelmetsIds = GameData.Characters.Collected;
                         var localTowerLevel = GameData.Tower.CurrentLevel;
                         var localTowerPower = GameData.Tower.Power;
                         var localGameSessionsAmount = GameSettings.GameSessionsAmount;
                         var localReceivedKignsChestsAmount = GameSettings.KingChestsAmount;
-                        var localNextGiftTime = GameData.NextGiftTime;
-                        var localGiftChest = GameData.IsTowerGiftChestOpened;
+                        var localNextGiftTime = global::GameData.NextGiftTime;
+                        var localGiftChest = global::GameData.IsTowerGiftChestOpened;
 
                         #endregion
 
@@ -308,7 +308,7 @@ namespace Assets.Scripts.Services.ProgressSavingSystem
                 callback.SafeInvoke(saveResult);
             });
 
-            GameData.Highscore = progress.Highscore;
+            global::GameData.Highscore = progress.Highscore;
             GameData.Characters.Collected = progress.AvailableHelmetsIds;
             GameData.Tower.CurrentLevel.Value = progress.TowerLevel;
             GameData.Tower.Power = progress.TowerPower;
@@ -318,17 +318,17 @@ namespace Assets.Scripts.Services.ProgressSavingSystem
             GameData.ProgressSynchronization.GameProgressSyncAccountId = _progressSavingSystem.UserId;
             GameData.ProgressSynchronization.GameProgressSyncAccountName = _progressSavingSystem.Username;
             GameSettings.KingChestsAmount.Value = progress.KingChestsAmount;
-            GameData.NextGiftTime.Value = progress.NextGiftTime;
-            GameData.IsTowerGiftChestOpened = progress.IsTowerGiftChestOpened;
+            global::GameData.NextGiftTime.Value = progress.NextGiftTime;
+            global::GameData.IsTowerGiftChestOpened = progress.IsTowerGiftChestOpened;
             GameData.Resources.Stars.Value = progress.StarsCount;
             GameData.Resources.Crowns.Value = progress.CrownsCount;
             GameData.LockedChests.SetGatheredLockedChestsCountByRarity(UI.LockedChests.LockedChestRarity.Tutorial, progress.TutorialChestsCount);
             GameData.LockedChests.SetGatheredLockedChestsCountByRarity(UI.LockedChests.LockedChestRarity.Common, progress.CommonChestsCount);
             GameData.LockedChests.SetGatheredLockedChestsCountByRarity(UI.LockedChests.LockedChestRarity.Rare, progress.RareChestsCount);
             GameData.LockedChests.SetGatheredLockedChestsCountByRarity(UI.LockedChests.LockedChestRarity.Epic, progress.EpicChestsCount);
-            GameData.IsFollowersTutorialComplete = progress.IsFollowersTutorialComplete;
+            global::GameData.IsFollowersTutorialComplete = progress.IsFollowersTutorialComplete;
             GameData.Tutorial.IsFreeLockedChestUsed = progress.IsChestsTutorialComplete;
-            GameData.IsQuestsTutorialComplete = progress.IsQuestsTutorialComplete;
+            global::GameData.IsQuestsTutorialComplete = progress.IsQuestsTutorialComplete;
             GameData.Tutorial.IsReviveUsed = progress.IsReviveUsed;
         }
 

@@ -2,7 +2,6 @@ using Assets.Scripts.Extentions;
 using Assets.Scripts.Player.Followers;
 using Assets.Scripts.Services.GameData;
 using Assets.Scripts.UI.Components;
-using Assets.Scripts.UI.Windows.ChooseCharacterWindow;
 using UnityEngine;
 using UnityEngine.UI;
 

@@ -1,6 +1,5 @@
 using Assets.Scripts.Player.Followers;
 using Assets.Scripts.Extentions;
-using Assets.Scripts.UI.Windows.ChooseCharacterWindow;
 
 using UnityEngine;
 

@@ -1,0 +1,8 @@
+namespace Assets.Scripts.DailyQuests
+{
+    public enum WorldName
+    {
+        Summerland,
+        Volcano
+    }
+}

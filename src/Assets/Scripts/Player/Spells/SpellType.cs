@@ -1,0 +1,7 @@
+namespace Assets.Scripts.Player.Spells
+{
+    public enum SpellType
+    {
+        Breakthrough
+    }
+}

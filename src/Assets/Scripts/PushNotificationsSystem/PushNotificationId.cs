@@ -1,0 +1,8 @@
+namespace Assets.Scripts.PushNotificationsSystem
+{
+    public enum PushNotificationId
+    {
+        PrincessStolenNotification,
+        KingsChestNotification
+    }
+}

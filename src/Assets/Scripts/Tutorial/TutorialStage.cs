@@ -1,0 +1,9 @@
+namespace Assets.Scripts.Tutorial
+{
+    public enum TutorialStage
+    {
+        None,
+        TowerWatchNewSpell,
+        Helmets
+    }
+}

@@ -1,0 +1,45 @@
+using System.Collections;
+using Assets.Scripts.Services;
+using UnityEngine;
+
+namespace Assets.Scripts.UI
+{
+    /// <summary>
+    /// The shop window, opened from the menu's shop button; its items buy through Purchaser.
+    /// </summary>
+    public class ShopController : MonoBehaviour
+    {
+        [SerializeField]
+        private GameObject _shopWindow;
+        [SerializeField]
+        private Animator _shopWindowAnimator;
+        private IEnumerator _hidePointer;
+
+        public bool IsOpen { get; private set; }
+
+        public void ShowShop()
+        {
+            CoroutinesHolder.Stop(ref _hidePointer);
+            _shopWindow.SetActive(true);
+            _shopWindowAnimator.Play("Appearance");
+            IsOpen = true;
+        }
+
+        public void HideShop(bool immediately)
+        {
+            IsOpen = false;
+            CoroutinesHolder.Stop(ref _hidePointer);
+            if (immediately)
+            {
+                _shopWindow.SetActive(false);
+                return;
+            }
+            _shopWindowAnimator.Play("Disappearance");
+            CoroutinesHolder.AfterNewAnimationComplete(ref _hidePointer, _shopWindowAnimator, () =>
+            {
+                _hidePointer = null;
+                _shopWindow.SetActive(false);
+            });
+        }
+    }
+}

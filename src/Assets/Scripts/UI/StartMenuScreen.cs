@@ -1,0 +1,51 @@
+using System.Collections;
+using Assets.Scripts.Services;
+using UnityEngine;
+
+namespace Assets.Scripts.UI
+{
+    /// <summary>
+    /// The start menu's own buttons. Its extra buttons show only once the player has gone far
+    /// enough for the bottom panel.
+    /// </summary>
+    public class StartMenuScreen : MonoBehaviour
+    {
+        [SerializeField]
+        private Animator _animator;
+        [SerializeField]
+        private GameObject _extraButtons;
+        private IEnumerator _hidePointer;
+
+        public void Show(bool showExtraButtons)
+        {
+            CoroutinesHolder.Stop(ref _hidePointer);
+            gameObject.SetActive(true);
+            _extraButtons.SetActive(showExtraButtons);
+            _animator.Play("Appearance");
+        }
+
+        public void Hide(bool immediately = false)
+        {
+            CoroutinesHolder.Stop(ref _hidePointer);
+            if (immediately)
+            {
+                gameObject.SetActive(false);
+                return;
+            }
+            _animator.Play("Disappearance");
+            CoroutinesHolder.AfterNewAnimationComplete(ref _hidePointer, _animator, () =>
+            {
+                _hidePointer = null;
+                gameObject.SetActive(false);
+            });
+        }
+
+        /// <summary>
+        /// Moves the menu out of the way of the armor window but leaves it on, ready for Show.
+        /// </summary>
+        public void TempHide()
+        {
+            _animator.Play("Disappearance");
+        }
+    }
+}

@@ -1,0 +1,7 @@
+namespace ServerSharedCode.ProgressSaving
+{
+    public class SetGameProgressResponseModel
+    {
+        public bool IsSucceeded { get; set; }
+    }
+}

@@ -15,6 +15,7 @@ namespace UnityEngine
         [NonSerialized] internal readonly List<Component> _components = new List<Component>();
         [NonSerialized] internal Transform _transform;
         [NonSerialized] internal bool _dontDestroyOnLoad;
+        [NonSerialized] internal bool _isPrefab;
         internal bool _activeSelf = true;
         private string _tag = "Untagged";
 
@@ -49,6 +50,15 @@ namespace UnityEngine
         {
         }
 
+        // Stand-in only: a prefab, as the host builds the assets a scene refers to. It and its
+        // children get no messages; what Instantiate makes of it belongs to the scene.
+        public static GameObject CreatePrefab(string name)
+        {
+            var prefab = new GameObject(name);
+            prefab._isPrefab = true;
+            return prefab;
+        }
+
         public Transform transform
         {
             get { return _transform; }
@@ -81,7 +91,7 @@ namespace UnityEngine
             {
                 for (var t = _transform; t != null; t = t._parent)
                 {
-                    if (!t._gameObject._activeSelf)
+                    if (!t._gameObject._activeSelf || t._gameObject._isPrefab)
                     {
                         return false;
                     }

@@ -1,0 +1,139 @@
+using System;
+using System.Globalization;
+using System.IO;
+using System.Linq;
+using Assets.Scripts.UI.Components;
+using TMPro;
+using UnityEngine;
+using UnityEngine.UI;
+
+namespace Host
+{
+    /// <summary>
+    /// The typed commands: tap, hold, release, back, click, wait, show, screen, quit. The game's
+    /// time runs in frames of 1/60 s: one frame after each input, and as many as wait asks for.
+    /// </summary>
+    public class Commands
+    {
+        private readonly TextWriter _output;
+
+        public Commands(TextWriter output)
+        {
+            _output = output;
+        }
+
+        public bool Execute(string line)
+        {
+            var words = line.Split(new[] { ' ', '\t' }, StringSplitOptions.RemoveEmptyEntries);
+            if (words.Length == 0)
+            {
+                return true;
+            }
+
+            switch (words[0])
+            {
+                case "tap":
+                    Input.BeginTouch(ScreenCenter());
+                    PlayerLoop.Step();
+                    Input.EndTouch();
+                    PlayerLoop.Step();
+                    break;
+                case "hold":
+                    Input.BeginTouch(ScreenCenter());
+                    PlayerLoop.Run(Seconds(words, 1));
+                    break;
+                case "release":
+                    Input.EndTouch();
+                    PlayerLoop.Step();
+                    break;
+                case "back":
+                    Input.PressKey(KeyCode.Escape);
+                    PlayerLoop.Step();
+                    break;
+                case "click":
+                    Click(string.Join(" ", words.Skip(1)));
+                    break;
+                case "wait":
+                    PlayerLoop.Run(Seconds(words, 1));
+                    break;
+                case "screen":
+                    Screen.SetResolution(int.Parse(words[1]), int.Parse(words[2]), false);
+                    PlayerLoop.Step();
+                    break;
+                case "show":
+                    Show();
+                    break;
+                case "quit":
+                    return false;
+                default:
+                    _output.WriteLine("commands: tap, hold <seconds>, release, back, click <button>, wait <seconds>, show, screen <width> <height>, quit");
+                    break;
+            }
+
+            return true;
+        }
+
+        private static Vector3 ScreenCenter()
+        {
+            return new Vector3(Screen.width / 2f, Screen.height / 2f, 0);
+        }
+
+        private static float Seconds(string[] words, float otherwise)
+        {
+            return words.Length > 1 ? float.Parse(words[1], CultureInfo.InvariantCulture) : otherwise;
+        }
+
+        private void Click(string name)
+        {
+            var button = MainOptim.Canvas == null ? null : MainOptim.Canvas.GetComponentsInChildren<Button>()
+                .FirstOrDefault(b => string.Equals(b.name, name, StringComparison.OrdinalIgnoreCase));
+            if (button == null)
+            {
+                _output.WriteLine("no active button named " + name);
+                return;
+            }
+
+            button.onClick.Invoke();
+            PlayerLoop.Step();
+        }
+
+        /// <summary>
+        /// The active windows on the canvas, the texts they show, and the round's numbers.
+        /// </summary>
+        private void Show()
+        {
+            var canvas = MainOptim.Canvas;
+            if (canvas != null)
+            {
+                for (var i = 0; i < canvas.transform.childCount; i++)
+                {
+                    var window = canvas.transform.GetChild(i);
+                    if (!window.gameObject.activeSelf)
+                    {
+                        continue;
+                    }
+
+                    _output.WriteLine("[" + window.name + "]");
+                    foreach (var text in window.GetComponentsInChildren<TMP_Text>().Where(t => !string.IsNullOrEmpty(t.text)))
+                    {
+                        _output.WriteLine("  " + text.name + ": " + text.text);
+                    }
+
+                    foreach (var text in window.GetComponentsInChildren<Text>().Where(t => !string.IsNullOrEmpty(t.text)))
+                    {
+                        _output.WriteLine("  " + text.name + ": " + text.text);
+                    }
+                }
+            }
+
+            _output.WriteLine("score: " + GameController.Points + "  coins: " + GameController.Coins + "  best: " + GameData.Highscore);
+            var hero = GameController.PlayerCharacter;
+            if (hero != null)
+            {
+                var position = hero.transform.position;
+                _output.WriteLine("hero: " + hero.name + " at " + position.x.ToString("0.0", CultureInfo.InvariantCulture) + ", "
+                    + position.y.ToString("0.0", CultureInfo.InvariantCulture) + (GameController.Instance.IsTutorial ? " (tutorial)" : string.Empty));
+            }
+        }
+    }
+}

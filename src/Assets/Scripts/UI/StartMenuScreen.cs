@@ -22,6 +22,8 @@ namespace Assets.Scripts.UI
             gameObject.SetActive(true);
             _extraButtons.SetActive(showExtraButtons);
             _animator.Play("Appearance");
+            // The menu says "tap to play": from now on a tap on the screen starts the round.
+            GameController.IsGoButtonActive = true;
         }
 
         public void Hide(bool immediately = false)

@@ -113,13 +113,17 @@ namespace Host
                         continue;
                     }
 
-                    _output.WriteLine("[" + window.name + "]");
-                    foreach (var text in window.GetComponentsInChildren<TMP_Text>().Where(t => !string.IsNullOrEmpty(t.text)))
+                    var texts = window.GetComponentsInChildren<TMP_Text>().Select(t => new { t.name, t.text })
+                        .Concat(window.GetComponentsInChildren<Text>().Select(t => new { t.name, t.text }))
+                        .Where(t => !string.IsNullOrEmpty(t.text)).ToList();
+                    var buttons = window.GetComponentsInChildren<Button>().Select(b => b.name).ToList();
+                    if (texts.Count == 0 && buttons.Count == 0)
                     {
-                        _output.WriteLine("  " + text.name + ": " + text.text);
+                        continue;
                     }
 
-                    foreach (var text in window.GetComponentsInChildren<Text>().Where(t => !string.IsNullOrEmpty(t.text)))
+                    _output.WriteLine("[" + window.name + "]" + (buttons.Count > 0 ? " buttons: " + string.Join(", ", buttons) : string.Empty));
+                    foreach (var text in texts)
                     {
                         _output.WriteLine("  " + text.name + ": " + text.text);
                     }

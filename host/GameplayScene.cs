@@ -1,17 +1,245 @@
+using System.Collections.Generic;
+using System.Globalization;
+using System.Linq;
+using Assets.Scripts.DailyQuests;
+using Assets.Scripts.Game;
+using Assets.Scripts.HeroTower;
+using Assets.Scripts.Player.Followers;
+using Assets.Scripts.Player.Weapons;
+using Assets.Scripts.PremiumPacks;
+using Assets.Scripts.PushNotificationsSystem;
+using Assets.Scripts.Services;
+using Assets.Scripts.Services.ContentSharing;
+using Assets.Scripts.Services.SocialNetworking;
+using Assets.Scripts.Tutorial;
+using Assets.Scripts.UI.LockedChests;
 using UnityEngine;
 
 namespace Host
 {
     /// <summary>
     /// The level of main_optim: GameController, LevelController with its blocks, the camera, the
-    /// heroes and the other scene objects, and the ScriptableObject assets.
+    /// heroes and the other scene objects, and the ScriptableObject assets. The ground of the
+    /// level is y = -4; the hero stands at y = -3.
     /// </summary>
     public static class GameplayScene
     {
         public static GameController Build(Transform scene, UIController ui)
         {
-            var game = SceneKit.Add<GameController>("GameController", scene, "UIController", ui);
+            // Hero 1 is the piggy bank (Purchaser gives helmet 1 through the piggy window).
+            var heroes = new[] { "knight_armor", "piggy_bank_armor", "red_dragon_armor", "unicorn_armor", "prince_armor", "romantik_armor", "bat_armor", "iron_armor" }
+                .Select(id => Hero(id, Weapons())).ToArray();
+            GameAssets.Register(heroes);
+
+            var gameNode = SceneKit.Node("GameController", scene);
+            gameNode.AddComponent<AudioSource>();
+            var game = SceneKit.Add<GameController>(gameNode,
+                "UIController", ui,
+                "CharacterList", heroes,
+                "AvailableArmors", new bool[heroes.Length],
+                "AvailableArmorNamesArray", heroes.Select(h => h.Name).ToArray(),
+                "ArmorsForTestDrive", heroes.Select((h, i) => i >= 2).ToArray(),
+                "CharactersToPlay", new bool[heroes.Length],
+                "PrincessStealTimeout", 86400f,
+                "PhaseBorders", new[] { 50, 100, 150, 200, 250, 300, 350, 400, 450, 500 },
+                "PointsToChest", 20,
+                "PointsToScroll", 100,
+                "PointsToBoss", 40,
+                "PointsToUnlockable", 100,
+                "PointsToLockedChest", 800,
+                "PointsToSecondPlanObj", 10,
+                "PointsToThirdPlanObj", 30,
+                "PointsToThirdPlanObjVolcano", 50,
+                "PointsToFourthPlanObj", 1000,
+                // The camera follows the hero's position rather than its body's velocity.
+                "IsCameraInertionOn", true,
+                "_defaultColor", Color.white,
+                "_volcanoColor", new Color(1f, 0.6f, 0.5f),
+                "_piggyBankEarnedGoldMultiplier", 1.5f,
+                "_piggyBankId", heroes[1].Id,
+                "Exclam", SceneKit.Add<ExclamScript>(SceneKit.Prefab("Exclam")),
+                "TowerChestPref", Chest("TowerChest", "IsTowerChest", true, "Coins", 10),
+                "GiftTowerChestPref", Chest("GiftTowerChest", "IsTowerChest", true, "_isLockedChest", true, "_rarity", LockedChestRarity.Common),
+                "LevelBlock_Tutorial_Pref", Block("TutorialBlock", 30, -40, -4),
+                "TutorialSpawn", SceneKit.Node("TutorialSpawn", scene, -37, -3),
+                "TowerChestSpawn", SceneKit.Node("TowerChestSpawn", scene, -4.5f, -3),
+                "GiftSpawnPoint", SceneKit.Node("GiftSpawnPoint", scene, 2, -3));
+
+            var towerNode = SceneKit.Node("HeroTower", scene);
+            var tower = SceneKit.Add<HeroTower>(towerNode,
+                "_foundation", SceneKit.Node("Foundation", towerNode.transform, -1.85f, -4).transform,
+                "_floorPrefabs", Enumerable.Range(1, 5).Select(i => Floor("TowerFloor" + i, 2)).ToArray(),
+                "_peakPrefab", Floor("TowerPeak", 1));
+
+            var tutorialNode = SceneKit.Node("TutorialController", scene);
+            var tutorial = SceneKit.Add<TutorialController>(tutorialNode,
+                "_blocker", Inactive("Blocker", tutorialNode.transform),
+                "_towerWatchNewSpellHint", Inactive("TowerWatchNewSpellHint", tutorialNode.transform),
+                "_helmetsHint", Inactive("HelmetsHint", tutorialNode.transform));
+
+            var level = Level(scene, game);
+
+            var musicNode = SceneKit.Node("MusicScript", scene);
+            musicNode.AddComponent<AudioSource>();
+            SceneKit.Add<MusicScript>(musicNode,
+                "_gameplayTracks", Enumerable.Range(1, 3).Select(i => GameAssets.Blank<AudioClip>("GameplayTrack" + i)).ToArray(),
+                "_trackPoints", new[] { 100, 250 });
+            SceneKit.Add<ParticlesManager>("ParticlesManager", scene,
+                "_bloodCubes", SceneKit.Add<ParticleSystem>("BloodCubes", level.MainCam.transform));
+            SceneKit.Add<SpeechControllerScript>("SpeechController", scene);
+            SceneKit.Add<FollowersManager>("FollowersManager", scene, "PrincessStealTimeout", 86400f);
+            var items = SceneKit.Add<ItemsManager>("ItemsManager", scene, "GameController", game);
+            SceneKit.Add<PushNotifications>("PushNotifications", scene);
+            SceneKit.Add<DailyQuestsManager>("DailyQuestsManager", scene);
+            SceneKit.Add<PremiumPackManager>("PremiumPackManager", scene,
+                "_premiumPackDescriptions", new List<PremiumPackDescription> { Pack("premium_pack_prince", "prince_armor"), Pack("premium_pack_unicorn", "unicorn_armor") });
+            SceneKit.Add<SocialNetworksManager>("SocialNetworksManager", scene);
+            SceneKit.Add<LockedChestsSpawner>("LockedChestsSpawner", scene);
+            SceneKit.Add<Purchaser>("Purchaser", scene);
+            SceneKit.Add<FramesRecorder>("FramesRecorder", scene, "_camera", level.MainCam);
+
+            SceneKit.Set(game,
+                "LevelController", level,
+                "CameraScript", level.CameraScript,
+                "ItemsManager", items,
+                "HeroTower", tower,
+                "_tutorialController", tutorial,
+                "AdManager", SceneKit.Add<AdManager>("AdManager", scene),
+                "_nativeLeaderboards", SceneKit.Add<NativeLeaderboards>("NativeLeaderboards", scene, "_leaderboardId", "best_score"),
+                "ScoreScript", ui.GetComponentsInChildren<ScoreScript>(true).FirstOrDefault(),
+                "_shareLastMomentsWindow", ui.GetComponentsInChildren<ShareLastMomentsWindow>(true).FirstOrDefault());
             return game;
+        }
+
+        // A block runs from x to x + length, with the checkpoint and the camera's spot in the middle;
+        // without a parent it is a prefab.
+        public static LevelBlock Block(string name, float length, float x = 0, float y = 0, Transform parent = null)
+        {
+            var node = parent == null ? SceneKit.Prefab(name) : SceneKit.Node(name, parent);
+            node.transform.position = new Vector3(x, y, 0);
+            return SceneKit.Add<LevelBlock>(node,
+                "CheckPoint", SceneKit.Node("CheckPoint", node.transform, length / 2, 0),
+                "SpotPoint", SceneKit.Node("SpotPoint", node.transform, length / 2, 3),
+                "ExitPoint", SceneKit.Node("ExitPoint", node.transform, length, 0));
+        }
+
+        // LevelController moves the camera rig; block 0 is the start block in the scene, at the tower.
+        private static LevelController Level(Transform scene, GameController game)
+        {
+            var startBlock = Block("StartBlock", 20, -10, -4, scene);
+            var rig = SceneKit.Node("LevelController", scene, 0, -1);
+            var cameraNode = SceneKit.Node("Main Camera", rig.transform);
+            cameraNode.transform.localPosition = new Vector3(0, 0.1f, -10);
+            cameraNode.tag = "MainCamera";
+            var camera = cameraNode.AddComponent<Camera>();
+            camera.orthographicSize = 9;
+            var cameraScript = SceneKit.Add<CameraScript>(cameraNode,
+                "GameController", game,
+                "PortrSize", 9f,
+                "LandsSize", 6f,
+                "_portSizeVolcano", 9,
+                "_landSizeVolcano", 6,
+                "_maxOrtoSize", 11f,
+                "ShakeTimeout", 0.1f);
+
+            // The clouds are switched on by GameController.Start.
+            var cloudsNode = SceneKit.Node("Clouds", rig.transform);
+            cloudsNode.SetActive(false);
+            var clouds = SceneKit.Add<CloudController>(cloudsNode,
+                "_clouds", new[] { SceneKit.Node("Cloud1", cloudsNode.transform, -8, 6).transform, SceneKit.Node("Cloud2", cloudsNode.transform, 1, 8).transform, SceneKit.Node("Cloud3", cloudsNode.transform, 9, 5).transform },
+                "_speed", 0.5f,
+                "_wrapDistance", 15f);
+            var spawn = SceneKit.Add<SpawnController>("SpawnController", rig.transform, "GameController", game, "CurMonsters", new GameObject[4]);
+
+            var level = rig.AddComponent<LevelController>();
+            SceneKit.Set(level,
+                "GameController", game,
+                "SpawnController", spawn,
+                "CameraScript", cameraScript,
+                "MainCam", camera,
+                "CloudController", clouds,
+                "LevelBlocksList", new[] { startBlock, null, null, null, null },
+                "LevelBlocksListPrefs", new LevelBlock[] { null }.Concat(Enumerable.Range(1, 4).Select(i => Block("LevelBlock" + i, 20))).ToArray(),
+                "PhaseBlock_1", new[] { 1, 2 },
+                "PhaseBlock_2", new[] { 1, 2, 3 },
+                "PhaseBlock_3", new[] { 2, 3, 4 },
+                "PhaseBlock_4", new[] { 1, 2, 3, 4 },
+                "SpellBlocks", Enumerable.Range(1, 5).Select(i => Block("SpellBlock" + i, 20, 10, -4)).ToArray(),
+                "HightDelta", 2f,
+                "DistDelta", 1.5f,
+                "FollowSpeed", 5f);
+            SceneKit.Fill(level, "LevelControllerTransform");
+            SceneKit.Set(spawn, "LevelController", level);
+            SceneKit.Set(cameraScript, "LevelController", level);
+            return level;
+        }
+
+        private static CharacterController Hero(string id, WeaponsController weapons)
+        {
+            var node = SceneKit.Prefab(id);
+            node.tag = "Player";
+            // Chests open on contact with layer 16.
+            node.layer = 16;
+            node.AddComponent<Rigidbody2D>().freezeRotation = true;
+            node.AddComponent<Animator>();
+            node.AddComponent<AudioSource>();
+            node.AddComponent<SpriteRenderer>();
+            var hero = node.AddComponent<CharacterController>();
+            SceneKit.Set(hero,
+                "Id", id,
+                "Name", CultureInfo.InvariantCulture.TextInfo.ToTitleCase(id.Replace("_armor", string.Empty).Replace('_', ' ')),
+                "HitPoints", 1f,
+                "VertForce", 600f,
+                "Speed", 10f,
+                "DashAcceleration", 100f,
+                "DashAccelTime", 0.05f,
+                "CruiseSpeed", 15f,
+                "DashCruiseTime", 0.2f,
+                "DashDeceleration", 100f,
+                "DashDecelTime", 0.1f,
+                "DashFreaseTime", 0.05f,
+                "BumpSpeed", -10f,
+                "BumpTime", 0.2f,
+                "PushTime", 0.1f,
+                "_weaponsPrefab", weapons);
+            return SceneKit.Fill(hero, "CharacterControllerTransform");
+        }
+
+        private static WeaponsController Weapons()
+        {
+            var node = SceneKit.Prefab("Weapons");
+            return SceneKit.Add<WeaponsController>(node, "_weapons", new Weapon[] { SceneKit.Add<NoWeapon>("NoWeapon", node.transform) });
+        }
+
+        private static ChestScript Chest(string name, params object[] fields)
+        {
+            var node = SceneKit.Prefab(name);
+            node.AddComponent<Rigidbody2D>();
+            node.AddComponent<Animator>();
+            node.AddComponent<AudioSource>();
+            var chest = node.AddComponent<ChestScript>();
+            SceneKit.Set(chest, fields);
+            return SceneKit.Fill(chest, "LcTransform");
+        }
+
+        private static TowerFloor Floor(string name, float height)
+        {
+            var node = SceneKit.Prefab(name);
+            return SceneKit.Add<TowerFloor>(node, "_connection", SceneKit.Node("Connection", node.transform, 0, height));
+        }
+
+        private static GameObject Inactive(string name, Transform parent)
+        {
+            var node = SceneKit.Node(name, parent);
+            node.SetActive(false);
+            return node;
+        }
+
+        private static PremiumPackDescription Pack(string productId, string helmetId)
+        {
+            var pack = new PremiumPackDescription();
+            SceneKit.Set(pack, "_productId", productId, "_helmetId", helmetId);
+            return pack;
         }
     }
 }

@@ -1,0 +1,71 @@
+using System;
+using System.Diagnostics;
+using System.IO;
+using Xunit;
+
+[assembly: CollectionBehavior(DisableTestParallelization = true)]
+
+namespace Game.Tests
+{
+    /// <summary>
+    /// Boots the host as a player starts the game: a new process on a data folder, fed typed
+    /// commands.
+    /// </summary>
+    public class BootTests
+    {
+        [Fact]
+        public void FirstLaunchPutsTheHeroInTheTutorialUntilATap()
+        {
+            var output = RunHost(NewDataFolder(), "show\ntap\nwait 1\nshow\nquit\n");
+
+            var beforeTap = output.Substring(0, output.IndexOf("score:", StringComparison.Ordinal));
+            Assert.Contains("TutorialTapHint: Tap to start", beforeTap);
+            Assert.Contains("hero: knight_armor(Clone) at -37.0, -3.0 (tutorial)", output);
+            Assert.DoesNotContain("TutorialTapHint", output.Substring(beforeTap.Length));
+            Assert.DoesNotContain("Exception", output);
+        }
+
+        [Fact]
+        public void AnEarlierPlayerSeesTheStartMenuWithTheSavedBestScoreAndCoins()
+        {
+            var dataFolder = NewDataFolder();
+            UnityEngine.PlayerPrefs.FilePath = Path.Combine(dataFolder, "PlayerPrefs.txt");
+            GameSettings.GameSessionsAmount = 6;
+            GameData.Highscore = 42;
+            GameData.Resources.Coins.Value = 120;
+            GameData.PremiumPacks.NextTempOfferShowTime = DateTime.Now.AddDays(1);
+            Assets.Scripts.Services.PlayerPrefs.SetString("NextIntroTime", DateTime.Now.AddDays(1).ToString());
+
+            var output = RunHost(dataFolder, "show\nwait 2\nquit\n");
+
+            Assert.Contains("TapText: Tap to play", output);
+            Assert.Contains("BestScore: BEST: 42", output);
+            Assert.Contains("score: 0  coins: 120  best: 42", output);
+            Assert.Contains("hero: knight_armor(Clone) at -2.6, -3.0" + Environment.NewLine, output);
+            Assert.DoesNotContain("Exception", output);
+        }
+
+        private static string NewDataFolder()
+        {
+            return Path.Combine(Path.GetTempPath(), "game-tests", Guid.NewGuid().ToString());
+        }
+
+        private static string RunHost(string dataFolder, string commands)
+        {
+            var start = new ProcessStartInfo("dotnet", "\"" + typeof(Host.Program).Assembly.Location + "\" --data \"" + dataFolder + "\"")
+            {
+                RedirectStandardInput = true,
+                RedirectStandardOutput = true,
+                UseShellExecute = false
+            };
+            using (var host = Process.Start(start))
+            {
+                host.StandardInput.Write(commands);
+                host.StandardInput.Close();
+                var output = host.StandardOutput.ReadToEnd();
+                host.WaitForExit();
+                return output;
+            }
+        }
+    }
+}

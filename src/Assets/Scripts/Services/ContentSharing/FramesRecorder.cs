@@ -2,14 +2,13 @@ using System;
 using System.Collections;
 using System.Collections.Generic;
 using Assets.Scripts.Extentions;
-using NativeShare;
 using UnityEngine;
 
 namespace Assets.Scripts.Services.ContentSharing
 {
     /// <summary>
     /// Keeps the last moments of the running round as small camera frames taken every FrameTime
-    /// seconds, takes screenshots, and shares the frames as a GIF.
+    /// seconds, and takes screenshots.
     /// </summary>
     public class FramesRecorder : MonoSingleton<FramesRecorder>
     {
@@ -83,19 +82,6 @@ namespace Assets.Scripts.Services.ContentSharing
         public void TakeScreenshot(Action callback, bool clearFrames)
         {
             StartCoroutine(TakeScreenshotRoutine(callback, clearFrames));
-        }
-
-        /// <summary>
-        /// Encodes the frames as a GIF, reporting progress from 0 to 1, and hands it to the device's
-        /// share sheet.
-        /// </summary>
-        public void ShareGif(Action<float> progressChanged, Action completed)
-        {
-            var width = _frames.Count > 0 ? _frames[0].width : 0;
-            var height = _frames.Count > 0 ? _frames[0].height : 0;
-            var gif = GifWriter.Save(_frames.Count, width, height, _frameTime, progressChanged);
-            ShareSheet.Share(gif);
-            completed.SafeInvoke();
         }
 
         private IEnumerator TakeScreenshotRoutine(Action callback, bool clearFrames)

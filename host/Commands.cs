@@ -83,6 +83,11 @@ namespace Host
             return words.Length > 1 ? float.Parse(words[1], CultureInfo.InvariantCulture) : otherwise;
         }
 
+        private static string At(Vector3 position)
+        {
+            return position.x.ToString("0.0", CultureInfo.InvariantCulture) + ", " + position.y.ToString("0.0", CultureInfo.InvariantCulture);
+        }
+
         private void Click(string name)
         {
             var button = MainOptim.Canvas == null ? null : MainOptim.Canvas.GetComponentsInChildren<Button>()
@@ -98,7 +103,8 @@ namespace Host
         }
 
         /// <summary>
-        /// The active windows on the canvas, the texts they show, and the round's numbers.
+        /// The active windows on the canvas, the texts they show, the round's numbers and the live
+        /// monsters near the hero.
         /// </summary>
         private void Show()
         {
@@ -135,8 +141,11 @@ namespace Host
             if (hero != null)
             {
                 var position = hero.transform.position;
-                _output.WriteLine("hero: " + hero.name + " at " + position.x.ToString("0.0", CultureInfo.InvariantCulture) + ", "
-                    + position.y.ToString("0.0", CultureInfo.InvariantCulture) + (GameController.Instance.IsTutorial ? " (tutorial)" : string.Empty));
+                _output.WriteLine("hero: " + hero.name + " at " + At(position) + (GameController.Instance.IsTutorial ? " (tutorial)" : string.Empty)
+                    + (hero.IsDead ? " (dead)" : string.Empty));
+                var monsters = SpawnController.AllMonsters.Where(m => m && !m.IsDead && Mathf.Abs(m.transform.position.x - position.x) < 20)
+                    .Select(m => m.name + " at " + At(m.transform.position));
+                _output.WriteLine("monsters: " + string.Join("; ", monsters));
             }
         }
     }

@@ -13,6 +13,8 @@ using Assets.Scripts.Services.ContentSharing;
 using Assets.Scripts.Services.SocialNetworking;
 using Assets.Scripts.Tutorial;
 using Assets.Scripts.UI.LockedChests;
+using Assets.Scripts.UI;
+using TMPro;
 using UnityEngine;
 
 namespace Host
@@ -24,12 +26,18 @@ namespace Host
     /// </summary>
     public static class GameplayScene
     {
+        // The physics layers of the project's settings: the scenery, the monsters, the hero and
+        // the fall triggers under the level. Monsters pass through each other.
+        private const int GroundLayer = 8, MonsterLayer = 9, HeroLayer = 16, FallLayer = 26;
+
         public static GameController Build(Transform scene, UIController ui)
         {
             // Hero 1 is the piggy bank (Purchaser gives helmet 1 through the piggy window).
             var heroes = new[] { "knight_armor", "piggy_bank_armor", "red_dragon_armor", "unicorn_armor", "prince_armor", "romantik_armor", "bat_armor", "iron_armor" }
                 .Select(id => Hero(id, Weapons())).ToArray();
             GameAssets.Register(heroes);
+            Physics2D.gravity = new Vector2(0, -9.81f);
+            Physics2D.IgnoreLayerCollision(MonsterLayer, MonsterLayer);
 
             var gameNode = SceneKit.Node("GameController", scene);
             gameNode.AddComponent<AudioSource>();
@@ -78,6 +86,8 @@ namespace Host
                 "_helmetsHint", Inactive("HelmetsHint", tutorialNode.transform));
 
             var level = Level(scene, game);
+            // The canvas renders in the camera's space: the coin counter is at the view's top left.
+            SceneKit.Set(ui, "_coinsTargetTransform", SceneKit.Node("CoinsTarget", level.MainCam.transform, -3.5f, 7.5f).transform);
 
             var musicNode = SceneKit.Node("MusicScript", scene);
             musicNode.AddComponent<AudioSource>();
@@ -86,7 +96,15 @@ namespace Host
                 "_trackPoints", new[] { 100, 250 });
             SceneKit.Add<ParticlesManager>("ParticlesManager", scene,
                 "_bloodCubes", SceneKit.Add<ParticleSystem>("BloodCubes", level.MainCam.transform));
-            SceneKit.Add<SpeechControllerScript>("SpeechController", scene);
+            SceneKit.Add<SpeechControllerScript>("SpeechController", scene,
+                "HeroLastCries", Clips("HeroLastCry", 2),
+                "OrkLastCries", Clips("OrkLastCry", 2));
+            // The pool's coins wait inactive until a spawn throws them.
+            var pooledCoin = Coin();
+            pooledCoin.gameObject.SetActive(false);
+            SceneKit.Add<CoinPullScript>("CoinPull", scene, "_coin", pooledCoin);
+            SceneKit.Add<BloodBlockPull>("BloodBlockPull", scene, "BloodCube", SceneKit.Add<BloodScript>(SceneKit.Prefab("BloodCube"),
+                "_minForce", new Vector2(-100, 100), "_maxForce", new Vector2(100, 300), "_lifeTime", 1f));
             SceneKit.Add<FollowersManager>("FollowersManager", scene, "PrincessStealTimeout", 86400f);
             var items = SceneKit.Add<ItemsManager>("ItemsManager", scene, "GameController", game);
             SceneKit.Add<PushNotifications>("PushNotifications", scene);
@@ -112,15 +130,34 @@ namespace Host
         }
 
         // A block runs from x to x + length, with the checkpoint and the camera's spot in the middle;
-        // without a parent it is a prefab.
-        public static LevelBlock Block(string name, float length, float x = 0, float y = 0, Transform parent = null)
+        // without a parent it is a prefab. Its ground (layer 8) tops out at the block's y, save for
+        // a gap in the middle or a step up in the second half; a fall trigger (layer 26) lies under
+        // it. Monsters stand at a third and two thirds of it, gold hangs over the middle.
+        public static LevelBlock Block(string name, float length, float x = 0, float y = 0, Transform parent = null, float gap = 0, float step = 0)
         {
             var node = parent == null ? SceneKit.Prefab(name) : SceneKit.Node(name, parent);
             node.transform.position = new Vector3(x, y, 0);
+            Box("Ground", node.transform, GroundLayer, 0, length / 2 - gap / 2, -2, 0);
+            Box("Ground", node.transform, GroundLayer, length / 2 + gap / 2, length, -2, step);
+            Box("FallTrigger", node.transform, FallLayer, 0, length, -10, -8).isTrigger = true;
             return SceneKit.Add<LevelBlock>(node,
                 "CheckPoint", SceneKit.Node("CheckPoint", node.transform, length / 2, 0),
                 "SpotPoint", SceneKit.Node("SpotPoint", node.transform, length / 2, 3),
-                "ExitPoint", SceneKit.Node("ExitPoint", node.transform, length, 0));
+                "ExitPoint", SceneKit.Node("ExitPoint", node.transform, length, 0),
+                "SpawnPointList", new[] { length / 3, length * 2 / 3 }.Select(at =>
+                    SceneKit.Add<MonsterSpawnPoint>(SceneKit.Node("MonsterSpawnPoint", node.transform, at, (at > length / 2 ? step : 0) + 0.8f))).ToList(),
+                "GoldSpawnPointList", new List<GoldSpawnPoint> { SceneKit.Add<GoldSpawnPoint>(SceneKit.Node("GoldSpawnPoint", node.transform, length / 2, 2.5f)) },
+                "GoldSpawPrbability", 0.5f);
+        }
+
+        // A solid or trigger box from (left, bottom) to (right, top) of the parent.
+        private static BoxCollider2D Box(string name, Transform parent, int layer, float left, float right, float bottom, float top)
+        {
+            var node = SceneKit.Node(name, parent, (left + right) / 2, (bottom + top) / 2);
+            node.layer = layer;
+            var box = node.AddComponent<BoxCollider2D>();
+            box.size = new Vector2(right - left, top - bottom);
+            return box;
         }
 
         // LevelController moves the camera rig; block 0 is the start block in the scene, at the tower.
@@ -149,7 +186,19 @@ namespace Host
                 "_clouds", new[] { SceneKit.Node("Cloud1", cloudsNode.transform, -8, 6).transform, SceneKit.Node("Cloud2", cloudsNode.transform, 1, 8).transform, SceneKit.Node("Cloud3", cloudsNode.transform, 9, 5).transform },
                 "_speed", 0.5f,
                 "_wrapDistance", 15f);
-            var spawn = SceneKit.Add<SpawnController>("SpawnController", rig.transform, "GameController", game, "CurMonsters", new GameObject[4]);
+            // Phase 1 has the small orc; from phase 2 on, the big one comes too.
+            var orc = Monster("Orc", 1, 3);
+            var bigOrc = Monster("BigOrc", 2, 5);
+            var spawn = SceneKit.Add<SpawnController>("SpawnController", rig.transform,
+                "GameController", game,
+                "CurMonsters", new GameObject[12],
+                "Monsters", new[] { orc },
+                "Chest", Chest("Chest", "Coins", 10, "VertForce", 500f, "G", 30f, "PushTime", 0.3f, "HoverTimeout", 0.2f, "IsJumping", true).gameObject,
+                "FlGold", FlGold());
+            foreach (var phase in new[] { "MonstersPhase2", "MonstersPhase3", "MonstersPhase4", "MonstersPhase5", "MonstersPhase6", "MonstersPhase7", "MonstersPhase8", "MonstersPhase9", "MonstersPhase10" })
+            {
+                SceneKit.Set(spawn, phase, new[] { orc, bigOrc });
+            }
 
             var level = rig.AddComponent<LevelController>();
             SceneKit.Set(level,
@@ -159,11 +208,14 @@ namespace Host
                 "MainCam", camera,
                 "CloudController", clouds,
                 "LevelBlocksList", new[] { startBlock, null, null, null, null },
-                "LevelBlocksListPrefs", new LevelBlock[] { null }.Concat(Enumerable.Range(1, 4).Select(i => Block("LevelBlock" + i, 20))).ToArray(),
+                "LevelBlocksListPrefs", new[] { null, Block("LevelBlock1", 20), Block("LevelBlock2", 20, gap: 3), Block("LevelBlock3", 20, step: 1), Block("LevelBlock4", 20) },
                 "PhaseBlock_1", new[] { 1, 2 },
                 "PhaseBlock_2", new[] { 1, 2, 3 },
                 "PhaseBlock_3", new[] { 2, 3, 4 },
                 "PhaseBlock_4", new[] { 1, 2, 3, 4 },
+                "UnlockableBlocks", Enumerable.Range(0, 10).Select(i => i == 0 ? null : Block("UnlockableBlock" + i, 20)).ToArray(),
+                "UnlockableBlocksInst", new LevelBlock[10],
+                "ThirdPlanIslands", new[] { SceneKit.Add<MountainScript>(SceneKit.Prefab("Island"), "IsIsland", true, "SpeedCoef", 0.5f) },
                 "SpellBlocks", Enumerable.Range(1, 5).Select(i => Block("SpellBlock" + i, 20, 10, -4)).ToArray(),
                 "HightDelta", 2f,
                 "DistDelta", 1.5f,
@@ -179,8 +231,9 @@ namespace Host
             var node = SceneKit.Prefab(id);
             node.tag = "Player";
             // Chests open on contact with layer 16.
-            node.layer = 16;
+            node.layer = HeroLayer;
             node.AddComponent<Rigidbody2D>().freezeRotation = true;
+            node.AddComponent<BoxCollider2D>().size = new Vector2(1, 2);
             node.AddComponent<Animator>();
             node.AddComponent<AudioSource>();
             node.AddComponent<SpriteRenderer>();
@@ -201,8 +254,64 @@ namespace Host
                 "BumpSpeed", -10f,
                 "BumpTime", 0.2f,
                 "PushTime", 0.1f,
-                "_weaponsPrefab", weapons);
+                "_weaponsPrefab", weapons,
+                "Sparks", SceneKit.Add<HeroSparksScript>(SceneKit.Prefab("Sparks")));
             return SceneKit.Fill(hero, "CharacterControllerTransform");
+        }
+
+        // A monster (layer 9) that hops on its jump series, hovers a moment at the top and drops.
+        private static GameObject Monster(string name, float hitPoints, int coins)
+        {
+            var node = SceneKit.Prefab(name);
+            node.tag = "Monster";
+            node.layer = MonsterLayer;
+            var body = node.AddComponent<Rigidbody2D>();
+            body.gravityScale = 2;
+            body.freezeRotation = true;
+            node.AddComponent<BoxCollider2D>().size = new Vector2(1, 1.5f);
+            node.AddComponent<Animator>();
+            node.AddComponent<AudioSource>();
+            var monster = node.AddComponent<Monster>();
+            SceneKit.Set(monster,
+                "HitPoints", hitPoints,
+                "Coins", coins,
+                "Series", new[] { 500f, 650f },
+                "PushTime", 0.1f,
+                "HoverTimeout", 0.3f,
+                "_jumping", true,
+                "_spriteRenderer", node.AddComponent<SpriteRenderer>(),
+                "Dialog", Dialog());
+            SceneKit.Fill(monster, "Shield", "AxeWeapon", "ClubWeapon", "_selfDeathTrigger", "_flail", "_flail2");
+            return node;
+        }
+
+        private static DialogScript Dialog()
+        {
+            var node = SceneKit.Prefab("Dialog");
+            node.AddComponent<TextMeshPro>();
+            return SceneKit.Add<DialogScript>(node, "_textLocalizator", node.AddComponent<TextMeshLocalizator>());
+        }
+
+        // A coin thrown up that then flies to the coin counter.
+        private static CoinScript Coin()
+        {
+            var node = SceneKit.Prefab("Coin");
+            node.AddComponent<Rigidbody2D>();
+            return SceneKit.Add<CoinScript>(node, "VertForce", 400f, "CoinPrice", 1, "Acceleration", 200f);
+        }
+
+        // Gold hanging in the level: the hero's touch turns it into a coin.
+        private static GameObject FlGold()
+        {
+            var node = SceneKit.Prefab("FlGold");
+            node.AddComponent<BoxCollider2D>().isTrigger = true;
+            SceneKit.Add<FlGoldScript>(node, "Coin", Coin());
+            return node;
+        }
+
+        private static List<AudioClip> Clips(string name, int count)
+        {
+            return Enumerable.Range(1, count).Select(i => GameAssets.Blank<AudioClip>(name + i)).ToList();
         }
 
         private static WeaponsController Weapons()

@@ -91,7 +91,7 @@ public class GameController : MonoSingleton<GameController>
     public  int PointsToFourthPlanObj;
     private int _curPointsToFourthPlanObj = 1000;
 
-    public string CurWorld = "summeland";
+    public string CurWorld = "summerland";
 
     public UIController UIController;
 
@@ -342,8 +342,6 @@ public class GameController : MonoSingleton<GameController>
             if (Phase == 1)
             {
                 
-                // The comparison is against "summerland" while CurWorld defaults to "summeland",
-                // so with the default value the else branches run and the phase advances directly.
                 if (CurWorld == "summerland")
                 {
                     LevelController.IsUnlockableTime = true;

@@ -161,6 +161,9 @@ public class SpawnController : MonoBehaviour
 					}
 				}
 			}
+			// The ring keeps what was spawned last, so Update can clear it once it lies behind.
+			CurMonsters[CurMonstersNum] = point.Monster;
+			CurMonstersNum = (CurMonstersNum + 1) % CurMonsters.Length;
 		}
 	}
 

@@ -20,7 +20,7 @@ namespace Game.Tests
 
             var beforeTap = output.Substring(0, output.IndexOf("score:", StringComparison.Ordinal));
             Assert.Contains("TutorialTapHint: Tap to start", beforeTap);
-            Assert.Contains("hero: knight_armor(Clone) at -37.0, -3.0 (tutorial)", output);
+            Assert.Matches(@"hero: knight_armor\(Clone\) at -37\.0, -?[0-9.]+ \(tutorial\)", output);
             Assert.DoesNotContain("TutorialTapHint", output.Substring(beforeTap.Length));
             Assert.DoesNotContain("Exception", output);
         }
@@ -41,7 +41,7 @@ namespace Game.Tests
             Assert.Contains("TapText: Tap to play", output);
             Assert.Contains("BestScore: BEST: 42", output);
             Assert.Contains("score: 0  coins: 120  best: 42", output);
-            Assert.Contains("hero: knight_armor(Clone) at -2.6, -3.0" + Environment.NewLine, output);
+            Assert.Matches(@"hero: knight_armor\(Clone\) at -2\.6, -?[0-9.]+" + Environment.NewLine, output);
             Assert.DoesNotContain("Exception", output);
         }
 

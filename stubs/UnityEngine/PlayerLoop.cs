@@ -1,4 +1,4 @@
-// Stand-in for Unity's player loop: the frame (Start, FixedUpdate, Update, coroutines, Invoke, LateUpdate, deferred Destroy), activation events and messages by name.
+// Stand-in for Unity's player loop: the frame (Start, FixedUpdate and physics, Update, coroutines, Invoke, LateUpdate, visibility, deferred Destroy), activation events and messages by name.
 using System;
 using System.Collections;
 using System.Collections.Generic;
@@ -40,7 +40,7 @@ namespace UnityEngine
                 try
                 {
                     CallAll("FixedUpdate");
-                    Rigidbody2D.ApplyForces(Time.fixedDeltaTime);
+                    Physics2D.Simulate(Time.fixedDeltaTime);
                 }
                 finally
                 {
@@ -52,6 +52,7 @@ namespace UnityEngine
             RunInvokes();
             ResumeCoroutines(Coroutine.Wait.Frame);
             CallAll("LateUpdate");
+            Renderer.UpdateVisibility();
             ResumeCoroutines(Coroutine.Wait.EndOfFrame);
             ProcessDestroys();
             _coroutines.RemoveAll(c => c._done);
@@ -99,7 +100,7 @@ namespace UnityEngine
             _destroyQueue.Clear();
             _coroutines.Clear();
             _invokes.Clear();
-            Rigidbody2D._forced.Clear();
+            Physics2D.Reset();
             _endOfFrame = null;
             Time.Reset();
             Input.Reset();

@@ -1,4 +1,4 @@
-// Stand-in for Unity's renderers and their assets (Renderer, SpriteRenderer, TrailRenderer, Material, Sprite, Texture, RenderTexture): data only, nothing is drawn.
+// Stand-in for Unity's renderers and their assets (Renderer, SpriteRenderer, TrailRenderer, Material, Sprite, Texture, RenderTexture): nothing is drawn; a renderer in the main camera's view is visible and gets OnBecameVisible/OnBecameInvisible.
 using System;
 using System.Collections.Generic;
 
@@ -7,6 +7,7 @@ namespace UnityEngine
     public class Renderer : Component
     {
         private bool _enabled = true;
+        [NonSerialized] private bool _wasVisible;
         private Material _sharedMaterial;
         [NonSerialized] private Material _instanceMaterial;
 
@@ -18,16 +19,36 @@ namespace UnityEngine
 
         public bool isVisible
         {
-            get
+            get { return VisibleTo(Camera.main); }
+        }
+
+        private bool VisibleTo(Camera cam)
+        {
+            if (!_enabled || cam == null || !gameObject.activeInHierarchy)
             {
-                var cam = Camera.main;
-                if (!_enabled || cam == null || !gameObject.activeInHierarchy)
+                return false;
+            }
+            Vector3 p = transform.position, c = cam.transform.position;
+            float h = cam.orthographicSize, w = h * Screen.width / Screen.height;
+            return Math.Abs(p.x - c.x) <= w && Math.Abs(p.y - c.y) <= h;
+        }
+
+        // Sends OnBecameVisible and OnBecameInvisible to the objects whose renderers entered or
+        // left the main camera's view since the last frame.
+        internal static void UpdateVisibility()
+        {
+            var cam = Camera.main;
+            foreach (var go in PlayerLoop.GameObjects())
+            {
+                foreach (var renderer in go.GetComponents<Renderer>())
                 {
-                    return false;
+                    var visible = renderer.VisibleTo(cam);
+                    if (visible != renderer._wasVisible)
+                    {
+                        renderer._wasVisible = visible;
+                        go.SendMessage(visible ? "OnBecameVisible" : "OnBecameInvisible", SendMessageOptions.DontRequireReceiver);
+                    }
                 }
-                Vector3 p = transform.position, c = cam.transform.position;
-                float h = cam.orthographicSize, w = h * Screen.width / Screen.height;
-                return Math.Abs(p.x - c.x) <= w && Math.Abs(p.y - c.y) <= h;
             }
         }
 

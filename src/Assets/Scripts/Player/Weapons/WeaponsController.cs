@@ -32,7 +32,17 @@ namespace Assets.Scripts.Player.Weapons
                 weapon.Initialize(owner);
             }
 
+            owner.PerformedAttack += OwnerOnPerformedAttack;
             TakeWeapon(WeaponType.None);
+        }
+
+        /// <summary>
+        /// A dash into a monster's side hits it for one point, whatever weapon is held; the
+        /// weapons add their own hits.
+        /// </summary>
+        private void OwnerOnPerformedAttack(CharacterController owner, Monster monster)
+        {
+            monster.ReceiveDamage(owner.gameObject, WeaponType.None, 1f);
         }
 
         /// <summary>

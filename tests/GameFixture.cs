@@ -1,0 +1,43 @@
+using System;
+using System.IO;
+using Host;
+using Xunit;
+
+namespace Game.Tests
+{
+    /// <summary>
+    /// The game booted once in this process, as the host starts it, on the data of a player who
+    /// has played two rounds before: the start menu shows and a tap starts a round. The game keeps
+    /// its state in statics, so every test in the collection shares this one game.
+    /// </summary>
+    public class GameFixture
+    {
+        public GameFixture()
+        {
+            DataFolder = Path.Combine(Path.GetTempPath(), "game-tests", Guid.NewGuid().ToString());
+            Directory.CreateDirectory(DataFolder);
+            File.WriteAllText(Path.Combine(DataFolder, "PlayerPrefs.txt"),
+                "i\tGameSessionsAmount\t2\ns\tNextIntroTime\t" + DateTime.Now.AddDays(1) + "\ns\tPremiumPacks.NextTempOfferShowTime\t"
+                + DateTime.Now.AddDays(1).ToBinary() + "\n");
+            Program.Boot(DataFolder);
+            Commands = new Commands(TextWriter.Null);
+        }
+
+        public string DataFolder { get; }
+
+        public Commands Commands { get; }
+
+        public void Run(params string[] commands)
+        {
+            foreach (var command in commands)
+            {
+                Commands.Execute(command);
+            }
+        }
+    }
+
+    [CollectionDefinition("Game")]
+    public class GameCollection : ICollectionFixture<GameFixture>
+    {
+    }
+}

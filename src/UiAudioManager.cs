@@ -100,9 +100,7 @@ public class UiAudioManager : MonoBehaviour
     {
         if (Settings.IsSoundsTurnedOff)
         {
-            // Calling this twice while muted stores zero here, so a later unmute restores zero
-            // rather than the first volume.
-            _previousVolume = _audioSource.volume;
+            if (_audioSource.volume > 0) _previousVolume = _audioSource.volume;
             _audioSource.volume = 0;
         }
         else

@@ -319,6 +319,9 @@ namespace Host
             Btn("SettingsCloseButton", settingsWindow.transform, ui.HideSettings);
             Btn("LanguageButton", settingsWindow.transform, () => languageWindow.SetActive(true));
             Btn("CreditsButton", settingsWindow.transform, () => creditsWindow.SetActive(true));
+            SceneKit.Add<SettingsWindow>(settingsWindow,
+                "_soundToggle", Switch("SoundToggle", settingsWindow.transform),
+                "_bloodToggle", Switch("BloodToggle", settingsWindow.transform));
             SceneKit.Set(ui, "SettingsWindow", settingsWindow);
         }
 
@@ -546,6 +549,16 @@ namespace Host
         private static ToggleComponent Toggle(string name, Transform parent)
         {
             return Clickable<ToggleComponent>(name, parent);
+        }
+
+        /// <summary>
+        /// A toggle whose check mark reads "on".
+        /// </summary>
+        private static ToggleComponent Switch(string name, Transform parent)
+        {
+            var toggle = Toggle(name, parent);
+            SceneKit.Set(toggle, "_checkMark", Label(name + "On", toggle.transform, "on").gameObject);
+            return toggle;
         }
 
         private static Image Picture(string name, Transform parent)

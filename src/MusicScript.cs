@@ -44,6 +44,21 @@ public class MusicScript : MonoBehaviour
 		}
 	}
 
+	/// <summary>
+	/// Call after the mute setting changes: muting stops the music, unmuting plays its track again.
+	/// </summary>
+	public void UpdateState()
+	{
+		if (GameData.Settings.IsSoundsTurnedOff)
+		{
+			_audioSource.Stop();
+		}
+		else
+		{
+			_audioSource.Play();
+		}
+	}
+
 	private void Play(AudioClip clip)
 	{
 		_audioSource.clip = clip;

@@ -2,9 +2,31 @@ namespace Assets.Scripts.Services.GameData
 {
     public class Settings
     {
-        public static bool IsSoundsTurnedOff { get; private set; }
+        private static bool _isSoundsTurnedOff;
+        private static bool _isBloodTurnedOff;
 
-        public static bool IsBloodTurnedOff { get; private set; }
+        /// <summary>
+        /// Saved at once, so the next session's Initialize reads it back.
+        /// </summary>
+        public static bool IsSoundsTurnedOff
+        {
+            get { return _isSoundsTurnedOff; }
+            set
+            {
+                _isSoundsTurnedOff = value;
+                PlayerPrefs.SetBoolean("Settings.IsSoundsTurnedOff", value);
+            }
+        }
+
+        public static bool IsBloodTurnedOff
+        {
+            get { return _isBloodTurnedOff; }
+            set
+            {
+                _isBloodTurnedOff = value;
+                PlayerPrefs.SetBoolean("Settings.IsBloodTurnedOff", value);
+            }
+        }
 
         public static bool HadWeapon
         {
@@ -17,8 +39,8 @@ namespace Assets.Scripts.Services.GameData
         /// </summary>
         public static void Initialize()
         {
-            IsSoundsTurnedOff = PlayerPrefs.GetBoolean("Settings.IsSoundsTurnedOff", false);
-            IsBloodTurnedOff = PlayerPrefs.GetBoolean("Settings.IsBloodTurnedOff", false);
+            _isSoundsTurnedOff = PlayerPrefs.GetBoolean("Settings.IsSoundsTurnedOff", false);
+            _isBloodTurnedOff = PlayerPrefs.GetBoolean("Settings.IsBloodTurnedOff", false);
         }
 
         public class ProgressSynchronization : global::Assets.Scripts.Services.GameData.ProgressSynchronization

@@ -16,8 +16,10 @@ namespace Host
             var dataFolder = args.Length > 1 && args[0] == "--data" ? args[1] : "data";
             Boot(dataFolder);
             var commands = new Commands(Console.Out);
+            var quit = false;
+            Application.quitting += () => quit = true;
             string line;
-            while ((line = Console.ReadLine()) != null && commands.Execute(line))
+            while (!quit && (line = Console.ReadLine()) != null && commands.Execute(line))
             {
             }
 

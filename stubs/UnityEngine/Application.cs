@@ -39,9 +39,18 @@ namespace UnityEngine
             Debug.Log("Application.OpenURL: " + url);
         }
 
+        /// <summary>
+        /// Raised by Quit; the host ends the run on it.
+        /// </summary>
+        public static event Action quitting;
+
         public static void Quit()
         {
             Debug.Log("Application.Quit");
+            if (quitting != null)
+            {
+                quitting();
+            }
         }
     }
 

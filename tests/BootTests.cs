@@ -45,12 +45,12 @@ namespace Game.Tests
             Assert.DoesNotContain("Exception", output);
         }
 
-        private static string NewDataFolder()
+        internal static string NewDataFolder()
         {
             return Path.Combine(Path.GetTempPath(), "game-tests", Guid.NewGuid().ToString());
         }
 
-        private static string RunHost(string dataFolder, string commands)
+        internal static string RunHost(string dataFolder, string commands)
         {
             var start = new ProcessStartInfo("dotnet", "\"" + typeof(Host.Program).Assembly.Location + "\" --data \"" + dataFolder + "\"")
             {

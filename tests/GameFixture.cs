@@ -1,6 +1,8 @@
 using System;
 using System.IO;
+using Assets.Scripts.UI.Windows;
 using Host;
+using UnityEngine;
 using Xunit;
 
 namespace Game.Tests
@@ -26,6 +28,19 @@ namespace Game.Tests
         public string DataFolder { get; }
 
         public Commands Commands { get; }
+
+        /// <summary>
+        /// Back to the start menu of a new round, with the fixture's saved data.
+        /// </summary>
+        public void ToStartMenu()
+        {
+            PlayerPrefs.FilePath = Path.Combine(DataFolder, "PlayerPrefs.txt");
+            DailyQuestsWindow.WasDisplayed = true;
+            GameController.isGameStarted = false;
+            GameController.Instance.GameReset();
+            GameController.Instance.UIController.GameReset();
+            Run("wait 0.5");
+        }
 
         public void Run(params string[] commands)
         {

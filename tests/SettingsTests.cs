@@ -13,14 +13,28 @@ namespace Game.Tests
     /// The settings and the start menu's small windows, in main_optim booted in-process as the host
     /// does, or in the host itself.
     /// </summary>
+    [Collection("Game")]
     public class SettingsTests
     {
+        private readonly GameFixture _game;
+
+        public SettingsTests(GameFixture game)
+        {
+            _game = game;
+            _game.ToStartMenu();
+        }
+
+        private static UIController Ui
+        {
+            get { return GameController.Instance.UIController; }
+        }
+
         [Fact]
         public void SoundOffSilencesThePlaysAndIsKeptAfterAReload()
         {
-            Boot().ShowSettings();
+            Ui.ShowSettings();
             MusicScript.Instance.GameOver();
-            Run("click SoundToggle");
+            _game.Run("click SoundToggle");
 
             var source = UiAudioManager.Instance.GetComponent<AudioSource>();
             var plays = source.PlayCount;
@@ -34,13 +48,13 @@ namespace Game.Tests
             PlayerPrefs.FilePath = prefsFile;
             Settings.Initialize();
             Assert.True(Settings.IsSoundsTurnedOff);
+            _game.Run("click SoundToggle", "click SettingsCloseButton");
         }
 
         [Fact]
         public void UnmutingAfterTwoMutedUpdatesRestoresTheVolume()
         {
-            PlayerPrefs.FilePath = Path.GetTempFileName();
-            var audio = new GameObject("UiAudioManager", typeof(AudioSource)).AddComponent<UiAudioManager>();
+            var audio = UiAudioManager.Instance;
 
             Settings.IsSoundsTurnedOff = true;
             audio.UpdateState();
@@ -54,22 +68,18 @@ namespace Game.Tests
         [Fact]
         public void ALanguageButtonRetextsTheShownLabelAndTheChoiceIsKept()
         {
-            var ui = Boot(() =>
-            {
-                GameSettings.GameSessionsAmount = 6;
-                GameData.Highscore = 42;
-                GameData.PremiumPacks.NextTempOfferShowTime = DateTime.Now.AddDays(1);
-                Assets.Scripts.Services.PlayerPrefs.SetString("NextIntroTime", DateTime.Now.AddDays(1).ToString());
-            });
+            GameData.Highscore = 42;
+            var ui = Ui;
+            ui.BestScore.SetParams(42);
             ui.ShowSettings();
-            Run("click LanguageButton");
-            Run("click Russian");
+            _game.Run("click LanguageButton", "click Russian");
 
             Assert.Equal("РЕКОРД: 42", ui.BestScore.GetComponent<Text>().text);
             PlayerPrefs.FilePath = PlayerPrefs.FilePath;
             Assert.Equal(SystemLanguage.Russian, LocalizationText.Language.Value);
             LocalizationText.Language.Value = SystemLanguage.French;
             Assert.Equal("BEST: 42", ui.BestScore.GetComponent<Text>().text);
+            LocalizationText.Language.Value = SystemLanguage.English;
         }
 
         [Fact]
@@ -105,22 +115,6 @@ namespace Game.Tests
             PlayerPrefs.FilePath = PlayerPrefs.FilePath;
             Assets.Scripts.Services.PlayerPrefs.SetDateTime("ReleaseNotificationVkGroupNextDisplayTime", DateTime.Now.AddMinutes(-1));
             Assert.DoesNotContain("[Release", BootTests.RunHost(dataFolder, "show\n"));
-        }
-
-        private static UIController Boot(Action seed = null)
-        {
-            PlayerLoop.Clear();
-            var dataFolder = BootTests.NewDataFolder();
-            Directory.CreateDirectory(dataFolder);
-            PlayerPrefs.FilePath = Path.Combine(dataFolder, "PlayerPrefs.txt");
-            seed?.Invoke();
-            Program.Boot(dataFolder);
-            return MainOptim.Canvas.GetComponent<UIController>();
-        }
-
-        private static void Run(string command)
-        {
-            new Commands(TextWriter.Null).Execute(command);
         }
     }
 }

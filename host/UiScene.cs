@@ -287,9 +287,7 @@ namespace Host
             var container = SceneKit.Node("Container", window.transform);
             var discardDialog = Panel("DiscardDialog", canvas);
             var rewardWindow = Popup<DailyQuestRewardWindow>("DailyQuestRewardWindow", canvas, "_reward", Reward(ResourceType.Coins, 200, 400, 100, 50));
-            // Closing the quests shown in place of the start menu goes on to the menu.
             var closeButton = Off(ButtonOf<ButtonComponent>("DailyQuestsWindowCloseButton", window.transform));
-            SceneKit.OnClick(closeButton.GetComponent<Button>(), ui.ShowStartMenu);
             SceneKit.Set(ui, "_dailyQuestsWindow", SceneKit.Add<DailyQuestsWindow>(window,
                 "_container", container.transform,
                 "_containerAnimator", container.AddComponent<Animator>(),

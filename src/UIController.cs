@@ -327,6 +327,7 @@ public class UIController : MonoBehaviour {
         Purchaser.PurchaseSucceeded += PurchaserOnPurchaseSucceeded;
         Purchaser.PurchaseFailed += PurchaserOnPurchaseFailed;
         _kingsChestWindow.Closed += KingsChestWindowOnClosed;
+        _dailyQuestsWindow.Closed += ShowStartMenu;
 
         // Run before the release-notice check so the leaderboards, daily quests and followers
         // windows are set up before any popup shows.
@@ -375,6 +376,7 @@ public class UIController : MonoBehaviour {
         // initializing.
         DailyQuestsManager.IsInitialized.Changed -= IsInitializedOnChanged;
         _kingsChestWindow.Closed -= KingsChestWindowOnClosed;
+        _dailyQuestsWindow.Closed -= ShowStartMenu;
         InputManager.EscapeButtonPressed -= InputManagerOnEscapeButtonPressed;
     }
     #endregion

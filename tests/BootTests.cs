@@ -36,7 +36,7 @@ namespace Game.Tests
             GameData.PremiumPacks.NextTempOfferShowTime = DateTime.Now.AddDays(1);
             Assets.Scripts.Services.PlayerPrefs.SetString("NextIntroTime", DateTime.Now.AddDays(1).ToString());
 
-            var output = RunHost(dataFolder, "show\nwait 2\nquit\n");
+            var output = RunHost(dataFolder, "click DailyQuestsWindowCloseButton\nshow\nwait 2\nquit\n");
 
             Assert.Contains("TapText: Tap to play", output);
             Assert.Contains("BestScore: BEST: 42", output);

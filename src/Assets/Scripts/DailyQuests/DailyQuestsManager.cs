@@ -42,8 +42,12 @@ namespace Assets.Scripts.DailyQuests
             get { return IsInitialized.Value && _models.Any(m => !m.IsFinished); }
         }
 
-        private void Start()
+        /// <summary>
+        /// Ready before any Start, so the start menu the game shows at launch can offer the quests.
+        /// </summary>
+        protected override void Awake()
         {
+            base.Awake();
             Initialize();
         }
 

@@ -104,6 +104,7 @@ namespace Host
                 "_nativeLeaderboards", SceneKit.Get(game, "_nativeLeaderboards"),
                 "_tutorialController", tutorialController);
             SceneKit.Set(ui.DailyQuestsWindow, "_tutorialController", tutorialController);
+            SceneKit.Set(tutorialController, "_questsHint", Off(Label("QuestsTutorialHint", ui.DailyQuestsWindow.transform, "Complete a quest, then tap it for a reward")).gameObject);
             SceneKit.Set(tutorialController, "_tapHint", Off(Label("TutorialTapHint", ui.transform, "Tap to start")).gameObject);
 
             var content = (RectTransform)SceneKit.Get(ui, "_armorWindowContent");

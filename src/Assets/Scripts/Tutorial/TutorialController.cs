@@ -18,6 +18,8 @@ namespace Assets.Scripts.Tutorial
         private GameObject _towerWatchNewSpellHint;
         [SerializeField]
         private GameObject _helmetsHint;
+        [SerializeField]
+        private GameObject _questsHint;
 
         private void OnEnable()
         {
@@ -51,9 +53,12 @@ namespace Assets.Scripts.Tutorial
 
         /// <summary>
         /// Shows the hint of the current stage over the blocker; nothing when no stage is pending.
+        /// The daily quests window calls it as it shows: its first display explains the quests once.
         /// </summary>
         public void LaunchTutorial()
         {
+            _questsHint.SetActive(!GameData.IsQuestsTutorialComplete);
+            GameData.IsQuestsTutorialComplete = true;
             var hint = GetStageHint(GameData.TutorialStage);
             if (hint == null)
             {

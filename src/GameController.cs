@@ -482,6 +482,7 @@ public class GameController : MonoSingleton<GameController>
         {
             CoroutinesHolder.Instance.AfterSeconds(.7f, () =>
             {
+                Coins = GameData.Resources.Coins;
                 GameReset();
             });
             GameAnalytics.NewDesignEvent("Tutorial_restart");
@@ -635,8 +636,8 @@ public class GameController : MonoSingleton<GameController>
     }
 
     /// <summary>
-    /// Creates the current hero. In the tutorial it spawns at the tutorial point without destroying
-    /// an earlier hero.
+    /// Creates the current hero in place of an earlier one. In the tutorial it spawns at the
+    /// tutorial point.
     /// </summary>
     public void SetHero()
     {
@@ -645,6 +646,7 @@ public class GameController : MonoSingleton<GameController>
             if (LevelBlock_Tutorial == null)
                 LevelBlock_Tutorial = Instantiate(LevelBlock_Tutorial_Pref,
                     LevelBlock_Tutorial_Pref.transform.position, Quaternion.identity);
+            if (PlayerCharacter) Destroy(PlayerCharacter.gameObject);
             PlayerCharacter = Instantiate(CharacterList[CurCharIndex], TutorialSpawn.transform.position,
                 Quaternion.identity);
         }

@@ -142,7 +142,7 @@ namespace Host
             {
                 var position = hero.transform.position;
                 _output.WriteLine("hero: " + hero.name + " at " + At(position) + (GameController.Instance.IsTutorial ? " (tutorial)" : string.Empty)
-                    + (hero.IsDead ? " (dead)" : string.Empty));
+                    + (hero.IsDead ? " (dead)" : string.Empty) + (UnityEngine.Object.FindObjectOfType<ExclamScript>() ? " (start prompt)" : string.Empty));
                 var monsters = SpawnController.AllMonsters.Where(m => m && !m.IsDead && Mathf.Abs(m.transform.position.x - position.x) < 20)
                     .Select(m => m.name + " at " + At(m.transform.position));
                 _output.WriteLine("monsters: " + string.Join("; ", monsters));

@@ -126,6 +126,7 @@ namespace Host
                 "_nativeLeaderboards", SceneKit.Add<NativeLeaderboards>("NativeLeaderboards", scene, "_leaderboardId", "best_score"),
                 "ScoreScript", ui.GetComponentsInChildren<ScoreScript>(true).FirstOrDefault(),
                 "_shareLastMomentsWindow", ui.GetComponentsInChildren<ShareLastMomentsWindow>(true).FirstOrDefault());
+            TutorialScene.Build(scene, game);
             return game;
         }
 

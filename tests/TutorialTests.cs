@@ -1,0 +1,123 @@
+using System;
+using System.Diagnostics;
+using System.IO;
+using System.Text;
+using UnityEngine;
+using Xunit;
+
+namespace Game.Tests
+{
+    /// <summary>
+    /// The first launch's tutorial and the followers' intro, as a new player meets them.
+    /// </summary>
+    public class TutorialTests
+    {
+        [Fact]
+        public void AFreshStartRunsTheTutorialToTheStartTriggerThenTheIntroAndARoundScoringFromZero()
+        {
+            var start = new ProcessStartInfo("dotnet", "\"" + typeof(Host.Program).Assembly.Location + "\" --data \"" + BootTests.NewDataFolder() + "\"")
+            {
+                RedirectStandardInput = true,
+                RedirectStandardOutput = true,
+                UseShellExecute = false
+            };
+            using (var host = Process.Start(start))
+            {
+                // Taps dash the hero through the tutorial block; a death starts it again.
+                var output = new StringBuilder();
+                string line = "(tutorial)";
+                for (var taps = 0; taps < 80 && line.Contains("(tutorial)"); taps++)
+                {
+                    host.StandardInput.WriteLine("tap\nwait 0.5\nshow");
+                    while (!(line = host.StandardOutput.ReadLine()).StartsWith("hero:"))
+                    {
+                        output.AppendLine(line);
+                    }
+                }
+
+                host.StandardInput.Write("wait 2\nshow\ntap\nwait 3\ntap\nwait 0.3\nshow\nquit\n");
+                output.Append(host.StandardOutput.ReadToEnd());
+                host.WaitForExit();
+                var text = output.ToString();
+                var intro = text.IndexOf("IntroPause", text.IndexOf("Fifnish_Tutorial", StringComparison.Ordinal), StringComparison.Ordinal);
+                Assert.True(intro > 0, text);
+                Assert.Contains("TapText: Tap to play", text.Substring(intro));
+                Assert.Matches("^score: [01] ", text.Substring(text.LastIndexOf("score:", StringComparison.Ordinal)));
+                Assert.DoesNotContain("Exception", text);
+            }
+        }
+
+        [Fact]
+        public void TheIntroPlaysPausesAndReturnsToTheStartUntilTheNextDay()
+        {
+            var folder = Prefs(2, false);
+
+            var output = BootTests.RunHost(folder, "show\ntap\nwait 2\nshow\ntap\nwait 3\nshow\nquit\n");
+
+            var pause = output.IndexOf("IntroPause", StringComparison.Ordinal);
+            Assert.Matches(@"hero: knight_armor\(Clone\) at -2\.6, -?[0-9.]+ \(start prompt\)", output.Substring(0, pause));
+            Assert.Contains("TapText: Tap to play", output.Substring(pause));
+            Assert.DoesNotContain("(tutorial)", output);
+            UnityEngine.PlayerPrefs.FilePath = Path.Combine(folder, "PlayerPrefs.txt");
+            var next = DateTime.Parse(Assets.Scripts.Services.PlayerPrefs.GetString("NextIntroTime", string.Empty));
+            Assert.InRange(next, DateTime.Now.AddHours(23), DateTime.Now.AddHours(24));
+            Assert.DoesNotContain("Exception", output);
+        }
+
+        [Fact]
+        public void ThereIsNoTutorialOnceTheIntroTimeIsSet()
+        {
+            var output = BootTests.RunHost(Prefs(0, true), "show\nquit\n");
+
+            Assert.DoesNotContain("Tutorial_started", output);
+            Assert.Matches(@"hero: knight_armor\(Clone\) at -2\.6, -?[0-9.]+\s", output);
+        }
+
+        private static string Prefs(int sessions, bool introTimeSet)
+        {
+            var folder = BootTests.NewDataFolder();
+            Directory.CreateDirectory(folder);
+            File.WriteAllText(Path.Combine(folder, "PlayerPrefs.txt"), "i\tGameSessionsAmount\t" + sessions + "\ns\tPremiumPacks.NextTempOfferShowTime\t"
+                + DateTime.Now.AddDays(1).ToBinary() + (introTimeSet ? "\ns\tNextIntroTime\t" + DateTime.Now.AddDays(1) : string.Empty) + "\n");
+            return folder;
+        }
+    }
+
+    [Collection("Game")]
+    public class TutorialRestartTests
+    {
+        private readonly GameFixture _game;
+
+        public TutorialRestartTests(GameFixture game)
+        {
+            _game = game;
+            _game.ToStartMenu();
+        }
+
+        [Fact]
+        public void ADeathInTheTutorialStartsItAgainAtItsSpawnKeepingNoCoinsNorBest()
+        {
+            var game = GameController.Instance;
+            var coins = (int)GameData.Resources.Coins.Value;
+            var best = GameData.Highscore;
+            // As GameController.Start sets up a first launch.
+            game.IsTutorial = GameController.isGameStarted = true;
+            game.GameReset();
+            var hero = GameController.PlayerCharacter;
+            GameController.AddCoin(5);
+            hero.transform.position = new Vector3(hero.transform.position.x, -13, 0);
+            _game.Run("wait 1.5");
+            var next = GameController.PlayerCharacter;
+            game.IsTutorial = false;
+
+            Assert.True(hero.IsDead);
+            Assert.False(hero);
+            Assert.False(next.IsDead);
+            Assert.Equal(game.TutorialSpawn.transform.position.x, next.transform.position.x, 1);
+            Assert.True(GameController.isGameStarted);
+            Assert.Equal(coins, (int)GameController.Coins);
+            Assert.Equal(coins, (int)GameData.Resources.Coins.Value);
+            Assert.Equal(best, GameData.Highscore);
+        }
+    }
+}

@@ -152,7 +152,8 @@ namespace UnityEngine
 
         public GameObject gameObject
         {
-            get { return collider == null ? null : collider.gameObject; }
+            // A collider destroyed this frame still names its object, as in Unity's Exit callbacks.
+            get { return (object)collider == null ? null : collider.gameObject; }
         }
     }
 

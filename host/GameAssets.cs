@@ -28,7 +28,7 @@ namespace Host
                 "_uiDefaultMaterial", Blank<Material>("UIDefault")));
             Register(Asset<FollowersData>("_data", Enum.GetValues(typeof(FollowerType)).Cast<FollowerType>().Select(FollowerData).ToArray()));
             Register(Asset<WeaponsData>("_data", Enum.GetValues(typeof(WeaponType)).Cast<WeaponType>().Where(t => t != WeaponType.None).Select(WeaponData).ToArray()));
-            Register(Asset<SpellsData>("_data", new[] { SpellData(SpellType.Breakthrough, 1) }));
+            Register(Asset<SpellsData>("_data", Enum.GetValues(typeof(SpellType)).Cast<SpellType>().Select(t => SpellData(t, (int)t + 1)).ToArray()));
             Register(Asset<Client>());
         }
 
@@ -111,6 +111,7 @@ namespace Host
             };
         }
 
+        // The spells open one a tower level, in the order of SpellType; higher levels open none.
         private static SpellsData.DictionaryElement SpellData(SpellType type, int towerLevel)
         {
             var prefab = SceneKit.Prefab(type + "Scroll");

@@ -3,7 +3,6 @@ using System.Globalization;
 using System.Linq;
 using Assets.Scripts.DailyQuests;
 using Assets.Scripts.Game;
-using Assets.Scripts.HeroTower;
 using Assets.Scripts.Player.Followers;
 using Assets.Scripts.Player.Weapons;
 using Assets.Scripts.PremiumPacks;
@@ -70,14 +69,8 @@ namespace Host
                 "GiftTowerChestPref", Chest("GiftTowerChest", "IsTowerChest", true, "_isLockedChest", true, "_rarity", LockedChestRarity.Common),
                 "LevelBlock_Tutorial_Pref", Block("TutorialBlock", 30, -40, -4),
                 "TutorialSpawn", SceneKit.Node("TutorialSpawn", scene, -37, -3),
-                "TowerChestSpawn", SceneKit.Node("TowerChestSpawn", scene, -4.5f, -3),
+                "TowerChestSpawn", SceneKit.Node("TowerChestSpawn", scene, 1.1f, -3),
                 "GiftSpawnPoint", SceneKit.Node("GiftSpawnPoint", scene, 2, -3));
-
-            var towerNode = SceneKit.Node("HeroTower", scene);
-            var tower = SceneKit.Add<HeroTower>(towerNode,
-                "_foundation", SceneKit.Node("Foundation", towerNode.transform, -1.85f, -4).transform,
-                "_floorPrefabs", Enumerable.Range(1, 5).Select(i => Floor("TowerFloor" + i, 2)).ToArray(),
-                "_peakPrefab", Floor("TowerPeak", 1));
 
             var tutorialNode = SceneKit.Node("TutorialController", scene);
             var tutorial = SceneKit.Add<TutorialController>(tutorialNode,
@@ -120,12 +113,12 @@ namespace Host
                 "LevelController", level,
                 "CameraScript", level.CameraScript,
                 "ItemsManager", items,
-                "HeroTower", tower,
                 "_tutorialController", tutorial,
                 "AdManager", SceneKit.Add<AdManager>("AdManager", scene),
                 "_nativeLeaderboards", SceneKit.Add<NativeLeaderboards>("NativeLeaderboards", scene, "_leaderboardId", "best_score"),
                 "ScoreScript", ui.GetComponentsInChildren<ScoreScript>(true).FirstOrDefault(),
                 "_shareLastMomentsWindow", ui.GetComponentsInChildren<ShareLastMomentsWindow>(true).FirstOrDefault());
+            TowerScene.Build(scene, game);
             return game;
         }
 
@@ -151,7 +144,7 @@ namespace Host
         }
 
         // A solid or trigger box from (left, bottom) to (right, top) of the parent.
-        private static BoxCollider2D Box(string name, Transform parent, int layer, float left, float right, float bottom, float top)
+        public static BoxCollider2D Box(string name, Transform parent, int layer, float left, float right, float bottom, float top)
         {
             var node = SceneKit.Node(name, parent, (left + right) / 2, (bottom + top) / 2);
             node.layer = layer;
@@ -329,12 +322,6 @@ namespace Host
             var chest = node.AddComponent<ChestScript>();
             SceneKit.Set(chest, fields);
             return SceneKit.Fill(chest, "LcTransform");
-        }
-
-        private static TowerFloor Floor(string name, float height)
-        {
-            var node = SceneKit.Prefab(name);
-            return SceneKit.Add<TowerFloor>(node, "_connection", SceneKit.Node("Connection", node.transform, 0, height));
         }
 
         private static GameObject Inactive(string name, Transform parent)

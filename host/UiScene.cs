@@ -586,7 +586,7 @@ namespace Host
             return label;
         }
 
-        private static TextLocalizator Localized(string name, Transform parent, string key)
+        public static TextLocalizator Localized(string name, Transform parent, string key)
         {
             var node = SceneKit.Node(name, parent);
             node.AddComponent<Text>();

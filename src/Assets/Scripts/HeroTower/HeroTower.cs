@@ -1,4 +1,8 @@
 using System.Collections.Generic;
+using System.Linq;
+using Assets.Scripts.Extentions;
+using Assets.Scripts.Player.Spells;
+using Assets.Scripts.UI.Windows;
 using UnityEngine;
 
 namespace Assets.Scripts.HeroTower
@@ -66,6 +70,47 @@ namespace Assets.Scripts.HeroTower
             }
 
             TowerPeak = Instantiate(_peakPrefab, connection.position, Quaternion.identity, transform);
+        }
+
+        /// <summary>
+        /// The upgrade-tower button: pays the next level's price in stars, raises and rebuilds the
+        /// tower, puts the hero back on its peak and shows the spell the new level opens, which
+        /// becomes the selected one, or the power notice when it opens none. Without enough stars
+        /// nothing is paid.
+        /// </summary>
+        public void Upgrade()
+        {
+            int level = GameData.Tower.CurrentLevel;
+            if (level >= GameData.Tower.MaxLevel)
+            {
+                return;
+            }
+
+            var price = GameData.Tower.GetLevelUpgradePrice(level);
+            if (GameData.Resources.Stars.Value < price)
+            {
+                MonoSingleton<NotEnoughCrownsScreen>.Instance.Appear(ResourceType.Stars);
+                return;
+            }
+
+            GameData.Resources.Stars.Value -= price;
+            GameData.Tower.CurrentLevel.Value = level + 1;
+            BuildTower();
+            var spellData = SpellsData.Instance.FirstOrDefault(e => e.Value.TowerLevel == level + 1);
+            if (spellData != null)
+            {
+                GameData.Tower.SelectedSpellType.Value = spellData.Key;
+            }
+
+            GameController.Instance.SetHero();
+            var ui = GameController.Instance.UIController;
+            if (spellData == null)
+            {
+                ui.TowerPowerUpgradeNotification.Show();
+                return;
+            }
+
+            ui.TowerSpellInformationWindow.Show(spellData);
         }
     }
 }

@@ -80,6 +80,9 @@ namespace Assets.Scripts.Player.Spells
                 case SpellType.Breakthrough:
                     _owner.Breakthrough();
                     break;
+                case SpellType.Dive:
+                    _owner.Dive();
+                    break;
             }
         }
 

@@ -2,6 +2,7 @@ namespace Assets.Scripts.Player.Spells
 {
     public enum SpellType
     {
-        Breakthrough
+        Breakthrough,
+        Dive
     }
 }

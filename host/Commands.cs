@@ -98,7 +98,15 @@ namespace Host
                 return;
             }
 
-            button.onClick.Invoke();
+            if (button.interactable)
+            {
+                button.onClick.Invoke();
+            }
+            else
+            {
+                _output.WriteLine(button.name + " is locked");
+            }
+
             PlayerLoop.Step();
         }
 
@@ -122,7 +130,8 @@ namespace Host
                     var texts = window.GetComponentsInChildren<TMP_Text>().Select(t => new { t.name, t.text })
                         .Concat(window.GetComponentsInChildren<Text>().Select(t => new { t.name, t.text }))
                         .Where(t => !string.IsNullOrEmpty(t.text)).ToList();
-                    var buttons = window.GetComponentsInChildren<Button>().Select(b => b.name).ToList();
+                    var buttons = window.GetComponentsInChildren<Button>().Select(b => b.name + (b.interactable ? string.Empty : " (locked)")
+                        + (b.GetComponent<Animator>() != null && b.GetComponent<Animator>().CurrentState == "Blinking" ? " (blinking)" : string.Empty)).ToList();
                     if (texts.Count == 0 && buttons.Count == 0)
                     {
                         continue;

@@ -814,7 +814,7 @@ public class GameController : MonoSingleton<GameController>
                 else
                 {
                     // The per-hero play count is stored under the hero's Id key;
-                    // CharactersToPlaySet reads it.
+                    // CharactersToPlaySet and the armor window's stars read it.
                     PlayerPrefs.SetInt(PlayerCharacter.Id, PlayerPrefs.GetInt(PlayerCharacter.Id, 0) + 1);
                 }
             }

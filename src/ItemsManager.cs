@@ -74,13 +74,13 @@ public class ItemsManager : MonoBehaviour
 				break;
 		}
 		
-		// Without UI the character also becomes playable at once and CharsToPlayCount grows, even
-		// if it was already counted.
+		// Without UI the character also becomes playable at once and CharsToPlayCount grows,
+		// unless it was already counted.
 		if (!showUi)
 		{
 			GameController.AvailableArmors[index] = true;
+			GameController.CharsToPlayCount += GameController.CharactersToPlay[index] ? 0 : 1;
 			GameController.CharactersToPlay[index] = true;
-			GameController.CharsToPlayCount++;
 
 			PlayerPrefs.SetInt(GameController.CharacterList[index].Id, 0);
 		}

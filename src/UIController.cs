@@ -560,13 +560,11 @@ public class UIController : MonoBehaviour {
             }
             else
             {
-                int characterStars = PlayerPrefs.GetInt(GameController.CharacterList[i].Id + "_count", 0);
+                int characterStars = PlayerPrefs.GetInt(GameController.CharacterList[i].Id, 0);
 
-                // Owned armor always shows at least 1 star. A missing count is written back as 1,
-                // and values above 5 are shown as 5.
+                // Owned armor always shows at least 1 star, and play counts above 5 are shown as 5.
                 if (characterStars == 0)
                 {
-                    PlayerPrefs.SetInt(GameController.CharacterList[i].Id + "_count", 1);
                     characterStars = 1;
                 }
 
@@ -709,10 +707,11 @@ public class UIController : MonoBehaviour {
 
     /// <summary>
     /// Closes the window without committing the highlighted armor and restores the current
-    /// character's look. It does not clear _isArmorWindowOpen.
+    /// character's look.
     /// </summary>
     public void CloseArmor()
     {
+        _isArmorWindowOpen = false;
         _armorWinAnim.enabled = true;
         _armorWinAnim.Play("WindowHide");
         CoroutinesHolder.AfterNewAnimationComplete(ref _animatorWindowCoroutine, _armorWinAnim, () => { _armorWinAnim.enabled = false; });

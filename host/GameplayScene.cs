@@ -27,7 +27,7 @@ namespace Host
     public static class GameplayScene
     {
         // The physics layers of the project's settings: the scenery, the monsters, the hero and
-        // the fall triggers under the level. Monsters pass through each other.
+        // the fall triggers under the level. Monsters pass through each other, and heroes do.
         private const int GroundLayer = 8, MonsterLayer = 9, HeroLayer = 16, FallLayer = 26;
 
         public static GameController Build(Transform scene, UIController ui)
@@ -35,9 +35,12 @@ namespace Host
             // Hero 1 is the piggy bank (Purchaser gives helmet 1 through the piggy window).
             var heroes = new[] { "knight_armor", "piggy_bank_armor", "red_dragon_armor", "unicorn_armor", "prince_armor", "romantik_armor", "bat_armor", "iron_armor" }
                 .Select(id => Hero(id, Weapons())).ToArray();
+            HeroesScene.Build(scene, heroes);
             GameAssets.Register(heroes);
             Physics2D.gravity = new Vector2(0, -9.81f);
             Physics2D.IgnoreLayerCollision(MonsterLayer, MonsterLayer);
+            // A hero swapped for another (the armor window's preview) is gone the next frame.
+            Physics2D.IgnoreLayerCollision(HeroLayer, HeroLayer);
 
             var gameNode = SceneKit.Node("GameController", scene);
             gameNode.AddComponent<AudioSource>();

@@ -113,10 +113,10 @@ namespace Host
             {
                 var helmet = SceneKit.Add<Image>("Helmet" + i, content);
                 helmet.gameObject.AddComponent<Button>().onClick.AddListener(() => ui.CheckArmor(i));
-                SceneKit.Node("Lock", helmet.transform);
-                SceneKit.Node("ToPlay", helmet.transform);
+                Label(helmet.name + "Lock", helmet.transform, "locked");
+                Label(helmet.name + "ToPlay", helmet.transform, "new");
                 var stars = SceneKit.Node("Stars", helmet.transform);
-                SceneKit.Add<ArmorStars>(stars, "_stars", Enumerable.Range(0, 5).Select(s => SceneKit.Node("Star" + s, stars.transform)).ToArray());
+                SceneKit.Add<ArmorStars>(stars, "_stars", Enumerable.Range(0, 5).Select(s => Off(Label(helmet.name + "Star" + s, stars.transform, "*")).gameObject).ToArray());
                 return helmet;
             }).ToList();
         }
@@ -182,9 +182,15 @@ namespace Host
         private static void BuildArmorWindow(UIController ui, Transform canvas)
         {
             var window = Panel("ArmorWindow", canvas);
+            SceneKit.Add<HeroesScene.HiddenByAnimation>(window, "State", "WindowHide");
             var viewport = SceneKit.Node("Viewport", window.transform);
             ((RectTransform)viewport.transform).sizeDelta = new Vector2(600, 100);
-            var buyArmorButton = Btn("BuyArmorButton", window.transform, ui.BuyArmor);
+            var buyArmorButton = Off(Btn("BuyArmorButton", window.transform, ui.BuyArmor));
+            Btn("ArmorCloseButton", window.transform, () =>
+            {
+                ui.CloseArmor();
+                ui.GameController.LevelController.ZoomOutHero();
+            });
             SceneKit.Set(ui,
                 "ArmorWindow", window,
                 "_armorWinAnim", window.GetComponent<Animator>(),

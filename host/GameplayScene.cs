@@ -28,7 +28,7 @@ namespace Host
     {
         // The physics layers of the project's settings: the scenery, the monsters, the hero and
         // the fall triggers under the level. Monsters pass through each other.
-        private const int GroundLayer = 8, MonsterLayer = 9, HeroLayer = 16, FallLayer = 26;
+        internal const int GroundLayer = 8, MonsterLayer = 9, HeroLayer = 16, FallLayer = 26;
 
         public static GameController Build(Transform scene, UIController ui)
         {
@@ -67,7 +67,7 @@ namespace Host
                 "_piggyBankId", heroes[1].Id,
                 "Exclam", SceneKit.Add<ExclamScript>(SceneKit.Prefab("Exclam")),
                 "TowerChestPref", Chest("TowerChest", "IsTowerChest", true, "Coins", 10),
-                "GiftTowerChestPref", Chest("GiftTowerChest", "IsTowerChest", true, "_isLockedChest", true, "_rarity", LockedChestRarity.Common),
+                "GiftTowerChestPref", Chest("GiftTowerChest", "IsTowerChest", true, "_isLockedChest", true, "_rarity", LockedChestRarity.Tutorial),
                 "LevelBlock_Tutorial_Pref", Block("TutorialBlock", 30, -40, -4),
                 "TutorialSpawn", SceneKit.Node("TutorialSpawn", scene, -37, -3),
                 "TowerChestSpawn", SceneKit.Node("TowerChestSpawn", scene, -4.5f, -3),
@@ -126,6 +126,7 @@ namespace Host
                 "_nativeLeaderboards", SceneKit.Add<NativeLeaderboards>("NativeLeaderboards", scene, "_leaderboardId", "best_score"),
                 "ScoreScript", ui.GetComponentsInChildren<ScoreScript>(true).FirstOrDefault(),
                 "_shareLastMomentsWindow", ui.GetComponentsInChildren<ShareLastMomentsWindow>(true).FirstOrDefault());
+            ChestsScene.Build(scene, game);
             return game;
         }
 
@@ -293,7 +294,7 @@ namespace Host
         }
 
         // A coin thrown up that then flies to the coin counter.
-        private static CoinScript Coin()
+        internal static CoinScript Coin()
         {
             var node = SceneKit.Prefab("Coin");
             node.AddComponent<Rigidbody2D>();
@@ -320,7 +321,7 @@ namespace Host
             return SceneKit.Add<WeaponsController>(node, "_weapons", new Weapon[] { SceneKit.Add<NoWeapon>("NoWeapon", node.transform) });
         }
 
-        private static ChestScript Chest(string name, params object[] fields)
+        internal static ChestScript Chest(string name, params object[] fields)
         {
             var node = SceneKit.Prefab(name);
             node.AddComponent<Rigidbody2D>();

@@ -416,6 +416,7 @@ namespace Host
             return SceneKit.Add<ChestSlot>(slot.gameObject,
                 "_index", index,
                 "_button", slot,
+                "_chestIcon", Label("Chest" + index, slot.transform, "Locked chest").gameObject,
                 "_rewards", new[]
                 {
                     Reward(ResourceType.Coins, 100, 100, 100, 50), Reward(ResourceType.Coins, 100, 300, 100, 50),

@@ -9,7 +9,8 @@ namespace Assets.Scripts.UI.LockedChests
 {
     /// <summary>
     /// One place of the chests panel. It keeps a gathered locked chest between sessions, under its
-    /// index, until the player opens it for the reward of its rarity.
+    /// index, until the player opens it for the reward of its rarity. Opening the tutorial's free
+    /// chest (the tower's gift) completes the chests tutorial.
     /// </summary>
     public class ChestSlot : MonoBehaviour
     {
@@ -84,6 +85,10 @@ namespace Assets.Scripts.UI.LockedChests
             var reward = _rewards[(int)Rarity];
             reward.RecalculateResourceAmount();
             ResourcesSpawner.SpawnResourceElements(reward.ResourceType, reward.ResourceAmount, reward.ElementCapacity, _spawnOrigin);
+            if (Rarity == LockedChestRarity.Tutorial)
+            {
+                GameData.Tutorial.IsFreeLockedChestUsed = true;
+            }
             State.Value = SlotState.Empty;
         }
 

@@ -27,7 +27,7 @@ namespace Host
     {
         // The physics layers of the project's settings: the scenery, the monsters, the hero and
         // the fall triggers under the level. Monsters pass through each other, and heroes do.
-        private const int GroundLayer = 8, MonsterLayer = 9, HeroLayer = 16, FallLayer = 26;
+        internal const int GroundLayer = 8, MonsterLayer = 9, HeroLayer = 16, FallLayer = 26;
 
         public static GameController Build(Transform scene, UIController ui)
         {
@@ -69,7 +69,7 @@ namespace Host
                 "_piggyBankId", heroes[1].Id,
                 "Exclam", SceneKit.Add<ExclamScript>(SceneKit.Prefab("Exclam")),
                 "TowerChestPref", Chest("TowerChest", "IsTowerChest", true, "Coins", 10),
-                "GiftTowerChestPref", Chest("GiftTowerChest", "IsTowerChest", true, "_isLockedChest", true, "_rarity", LockedChestRarity.Common),
+                "GiftTowerChestPref", Chest("GiftTowerChest", "IsTowerChest", true, "_isLockedChest", true, "_rarity", LockedChestRarity.Tutorial),
                 "LevelBlock_Tutorial_Pref", Block("TutorialBlock", 30, -40, -4),
                 "TutorialSpawn", SceneKit.Node("TutorialSpawn", scene, -37, -3),
                 "TowerChestSpawn", SceneKit.Node("TowerChestSpawn", scene, 1.1f, -3),
@@ -123,6 +123,7 @@ namespace Host
                 "_shareLastMomentsWindow", ui.GetComponentsInChildren<ShareLastMomentsWindow>(true).FirstOrDefault());
             TutorialScene.Build(scene, game);
             TowerScene.Build(scene, game);
+            ChestsScene.Build(scene, game);
             return game;
         }
 
@@ -290,7 +291,7 @@ namespace Host
         }
 
         // A coin thrown up that then flies to the coin counter.
-        private static CoinScript Coin()
+        internal static CoinScript Coin()
         {
             var node = SceneKit.Prefab("Coin");
             node.AddComponent<Rigidbody2D>();
@@ -317,7 +318,7 @@ namespace Host
             return SceneKit.Add<WeaponsController>(node, "_weapons", new Weapon[] { SceneKit.Add<NoWeapon>("NoWeapon", node.transform) });
         }
 
-        private static ChestScript Chest(string name, params object[] fields)
+        internal static ChestScript Chest(string name, params object[] fields)
         {
             var node = SceneKit.Prefab(name);
             node.AddComponent<Rigidbody2D>();

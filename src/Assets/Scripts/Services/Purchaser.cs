@@ -199,7 +199,7 @@ namespace Assets.Scripts.Services
                     break;
                 case ProductType.NonConsumable:
                     var isPremiumPackUnlocked = false;
-                    if (string.IsNullOrEmpty(_inAppSource))
+                    // Packs bought from any window (each names its source) or restored (none) unlock alike.
                     {
                         foreach (var description in MonoSingleton<PremiumPackManager>.Instance.PremiumPackDescriptions)
                         {

@@ -33,6 +33,7 @@ public class ItemsManager : MonoBehaviour
 		if (GameData.Characters.IsTestDriveActive && GameData.Characters.TestDriveCharacterIndex == index)
 		{
 			GameController.StopTestDrive();
+			GameData.Characters.Unlock(GameController.CharacterList[index].Id);
 		}
 
 		_lastHelmIndex = index;

@@ -6,8 +6,8 @@ using UnityEngine;
 namespace Assets.Scripts.PremiumPacks
 {
     /// <summary>
-    /// Offers one premium pack at a time: the first pack whose helmet the player does not own;
-    /// none once all are owned. One of the packs is the temp offer.
+    /// Offers one premium pack at a time: the first pack whose helmet the player does not own (a
+    /// test drive owns nothing); none once all are owned. One of the packs is the temp offer.
     /// </summary>
     public class PremiumPackManager : MonoSingleton<PremiumPackManager>
     {
@@ -51,7 +51,8 @@ namespace Assets.Scripts.PremiumPacks
 
         private static bool IsOwned(PremiumPackDescription pack)
         {
-            return GameData.Characters.IsUnlocked(pack.HelmetId);
+            return GameData.Characters.IsUnlocked(pack.HelmetId) && !(GameData.Characters.IsTestDriveActive
+                && GameSettings.CharactersList[GameData.Characters.TestDriveCharacterIndex].Id == pack.HelmetId);
         }
     }
 }

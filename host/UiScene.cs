@@ -158,6 +158,7 @@ namespace Host
             var shop = Panel("ShopWindow", canvas);
             var shopController = SceneKit.Add<ShopController>(shop, "_shopWindow", shop, "_shopWindowAnimator", shop.GetComponent<Animator>());
             Btn("ShopCloseButton", shop.transform, () => shopController.HideShop(false));
+            Btn("RestorePurchasesButton", shop.transform, () => Purchaser.Instance.RestorePurchases());
             Btn("ShopButton", extraButtons.transform, shopController.ShowShop);
             ButtonOf<FollowerButton>("FollowerButton", extraButtons.transform);
             Btn("DailyQuestsButton", extraButtons.transform, () => ui.DailyQuestsWindow.Show(true));

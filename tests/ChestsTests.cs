@@ -55,6 +55,8 @@ namespace Game.Tests
             var slots = ChestPanel.Instance.Slots.ToList();
             GameController.PointsToNextLockedChest = 1;
             _game.Run("tap", "wait 1");
+            // The tower's gift chest may have taken a slot on the round's first dash.
+            var locked = slots.Count(s => s.State.Value == ChestSlot.SlotState.Locked);
             var prefab = LockedChestsSpawner.Instance.RequestChest();
             GameController.PointsToNextLockedChest = 800;
             var rarity = (LockedChestRarity)Host.SceneKit.Get(prefab.GetComponent<ChestScript>(), "_rarity");
@@ -72,7 +74,7 @@ namespace Game.Tests
             Assert.False(dashInto());
             PlayerPrefs.FilePath = PlayerPrefs.FilePath;
             Assert.Equal(count + 1, GameData.LockedChests.GetGatheredLockedChestsCountByRarity(rarity));
-            Assert.Single(slots, s => s.State.Value == ChestSlot.SlotState.Locked);
+            Assert.Equal(locked + 1, slots.Count(s => s.State.Value == ChestSlot.SlotState.Locked));
 
             slots.ForEach(s => ChestPanel.Instance.SetNewChest(LockedChestRarity.Common, null));
             var refused = dashInto();

@@ -39,7 +39,8 @@ namespace Game.Tests
             GameController.isGameStarted = false;
             GameController.Instance.GameReset();
             GameController.Instance.UIController.GameReset();
-            Run("wait 0.5");
+            // A completed daily quest shows its window in place of the menu; closing it goes on.
+            Run("wait 0.5", "click DailyQuestsWindowCloseButton", "wait 0.5");
         }
 
         public void Run(params string[] commands)

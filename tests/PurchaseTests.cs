@@ -37,6 +37,10 @@ namespace Game.Tests
 
         public void Dispose()
         {
+            if (Game.IsArmorWindowEneble)
+            {
+                _game.Run("click ArmorCloseButton", "wait 1.2");
+            }
             StandardPurchasingModule.ApprovePurchases = false;
             if (GameData.Characters.IsTestDriveActive)
             {

@@ -19,6 +19,8 @@ namespace Host
         public static void Register(CharacterController[] heroes)
         {
             Register(Asset<GameSettings>(
+                "_isConnectedToFacebook", true,
+                "_isLocalSocialAutoAuthenticationRequired", true,
                 "_charactersList", heroes.ToList(),
                 "_reviveUnlockRound", 3,
                 "_towerUnlockRound", 5,

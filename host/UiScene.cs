@@ -386,7 +386,7 @@ namespace Host
             var mismatch = Panel("AccountsMismatchDialog", canvas.transform);
             var conflict = Panel("ConflictDialog", canvas.transform);
             SceneKit.Add<ProgressSavingSystemController>(canvas,
-                "_waitingScreen", Panel("WaitingScreen", canvas.transform),
+                "_waitingScreen", Label("WaitingText", Panel("WaitingScreen", canvas.transform).transform, "Please wait").transform.parent.gameObject,
                 "_syncronizationFailedWindow", Popup<NotificationWindow>("SyncronizationFailedWindow", canvas.transform),
                 "_accountsMismatchDialog", SceneKit.Add<AccountsMismatchDialog>(mismatch,
                     "_message", Localized("Message", mismatch.transform, "Accounts mismatch"),

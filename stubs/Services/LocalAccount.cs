@@ -1,5 +1,5 @@
-// Stand-in for the Facebook SDK's sign-in behind FacebookManager: one local player, always signed
-// in, whose id and name come from GAME_USER_ID and GAME_USER_NAME ("local-player" and "Player").
+// Stand-in for the Facebook SDK's sign-in behind FacebookManager: one local player, signed in when
+// GAME_USER_ID is set, whose id and name come from GAME_USER_ID and GAME_USER_NAME ("Player").
 using System;
 
 namespace SocialSignIn
@@ -8,7 +8,7 @@ namespace SocialSignIn
     {
         public static bool IsSignedIn
         {
-            get { return true; }
+            get { return !string.IsNullOrEmpty(Environment.GetEnvironmentVariable("GAME_USER_ID")); }
         }
 
         public static string Id

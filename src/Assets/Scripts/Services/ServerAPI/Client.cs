@@ -13,7 +13,7 @@ namespace Assets.Scripts.Services.ServerAPI
 {
     /// <summary>
     /// The game server's HTTP API (JSON bodies). Every answer is delivered on the main thread; a
-    /// failed request answers null.
+    /// failed request is logged and not answered, so a caller that waits gives up at its own timeout.
     /// </summary>
     public class Client : SingletonResourcesAsset<Client>
     {
@@ -82,13 +82,16 @@ namespace Assets.Scripts.Services.ServerAPI
 
         private static IEnumerator Deliver<T>(Task<(T Response, string Error)> task, string description, Action<T> callback)
         {
-            while (!task.IsCompleted)
+            // Frames may run faster than the clock (the host's do): each frame waits at most its own
+            // length for the answer, so the callers' timeouts count real seconds.
+            while (!task.Wait(TimeSpan.FromSeconds(Time.deltaTime)))
             {
                 yield return null;
             }
             if (task.Result.Error != null)
             {
                 Debug.LogFormat("Server request {0} failed: {1}", description, task.Result.Error);
+                yield break;
             }
             callback.SafeInvoke(task.Result.Response);
         }

@@ -300,6 +300,8 @@ namespace Assets.Scripts.Services.ProgressSavingSystem
                 UnityEngine.Debug.LogFormat("Aborting (timeout: {0})", _timeout);
                 _abortPointer = null;
                 _progressSavingSystem.Abort();
+                ProgressSavingSystemController.WaitingScreen.SetActive(false);
+                callback.SafeInvoke(false);
             });
             _progressSavingSystem.Save(progress, saveResult =>
             {

@@ -43,7 +43,7 @@ namespace Assets.Scripts.Services.ProgressSavingSystem
                         _saveGameProgressCallback = null;
                         callback.SafeInvoke(response != null && response.IsSucceeded);
                     };
-                    Client.Instance.SaveGameProgress(UserId, cloudGameProgress, _saveGameProgressCallback);
+                    Client.Instance.SaveGameProgress(UserId, cloudGameProgress, response => _saveGameProgressCallback.SafeInvoke(response));
                 }
                 else
                 {
@@ -78,7 +78,7 @@ namespace Assets.Scripts.Services.ProgressSavingSystem
                             callback.SafeInvoke(true, GameProgress.FromByteArray(response.GameProgress));
                         }
                     };
-                    Client.Instance.LoadGameProgress(UserId, _loadGameProgressCallback);
+                    Client.Instance.LoadGameProgress(UserId, response => _loadGameProgressCallback.SafeInvoke(response));
                 }
                 else
                 {

@@ -1,5 +1,6 @@
-// Stand-in for Unity's UnityEngine.Object: names, fake null for destroyed objects, Instantiate, Destroy, FindObjectOfType.
+// Stand-in for Unity's UnityEngine.Object: names, fake null for destroyed objects, Instantiate, Destroy, FindObjectOfType(s).
 using System;
+using System.Collections.Generic;
 
 namespace UnityEngine
 {
@@ -149,6 +150,20 @@ namespace UnityEngine
         public static T FindObjectOfType<T>() where T : Object
         {
             return (T)FindObjectOfType(typeof(T));
+        }
+
+        public static T[] FindObjectsOfType<T>() where T : Object
+        {
+            var found = new List<T>();
+            foreach (var go in PlayerLoop.GameObjects())
+            {
+                var c = go.activeInHierarchy ? go.GetComponent(typeof(T)) as T : null;
+                if (c != null)
+                {
+                    found.Add(c);
+                }
+            }
+            return found.ToArray();
         }
 
         public static Object FindObjectOfType(Type type)

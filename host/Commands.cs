@@ -146,6 +146,7 @@ namespace Host
                 var monsters = SpawnController.AllMonsters.Where(m => m && !m.IsDead && Mathf.Abs(m.transform.position.x - position.x) < 20)
                     .Select(m => m.name + " at " + At(m.transform.position));
                 _output.WriteLine("monsters: " + string.Join("; ", monsters));
+                _output.WriteLine(FollowersScene.Describe());
             }
         }
     }

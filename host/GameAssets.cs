@@ -59,43 +59,19 @@ namespace Host
             return data;
         }
 
-        // The phases of the followers run 1 to 5 in the order of FollowerType.
+        // The followers' prefabs, phases and rescue blocks are in FollowersScene.
         private static FollowersData.DictionaryElement FollowerData(FollowerType type)
         {
-            var prefab = SceneKit.Prefab(type.ToString());
-            prefab.AddComponent<AudioSource>();
-            Follower follower;
-            switch (type)
-            {
-                case FollowerType.Princess:
-                    prefab.AddComponent<Rigidbody2D>();
-                    follower = SceneKit.Add<JumpingFollower>(prefab, "_followerType", type);
-                    break;
-                case FollowerType.Fay:
-                    follower = SceneKit.Add<Fay>(prefab, "_followerType", type);
-                    break;
-                case FollowerType.Falcon:
-                    follower = SceneKit.Add<Falcon>(prefab, "_followerType", type);
-                    break;
-                case FollowerType.Wizard:
-                    follower = SceneKit.Add<TeleportingFollower>(prefab, "_followerType", type);
-                    break;
-                default:
-                    prefab.AddComponent<Rigidbody2D>();
-                    follower = SceneKit.Add<Elf>(prefab, "_followerType", type);
-                    break;
-            }
-
             return new FollowersData.DictionaryElement
             {
                 Key = type,
                 Value = Data<FollowersData.DataContainer>(
                     "_icon", Blank<Sprite>(type + "Icon"),
                     "_name", type.ToString(),
-                    "_phase", (int)type + 1,
-                    "_rescueBlock", GameplayScene.Block(type + "RescueBlock", 20),
+                    "_phase", FollowersScene.Phases[(int)type],
+                    "_rescueBlock", FollowersScene.RescueBlock(type),
                     "_introBlock", GameplayScene.Block(type + "IntroBlock", 20, 10, -4),
-                    "_follower", follower)
+                    "_follower", FollowersScene.Follower(type))
             };
         }
 

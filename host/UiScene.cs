@@ -442,8 +442,11 @@ namespace Host
         private static FollowersWindowItem FollowersWindowItemPrefab()
         {
             var prefab = UiPrefab("FollowersWindowItem");
+            // The item is its own toggle: "click FalconItem" chooses the falcon.
             return SceneKit.Add<FollowersWindowItem>(prefab, "_nameLabel", Localized("NameLabel", prefab.transform, string.Empty),
-                "_selectionToggle", Toggle("SelectionToggle", prefab.transform));
+                "_availableBackground", SceneKit.Add<Text>("Available", prefab.transform, "text", "available").gameObject,
+                "_unavailableBackground", SceneKit.Add<Text>("Unavailable", prefab.transform, "text", "not available").gameObject,
+                "_selectionToggle", SceneKit.Add<ToggleComponent>(prefab, "_button", prefab.AddComponent<Button>(), "_checkMark", SceneKit.Add<Text>("Selected", prefab.transform, "text", "selected").gameObject));
         }
 
         private static WeaponSlot WeaponSlotPrefab()

@@ -997,8 +997,7 @@ public class GameController : MonoSingleton<GameController>
     public void FollowerSaving()
     {
         isGameStarted = false;
-        if (!GameData.Followers.GetWasFollowerSaved(FollowerType.Princess))
-            _isFirstTimeSave = true;
+        _isFirstTimeSave = !GameData.Followers.GetWasFollowerSaved(FollowerType.Princess);
 
         FollowersManager.Instance.Saving(Phase);
         PlayerCharacter.WalkForward();

@@ -145,7 +145,8 @@ namespace Assets.Scripts.Player.Followers
 
             // With _shotCooldown 1, every other dash starts a charge.
             _attackTimer = _attackTime;
-            _audioSource.PlayOneShot(_shotSound);
+            if (!GameData.Settings.IsSoundsTurnedOff)
+                _audioSource.PlayOneShot(_shotSound);
 
             _curShotCooldown = _shotCooldown;
         }

@@ -99,8 +99,9 @@ namespace Assets.Scripts.Player.Weapons
 
         public void Detonate() 
         {
-            // The flag is set first so the lifetime check and trigger do not detonate the rocket
-            // twice.
+            // The flag is checked and set first so that no caller detonates the rocket twice.
+            if (_isDetonated)
+                return;
             _isDetonated = true;
 
             GetComponent<BoxCollider2D>().enabled = false;
@@ -115,7 +116,7 @@ namespace Assets.Scripts.Player.Weapons
                 // detonation.
                 expl.Source = Weapon.Owner.gameObject;
             }
-            // Frees a launch slot. Calling Detonate twice would free two.
+            // Frees a launch slot.
             Weapon.RestoreProjectile();
         
 

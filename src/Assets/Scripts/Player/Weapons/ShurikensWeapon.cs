@@ -64,6 +64,7 @@ namespace Assets.Scripts.Player.Weapons
                 // Shot runs before the star's Start, which is why Shot fetches the Rigidbody
                 // itself.
                 shuriken.Shot(_forces[i]);
+                shuriken.Source = Owner.gameObject;
             }
 
             if (GameData.Settings.IsSoundsTurnedOff == false)

@@ -27,7 +27,7 @@ namespace Assets.Scripts.UI.Weapons
 
             // Slots subscribe the static SlotOnSelected, so they must be unsubscribed here or the
             // static handler outlives this palette.
-            foreach (var slot in Instance._weaponSlots)
+            foreach (var slot in _weaponSlots)
             {
                 slot.Selected -= SlotOnSelected;
             }

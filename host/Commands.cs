@@ -92,9 +92,9 @@ namespace Host
         {
             var button = MainOptim.Canvas == null ? null : MainOptim.Canvas.GetComponentsInChildren<Button>()
                 .FirstOrDefault(b => string.Equals(b.name, name, StringComparison.OrdinalIgnoreCase));
-            if (button == null)
+            if (button == null || !button.interactable)
             {
-                _output.WriteLine("no active button named " + name);
+                _output.WriteLine(button == null ? "no active button named " + name : name + " is not interactable");
                 return;
             }
 

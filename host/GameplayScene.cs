@@ -34,8 +34,9 @@ namespace Host
         {
             // Hero 1 is the piggy bank (Purchaser gives helmet 1 through the piggy window).
             var heroes = new[] { "knight_armor", "piggy_bank_armor", "red_dragon_armor", "unicorn_armor", "prince_armor", "romantik_armor", "bat_armor", "iron_armor" }
-                .Select(id => Hero(id, Weapons())).ToArray();
+                .Select((id, i) => Hero(id, WeaponsScene.Weapons(i))).ToArray();
             GameAssets.Register(heroes);
+            WeaponsScene.Build(ui);
             Physics2D.gravity = new Vector2(0, -9.81f);
             Physics2D.IgnoreLayerCollision(MonsterLayer, MonsterLayer);
 
@@ -314,16 +315,11 @@ namespace Host
             return Enumerable.Range(1, count).Select(i => GameAssets.Blank<AudioClip>(name + i)).ToList();
         }
 
-        private static WeaponsController Weapons()
-        {
-            var node = SceneKit.Prefab("Weapons");
-            return SceneKit.Add<WeaponsController>(node, "_weapons", new Weapon[] { SceneKit.Add<NoWeapon>("NoWeapon", node.transform) });
-        }
-
         private static ChestScript Chest(string name, params object[] fields)
         {
             var node = SceneKit.Prefab(name);
             node.AddComponent<Rigidbody2D>();
+            node.AddComponent<BoxCollider2D>();
             node.AddComponent<Animator>();
             node.AddComponent<AudioSource>();
             var chest = node.AddComponent<ChestScript>();

@@ -286,6 +286,7 @@ public class CharacterController : Unit
 
         _weapons.TakeWeapon(weaponType);
         _weapons.ImproveWeapon(weaponType);
+        GameController.Instance.UIController.FindingAppear(weaponType);
     }
 
     private void OnTouchReceived(GameObject[] touchedObjects)

@@ -98,15 +98,7 @@ namespace Host
                 return;
             }
 
-            if (button.interactable)
-            {
-                button.onClick.Invoke();
-            }
-            else
-            {
-                _output.WriteLine(button.name + " is locked");
-            }
-
+            button.onClick.Invoke();
             PlayerLoop.Step();
         }
 

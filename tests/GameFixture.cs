@@ -30,7 +30,8 @@ namespace Game.Tests
         public Commands Commands { get; }
 
         /// <summary>
-        /// Back to the start menu of a new round, with the fixture's saved data.
+        /// Back to the start menu of a new round, with the fixture's saved data, no tower chest, no
+        /// monster and no coin in flight.
         /// </summary>
         public void ToStartMenu()
         {
@@ -39,6 +40,17 @@ namespace Game.Tests
             GameController.isGameStarted = false;
             GameController.Instance.GameReset();
             GameController.Instance.UIController.GameReset();
+            // Without the tower's chest the round's first dash gives no weapon and no coins, and no
+            // monster or flying coin a test left behind stands in the way.
+            UnityEngine.Object.Destroy(GameController.Instance.TowerChest.gameObject);
+            foreach (var monster in UnityEngine.Object.FindObjectsOfType<Monster>())
+            {
+                UnityEngine.Object.Destroy(monster.gameObject);
+            }
+            foreach (var coin in UnityEngine.Object.FindObjectsOfType<CoinScript>())
+            {
+                coin.gameObject.SetActive(false);
+            }
             // A completed daily quest shows its window in place of the menu; closing it goes on.
             Run("wait 0.5", "click DailyQuestsWindowCloseButton", "wait 0.5");
         }

@@ -32,6 +32,8 @@ namespace Game.Tests
         {
             _game = game;
             _game.ToStartMenu();
+            // A new player has not opened the tower's gift chest that other tests may have.
+            GameData.IsTowerGiftChestOpened = false;
             Environment.SetEnvironmentVariable("GAME_USER_ID", _user);
             _manager = new ProgressSavingManager(5);
         }

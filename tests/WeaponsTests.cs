@@ -66,6 +66,9 @@ namespace Game.Tests
             {
                 var chest = Object.Instantiate(GameController.Instance.LevelController.SpawnController.Chest,
                     Hero.transform.position + new Vector3(3, 0, 0), Quaternion.identity).GetComponent<ChestScript>();
+                // The chest hangs still in the dash's way, so the hero's jumps do not pass it.
+                chest.IsJumping = false;
+                chest.GetComponent<Rigidbody2D>().gravityScale = 0;
                 for (var dash = 0; dash < 10 && !chest.IsOpen; dash++)
                 {
                     _game.Run("tap", "wait 0.2");
@@ -101,6 +104,7 @@ namespace Game.Tests
                 Assert.InRange(Live<RocketProjectile>().Count(r => !(bool)SceneKit.Get(r, "_isDetonated")), 0, 2);
             }
 
+            Object.Destroy(monster.gameObject);
             Assert.True(monster.HitPoints < 1000 && rockets.Count > 2);
             Assert.Equal(rockets.Count(r => (bool)SceneKit.Get(r, "_isDetonated")), explosions.Count);
         }
@@ -129,7 +133,7 @@ namespace Game.Tests
             _game.Run("tap", "wait 0.5");
             Take(WeaponType.Flail, 1);
             Take(WeaponType.Knives, 1);
-            Assert.Contains("[WeaponPalette] buttons: FlailSlot, KnivesSlot, BombSlot", Show());
+            Assert.Contains("[WeaponPalette] buttons: FlailSlot, KnivesSlot (locked), BombSlot (locked)", Show());
 
             Assert.Contains("BombSlot is not interactable", Show("click BombSlot"));
             Assert.Contains("KnivesSlot is not interactable", Show("click KnivesSlot"));

@@ -232,15 +232,20 @@ namespace UnityEngine
                 moved[body] = (Vector2)body.transform.position - before;
             }
 
+            // Bodies are pushed apart first, then out of what does not move, so that none ends the
+            // step inside the ground.
             var found = new Dictionary<(Collider2D, Collider2D), Contact>();
-            for (var i = 0; i < colliders.Count; i++)
+            foreach (var betweenBodies in new[] { true, false })
             {
-                for (var j = i + 1; j < colliders.Count; j++)
+                for (var i = 0; i < colliders.Count; i++)
                 {
-                    Contact contact;
-                    if (Touch(colliders[i], colliders[j], moved, out contact))
+                    for (var j = i + 1; j < colliders.Count; j++)
                     {
-                        found[(colliders[i], colliders[j])] = contact;
+                        Contact contact;
+                        if (Touch(colliders[i], colliders[j], betweenBodies, moved, out contact))
+                        {
+                            found[(colliders[i], colliders[j])] = contact;
+                        }
                     }
                 }
             }
@@ -260,11 +265,13 @@ namespace UnityEngine
             }
         }
 
-        private static bool Touch(Collider2D a, Collider2D b, Dictionary<Rigidbody2D, Vector2> moved, out Contact contact)
+        private static bool Touch(Collider2D a, Collider2D b, bool betweenBodies, Dictionary<Rigidbody2D, Vector2> moved, out Contact contact)
         {
             contact = new Contact();
             Rigidbody2D bodyA = a.attachedRigidbody, bodyB = b.attachedRigidbody;
-            if ((bodyA == null && bodyB == null) || bodyA == bodyB || GetIgnoreLayerCollision(a.gameObject.layer, b.gameObject.layer))
+            bool dynamicA = bodyA != null && bodyA.IsDynamic, dynamicB = bodyB != null && bodyB.IsDynamic;
+            if ((bodyA == null && bodyB == null) || bodyA == bodyB || GetIgnoreLayerCollision(a.gameObject.layer, b.gameObject.layer)
+                || betweenBodies != (dynamicA && dynamicB))
             {
                 return false;
             }
@@ -277,7 +284,6 @@ namespace UnityEngine
                 return false;
             }
             contact.Trigger = a.isTrigger || b.isTrigger;
-            bool dynamicA = bodyA != null && bodyA.IsDynamic, dynamicB = bodyB != null && bodyB.IsDynamic;
             if (contact.Trigger)
             {
                 return true;

@@ -45,6 +45,7 @@ namespace Host
             gameNode.AddComponent<AudioSource>();
             var game = SceneKit.Add<GameController>(gameNode,
                 "UIController", ui,
+                "Version", 1.1f,
                 "CharacterList", heroes,
                 "AvailableArmors", new bool[heroes.Length],
                 "AvailableArmorNamesArray", heroes.Select(h => h.Name).ToArray(),

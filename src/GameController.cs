@@ -235,7 +235,7 @@ public class GameController : MonoSingleton<GameController>
 
     private void Start()
     {
-        if (PlayerPrefs.GetInt("Version", 0) < Version)
+        if (PlayerPrefs.GetFloat("Version", 0) < Version)
         {
             PlayerPrefs.SetFloat("Version", Version);
             GameSettings.IsRateButtonPressed = false;

@@ -37,14 +37,40 @@ public class HeartsPanel : MonoBehaviour
       Instance = this;
   }
 
+  /// <summary>
+  /// While shown: the count, and until the hearts are full the time to the next heart, e.g. 1300 s
+  /// left of _recoveryTime 600 shows 01:40.
+  /// </summary>
   void Update()
   {
+    if (!_isShown)
+      return;
+    _count.text = RequestHearts().ToString();
+    _timer.gameObject.SetActive(CurHearts < _maxHeart);
+    if (CurHearts < _maxHeart)
+    {
+      TimeSpan span = Services.PlayerPrefs.GetDateTime("HeartRecovery", new DateTime()) - UnbiasedTime.Instance.Now();
+      int seconds = (int)Math.Ceiling(span.TotalSeconds) - (_maxHeart - CurHearts - 1) * _recoveryTime;
+      _timer.text = string.Format(_format, seconds / 60, seconds % 60);
+    }
   }
   public void Show()
   {
+    _isShown = true;
+    _back.SetActive(true);
+    _heart.SetActive(true);
+    _count.gameObject.SetActive(true);
+    _plusHearts.SetActive(true);
+    Update();
   }
   public void Hide()
   {
+    _isShown = false;
+    _back.SetActive(false);
+    _heart.SetActive(false);
+    _count.gameObject.SetActive(false);
+    _timer.gameObject.SetActive(false);
+    _plusHearts.SetActive(false);
   }
 
 public int RequestHearts()

@@ -18,6 +18,11 @@ namespace Assets.Scripts.Services
             UnityEngine.PlayerPrefs.SetInt(key, value);
         }
 
+        public static float GetFloat(string key, float defaultValue)
+        {
+            return UnityEngine.PlayerPrefs.GetFloat(key, defaultValue);
+        }
+
         public static void SetFloat(string key, float value)
         {
             UnityEngine.PlayerPrefs.SetFloat(key, value);

@@ -222,9 +222,9 @@ namespace Assets.Scripts.UI
       }
       // The 0.3 s delay lets this call pick its offer before the buttons appear.
       MonoSingleton<CoroutinesHolder>.Instance.AfterSeconds(0.3f, () => Show());
+      MonoSingleton<GameController>.Instance.ScoreApply();
       if (GameSettings.GameSessionsAmount < 6)
       {
-        MonoSingleton<GameController>.Instance.ScoreApply();
         return;
       }
       if (GameSettings.GameSessionsAmount > 5)

@@ -36,6 +36,7 @@ namespace Assets.Scripts.UI
         {
             gameObject.SetActive(false);
             HeartsPanel.Instance.Revive();
+            GameData.Tutorial.IsReviveUsed = true;
             var gameController = MonoSingleton<GameController>.Instance;
             gameController.UIController.HideCurrencyPanel();
             GameController.PlayerCharacter.Revive();

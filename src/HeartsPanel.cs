@@ -71,6 +71,7 @@ public class HeartsPanel : MonoBehaviour
     _count.gameObject.SetActive(false);
     _timer.gameObject.SetActive(false);
     _plusHearts.SetActive(false);
+    _buyHeartsConfirmationDialog.SetActive(false);
   }
 
 public int RequestHearts()

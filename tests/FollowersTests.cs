@@ -40,7 +40,10 @@ namespace Game.Tests
             for (var i = 0; i < 30 && !Followers.GetWasFollowerSaved(FollowerType.Falcon); i++)
             {
                 _game.Run("tap", "wait 0.3");
-                level.SpawnController.MonstersDestroy();
+                foreach (var spawned in Object.FindObjectsOfType<Monster>())
+                {
+                    Object.Destroy(spawned.gameObject);
+                }
             }
             level.BossBlockPref = boss;
             level.BossBlock3Pref = boss3;

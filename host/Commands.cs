@@ -146,6 +146,10 @@ namespace Host
                 var monsters = SpawnController.AllMonsters.Where(m => m && !m.IsDead && Mathf.Abs(m.transform.position.x - position.x) < 20)
                     .Select(m => m.name + " at " + At(m.transform.position));
                 _output.WriteLine("monsters: " + string.Join("; ", monsters));
+                // The world the hero is in, and what the monsters' speech bubbles say.
+                var speech = SpawnController.AllMonsters.Where(m => m != null).Select(m => SceneKit.Get(m, "NewDialog") as DialogScript)
+                    .Where(d => d != null).Select(d => d.GetComponent<TMP_Text>().text);
+                _output.WriteLine("world: " + GameController.Instance.CurWorld + "  speech: " + string.Join("; ", speech));
             }
         }
     }

@@ -86,6 +86,7 @@ namespace Host
                 "_helmetsHint", Inactive("HelmetsHint", tutorialNode.transform));
 
             var level = Level(scene, game);
+            WorldsScene.Build(scene, ui.transform, level, game);
             // The canvas renders in the camera's space: the coin counter is at the view's top left.
             SceneKit.Set(ui, "_coinsTargetTransform", SceneKit.Node("CoinsTarget", level.MainCam.transform, -3.5f, 7.5f).transform);
 
@@ -151,7 +152,7 @@ namespace Host
         }
 
         // A solid or trigger box from (left, bottom) to (right, top) of the parent.
-        private static BoxCollider2D Box(string name, Transform parent, int layer, float left, float right, float bottom, float top)
+        internal static BoxCollider2D Box(string name, Transform parent, int layer, float left, float right, float bottom, float top)
         {
             var node = SceneKit.Node(name, parent, (left + right) / 2, (bottom + top) / 2);
             node.layer = layer;
@@ -260,7 +261,7 @@ namespace Host
         }
 
         // A monster (layer 9) that hops on its jump series, hovers a moment at the top and drops.
-        private static GameObject Monster(string name, float hitPoints, int coins)
+        internal static GameObject Monster(string name, float hitPoints, int coins)
         {
             var node = SceneKit.Prefab(name);
             node.tag = "Monster";

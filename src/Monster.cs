@@ -1173,7 +1173,7 @@ public class Monster : Unit
 
                 NewDialog = Instantiate (Dialog, Mouth.gameObject.transform.position, Quaternion.identity) as DialogScript;
                 NewDialog.TextLocalizator.SetLocalizationKey(symphrase);
-                NewDialog.Prnt = NewDialog.gameObject.transform;
+                NewDialog.Prnt = Mouth.gameObject.transform;
             }
 
 

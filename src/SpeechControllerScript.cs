@@ -49,7 +49,7 @@ public class SpeechControllerScript : MonoBehaviour
 		{
 			HeroLastCriesStatic.Add(HeroLastCries[i]);
 		}
-		for (int i = 0; i < OrkLastCries.Count - 1; i++)
+		for (int i = 0; i < OrkLastCries.Count; i++)
 		{
 			OrkLastCriesStatic.Add(OrkLastCries[i]);
 		}
@@ -65,6 +65,10 @@ public class SpeechControllerScript : MonoBehaviour
 		if (_mockeryTimer > 0)
 		{
 			_mockeryTimer -= Time.deltaTime;
+		}
+		if (_lastCryTimer > 0)
+		{
+			_lastCryTimer -= Time.deltaTime;
 		}
 	}
 
@@ -108,12 +112,11 @@ public class SpeechControllerScript : MonoBehaviour
 	}
 
 	/// <summary>
-	/// Gated by the taunt timer, not the last-cry timer it sets; the last-cry timer is never
-	/// counted down here.
+	/// Returns null while the 10 s last-cry cooldown runs.
 	/// </summary>
 	public static string MonsterLastCry()
 	{
-		if (_tauntTimer <= 0)
+		if (_lastCryTimer <= 0)
 		{
 			txt = MonsterPainSpeeches[Random.Range(0, MonsterPainSpeeches.Length)];
 			_lastCryTimer = _lastCryTimout;

@@ -31,9 +31,10 @@ namespace Host
                     Portal(unlockable[i], 17, "volcano");
                 }
             }
-            Spawner<MillSpawnerScript>(unlockable[8], Windmill(), 7, 0);
+            // The mill's blade, over the orc of block 8, kills it at the top of its hop.
+            Spawner<MillSpawnerScript>(unlockable[8], Windmill(), 13, 0);
 
-            var boss = Enumerable.Range(1, 6).Select(i => BossBlock(i, orc)).ToArray();
+            var boss = Enumerable.Range(1, 6).Select(BossBlock).ToArray();
             var volcano = new[] { VolcanoStart(), Boiler(GameplayScene.Block("VolcanoBlock1", Length)), Bubbles(GameplayScene.Block("VolcanoBlock2", Length)), GameplayScene.Block("VolcanoBlock3", Length, gap: 3) };
             var exit = GameplayScene.Block("VolcanoExitBlock", Length);
             Portal(exit, 3, "summerland");
@@ -98,13 +99,13 @@ namespace Host
             node.AddComponent<AudioSource>();
             if (block != null)
             {
-                Trigger(node, 2, 10, 5);
+                Trigger(node, 3, 10, 5);
             }
             return SceneKit.Add<PortalScript>(node, "LevelBlock", block, "_world", world, "_activationTimout", 2f, "_isFrom", block == null);
         }
 
         // The boss comes down when the hero is 10 away, onto two sheep and a fallen warrior.
-        private static LevelBlock BossBlock(int number, GameObject orc)
+        private static LevelBlock BossBlock(int number)
         {
             var block = GameplayScene.Block("BossBlock" + number, Length);
             var boss = GameplayScene.Monster("Boss" + number, 2 + number, 10);
@@ -220,7 +221,7 @@ namespace Host
             return monster;
         }
 
-        // Its blade, up high, kills whoever it touches.
+        // Its blade, up high, kills whoever it touches: a monster or a hero at the top of a hop.
         private static GameObject Windmill()
         {
             var mill = SceneKit.Prefab("Windmill");

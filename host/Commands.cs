@@ -148,6 +148,10 @@ namespace Host
                     .Select(m => m.name + " at " + At(m.transform.position));
                 _output.WriteLine("monsters: " + string.Join("; ", monsters));
                 _output.WriteLine(FollowersScene.Describe());
+                // The world the hero is in, and what the monsters' speech bubbles say.
+                var speech = SpawnController.AllMonsters.Where(m => m != null).Select(m => SceneKit.Get(m, "NewDialog") as DialogScript)
+                    .Where(d => d != null).Select(d => d.GetComponent<TMP_Text>().text);
+                _output.WriteLine("world: " + GameController.Instance.CurWorld + "  speech: " + string.Join("; ", speech));
             }
         }
     }

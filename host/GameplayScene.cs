@@ -34,7 +34,7 @@ namespace Host
             // Hero 1 is the piggy bank (Purchaser gives helmet 1 through the piggy window).
             var heroes = new[] { "knight_armor", "piggy_bank_armor", "red_dragon_armor", "unicorn_armor", "prince_armor", "romantik_armor", "bat_armor", "iron_armor" }
                 .Select((id, i) => Hero(id, WeaponsScene.Weapons(i))).ToArray();
-            HeroesScene.Build(scene, heroes);
+            HeroesScene.Build(heroes);
             GameAssets.Register(heroes);
             WeaponsScene.Build(ui);
             Physics2D.gravity = new Vector2(0, -9.81f);

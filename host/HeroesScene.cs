@@ -11,14 +11,9 @@ namespace Host
     /// </summary>
     public static class HeroesScene
     {
-        public static void Build(Transform scene, CharacterController[] heroes)
+        public static void Build(CharacterController[] heroes)
         {
             System.Array.ForEach(heroes, AddExtras);
-            // The dragon's kills spray ashes instead of blood.
-            var ash = SceneKit.Prefab("Ash");
-            ash.AddComponent<Rigidbody2D>();
-            SceneKit.Add<AshesPull>("AshesPull", scene, "_pullSize", 20, "Object",
-                SceneKit.Add<BloodScript>(ash, "_minForce", new Vector2(-100, 100), "_maxForce", new Vector2(100, 300), "_lifeTime", 1f));
         }
 
         private static void AddExtras(CharacterController hero)

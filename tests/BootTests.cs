@@ -50,15 +50,32 @@ namespace Game.Tests
             return Path.Combine(Path.GetTempPath(), "game-tests", Guid.NewGuid().ToString());
         }
 
-        internal static string RunHost(string dataFolder, string commands)
+        /// <summary>
+        /// A new data folder of a player with earlier sessions, past the temp offer and, unless
+        /// told otherwise, the intro; more saved lines may follow.
+        /// </summary>
+        internal static string EarlierPlayer(int sessions, string prefs = "", bool introSeen = true)
         {
-            var start = new ProcessStartInfo("dotnet", "\"" + typeof(Host.Program).Assembly.Location + "\" --data \"" + dataFolder + "\"")
+            var folder = NewDataFolder();
+            Directory.CreateDirectory(folder);
+            File.WriteAllText(Path.Combine(folder, "PlayerPrefs.txt"), "i\tGameSessionsAmount\t" + sessions + "\ns\tPremiumPacks.NextTempOfferShowTime\t"
+                + DateTime.Now.AddDays(1).ToBinary() + (introSeen ? "\ns\tNextIntroTime\t" + DateTime.Now.AddDays(1) : string.Empty) + "\n" + prefs);
+            return folder;
+        }
+
+        internal static Process StartHost(string dataFolder)
+        {
+            return Process.Start(new ProcessStartInfo("dotnet", "\"" + typeof(Host.Program).Assembly.Location + "\" --data \"" + dataFolder + "\"")
             {
                 RedirectStandardInput = true,
                 RedirectStandardOutput = true,
                 UseShellExecute = false
-            };
-            using (var host = Process.Start(start))
+            });
+        }
+
+        internal static string RunHost(string dataFolder, string commands)
+        {
+            using (var host = StartHost(dataFolder))
             {
                 host.StandardInput.Write(commands);
                 host.StandardInput.Close();

@@ -62,11 +62,8 @@ namespace Game.Tests
         [Fact]
         public void TheDaysDrawIsKeptOnRestartAndRenewedTheNextDayAndADiscardNeedsAYes()
         {
-            var folder = BootTests.NewDataFolder();
-            Directory.CreateDirectory(folder);
+            var folder = BootTests.EarlierPlayer(6);
             var prefsFile = Path.Combine(folder, "PlayerPrefs.txt");
-            File.WriteAllText(prefsFile, "i\tGameSessionsAmount\t6\ns\tNextIntroTime\t" + DateTime.Now.AddDays(1)
-                + "\ns\tPremiumPacks.NextTempOfferShowTime\t" + DateTime.Now.AddDays(1).ToBinary() + "\n");
 
             // The launch shows the day's quests; no keeps the quest, yes drops it; closing goes to the menu.
             var output = BootTests.RunHost(folder, "show\nclick discardButton\nclick DiscardNoButton\nclick discardButton\nclick DiscardYesButton\n"

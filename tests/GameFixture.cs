@@ -1,4 +1,3 @@
-using System;
 using System.IO;
 using Assets.Scripts.UI.Windows;
 using Host;
@@ -16,11 +15,7 @@ namespace Game.Tests
     {
         public GameFixture()
         {
-            DataFolder = Path.Combine(Path.GetTempPath(), "game-tests", Guid.NewGuid().ToString());
-            Directory.CreateDirectory(DataFolder);
-            File.WriteAllText(Path.Combine(DataFolder, "PlayerPrefs.txt"),
-                "i\tGameSessionsAmount\t2\ns\tNextIntroTime\t" + DateTime.Now.AddDays(1) + "\ns\tPremiumPacks.NextTempOfferShowTime\t"
-                + DateTime.Now.AddDays(1).ToBinary() + "\n");
+            DataFolder = BootTests.EarlierPlayer(2);
             Program.Boot(DataFolder);
             Commands = new Commands(TextWriter.Null);
         }

@@ -1,6 +1,5 @@
 using System;
 using System.Diagnostics;
-using System.IO;
 using System.Net;
 using System.Net.Sockets;
 using System.Text;
@@ -51,9 +50,9 @@ namespace Game.Tests
         [Fact]
         public void AProgressSavedByOneRunIsLoadedIntoAFreshDeviceAndApplied()
         {
-            BootTests.RunHost(Folder("i\tHighscore\t42\n"), "click ReleaseNotificationWindowToggle\nwait 5\nquit\n");
+            BootTests.RunHost(BootTests.EarlierPlayer(60, "i\tHighscore\t42\n"), "click ReleaseNotificationWindowToggle\nwait 5\nquit\n");
 
-            var output = BootTests.RunHost(Folder(string.Empty), "click ReleaseNotificationWindowToggle\nwait 5\nclick ConflictCloudButton\nwait 1\nshow\nquit\n");
+            var output = BootTests.RunHost(BootTests.EarlierPlayer(60), "click ReleaseNotificationWindowToggle\nwait 5\nclick ConflictCloudButton\nwait 1\nshow\nquit\n");
 
             Assert.Contains("Conflict: Highscore", output);
             Assert.Contains("best: 42", output);
@@ -162,15 +161,6 @@ namespace Game.Tests
             {
                 PlayerLoop.Step();
             }
-        }
-
-        private static string Folder(string prefs)
-        {
-            var folder = BootTests.NewDataFolder();
-            Directory.CreateDirectory(folder);
-            File.WriteAllText(Path.Combine(folder, "PlayerPrefs.txt"), "i\tGameSessionsAmount\t60\ns\tNextIntroTime\t" + DateTime.Now.AddDays(1)
-                + "\ns\tPremiumPacks.NextTempOfferShowTime\t" + DateTime.Now.AddDays(1).ToBinary() + "\n" + prefs);
-            return folder;
         }
     }
 }

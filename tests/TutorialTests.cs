@@ -1,5 +1,4 @@
 using System;
-using System.Diagnostics;
 using System.IO;
 using System.Text;
 using UnityEngine;
@@ -15,13 +14,7 @@ namespace Game.Tests
         [Fact]
         public void AFreshStartRunsTheTutorialToTheStartTriggerThenTheIntroAndARoundScoringFromZero()
         {
-            var start = new ProcessStartInfo("dotnet", "\"" + typeof(Host.Program).Assembly.Location + "\" --data \"" + BootTests.NewDataFolder() + "\"")
-            {
-                RedirectStandardInput = true,
-                RedirectStandardOutput = true,
-                UseShellExecute = false
-            };
-            using (var host = Process.Start(start))
+            using (var host = BootTests.StartHost(BootTests.NewDataFolder()))
             {
                 // Taps dash the hero through the tutorial block; a death starts it again.
                 var output = new StringBuilder();
@@ -50,7 +43,7 @@ namespace Game.Tests
         [Fact]
         public void TheIntroPlaysPausesAndReturnsToTheStartUntilTheNextDay()
         {
-            var folder = Prefs(2, false);
+            var folder = BootTests.EarlierPlayer(2, introSeen: false);
 
             var output = BootTests.RunHost(folder, "show\ntap\nwait 2\nshow\ntap\nwait 3\nshow\nquit\n");
 
@@ -67,19 +60,10 @@ namespace Game.Tests
         [Fact]
         public void ThereIsNoTutorialOnceTheIntroTimeIsSet()
         {
-            var output = BootTests.RunHost(Prefs(0, true), "show\nquit\n");
+            var output = BootTests.RunHost(BootTests.EarlierPlayer(0), "show\nquit\n");
 
             Assert.DoesNotContain("Tutorial_started", output);
             Assert.Matches(@"hero: knight_armor\(Clone\) at -2\.6, -?[0-9.]+\s", output);
-        }
-
-        private static string Prefs(int sessions, bool introTimeSet)
-        {
-            var folder = BootTests.NewDataFolder();
-            Directory.CreateDirectory(folder);
-            File.WriteAllText(Path.Combine(folder, "PlayerPrefs.txt"), "i\tGameSessionsAmount\t" + sessions + "\ns\tPremiumPacks.NextTempOfferShowTime\t"
-                + DateTime.Now.AddDays(1).ToBinary() + (introTimeSet ? "\ns\tNextIntroTime\t" + DateTime.Now.AddDays(1) : string.Empty) + "\n");
-            return folder;
         }
     }
 

@@ -74,6 +74,7 @@ namespace Host
                 "GiftTowerChestPref", Chest("GiftTowerChest", "IsTowerChest", true, "_isLockedChest", true, "_rarity", LockedChestRarity.Tutorial),
                 "LevelBlock_Tutorial_Pref", Block("TutorialBlock", 30, -40, -4),
                 "TutorialSpawn", SceneKit.Node("TutorialSpawn", scene, -37, -3),
+                // The tower chests stand at the tower's foot, where the hero's first dash lands.
                 "TowerChestSpawn", SceneKit.Node("TowerChestSpawn", scene, 1.1f, -3),
                 "GiftSpawnPoint", SceneKit.Node("GiftSpawnPoint", scene, 2, -3));
 

@@ -30,12 +30,6 @@ namespace Host
             trigger.size = new Vector2(1, 2);
             SceneKit.Set(game.LevelController.SpawnController, "Scroll", SceneKit.Add<ScrollScript>(scroll).gameObject);
 
-            // The tower chests stand at the tower's foot, where the hero's first dash lands.
-            foreach (var chest in new[] { game.TowerChestPref, game.GiftTowerChestPref }.Where(c => c.GetComponent<BoxCollider2D>() == null))
-            {
-                chest.gameObject.AddComponent<BoxCollider2D>();
-            }
-
             var ui = game.UIController;
             SceneKit.OnClick(ui.UpgradeTowerButton, tower.Upgrade);
             SceneKit.Set(ui.TowerSpellInformationWindow,

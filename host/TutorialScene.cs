@@ -17,11 +17,9 @@ namespace Host
                 Object.Instantiate(orc, point.transform.position, Quaternion.identity, point.transform);
             }
 
-            var trigger = SceneKit.Node("StartTrigger", scene, -7, 0);
-            var box = trigger.AddComponent<BoxCollider2D>();
-            box.size = new Vector2(2, 8);
-            box.isTrigger = true;
-            SceneKit.Add<StartTrigger>(trigger, "GameController", game);
+            var trigger = GameplayScene.Box("StartTrigger", scene, 0, -8, -6, -4, 4);
+            trigger.isTrigger = true;
+            SceneKit.Add<StartTrigger>(trigger.gameObject, "GameController", game);
         }
     }
 }

@@ -16,10 +16,10 @@ using Screens = Assets.Scripts.UI.ProgressSavingSystem.ProgressSavingSystemContr
 namespace Game.Tests
 {
     /// <summary>
-    /// Progress sync and highscores with the server stand-in (.ci/run starts it), as a new player.
+    /// Progress sync and highscores with the server stand-in, as a new player.
     /// </summary>
     [Collection("Game")]
-    public class ProgressSyncTests : IDisposable
+    public class ProgressSyncTests : IDisposable, IClassFixture<GameServerFixture>
     {
         private readonly GameFixture _game;
         private readonly string _serverUrl = (string)SceneKit.Get(Client.Instance, "_serverUrl");
@@ -27,9 +27,10 @@ namespace Game.Tests
         private readonly string _user = Guid.NewGuid().ToString();
         private bool? _result;
 
-        public ProgressSyncTests(GameFixture game)
+        public ProgressSyncTests(GameFixture game, GameServerFixture server)
         {
             _game = game;
+            SceneKit.Set(Client.Instance, "_serverUrl", server.Url);
             _game.ToStartMenu();
             // A new player has not opened the tower's gift chest that other tests may have.
             GameData.IsTowerGiftChestOpened = false;
@@ -161,6 +162,41 @@ namespace Game.Tests
             {
                 PlayerLoop.Step();
             }
+        }
+    }
+
+    /// <summary>
+    /// The server's stand-in, started on a free port that GAME_SERVER_URL hands to the hosts the
+    /// tests start.
+    /// </summary>
+    public class GameServerFixture : IDisposable
+    {
+        private readonly Process _server;
+
+        public GameServerFixture()
+        {
+            var listener = new TcpListener(IPAddress.Loopback, 0);
+            listener.Start();
+            Url = "http://" + listener.LocalEndpoint;
+            listener.Stop();
+            Environment.SetEnvironmentVariable("GAME_SERVER_URL", Url);
+            _server = Process.Start(new ProcessStartInfo("dotnet", "\"" + typeof(GameServer.Program).Assembly.Location + "\"")
+            {
+                RedirectStandardOutput = true,
+                UseShellExecute = false
+            });
+            while (!_server.StandardOutput.ReadLine().Contains("Now listening"))
+            {
+            }
+        }
+
+        public string Url { get; }
+
+        public void Dispose()
+        {
+            Environment.SetEnvironmentVariable("GAME_SERVER_URL", null);
+            _server.Kill();
+            _server.Dispose();
         }
     }
 }

@@ -36,7 +36,8 @@ namespace Host
         /// <summary>
         /// Builds the canvas (a GameObject named "Canvas" under the scene root, holding
         /// UIController; each window is a direct child of the canvas) and returns its UIController.
-        /// Everything sits at the canvas origin, so a tap at the screen centre reaches the game.
+        /// Everything sits at the canvas origin, so a tap at the screen centre reaches the game, unless
+        /// a window's blocker covers it.
         /// </summary>
         public static UIController Build(Transform scene)
         {
@@ -64,7 +65,7 @@ namespace Host
                 "TopCurtain", Off(Picture("TopCurtain", canvas)),
                 "BotCurtain", Off(Picture("BotCurtain", canvas)),
                 "_flashWindow", Off(Picture("FlashWindow", canvas)),
-                "_purchaseProcessPopOver", Panel("PurchaseProcessPopOver", canvas));
+                "_purchaseProcessPopOver", Dialog("PurchaseProcessPopOver", canvas));
             BuildGameOverScreen(ui, canvas, shareWindow);
             BuildWindows(ui, canvas);
             BuildDailyQuestsWindow(ui, canvas);
@@ -74,7 +75,7 @@ namespace Host
             SceneKit.Set(ui, "_chestPanel", SceneKit.Add<ChestPanel>(canvasObject,
                 "_panel", chestPanel,
                 "_slots", Enumerable.Range(0, 3).Select(i => ChestSlot(i, chestPanel.transform)).ToArray()));
-            var notEnoughCrownsScreen = Panel("NotEnoughCrownsScreen", canvas);
+            var notEnoughCrownsScreen = Dialog("NotEnoughCrownsScreen", canvas);
             SceneKit.Add<NotEnoughCrownsScreen>(canvasObject,
                 "_screen", notEnoughCrownsScreen,
                 "_message", Localized("Message", notEnoughCrownsScreen.transform, string.Empty),
@@ -155,7 +156,7 @@ namespace Host
         {
             var startMenu = Panel("StartMenuScreen", canvas);
             var extraButtons = SceneKit.Node("ExtraButtons", startMenu.transform);
-            var shop = Panel("ShopWindow", canvas);
+            var shop = Dialog("ShopWindow", canvas);
             var shopController = SceneKit.Add<ShopController>(shop, "_shopWindow", shop, "_shopWindowAnimator", shop.GetComponent<Animator>());
             Btn("ShopCloseButton", shop.transform, () => shopController.HideShop(false));
             Btn("RestorePurchasesButton", shop.transform, () => Purchaser.Instance.RestorePurchases());
@@ -183,7 +184,7 @@ namespace Host
 
         private static void BuildArmorWindow(UIController ui, Transform canvas)
         {
-            var window = Panel("ArmorWindow", canvas);
+            var window = Dialog("ArmorWindow", canvas);
             SceneKit.Add<HeroesScene.HiddenByAnimation>(window, "State", "WindowHide");
             var viewport = SceneKit.Node("Viewport", window.transform);
             ((RectTransform)viewport.transform).sizeDelta = new Vector2(600, 100);
@@ -211,7 +212,7 @@ namespace Host
 
         private static void BuildPurchaseWindows(UIController ui, Transform canvas, ShareLastMomentsWindow shareWindow)
         {
-            var window = Panel("PurchaseWindow", canvas);
+            var window = Dialog("PurchaseWindow", canvas);
             SceneKit.Set(ui,
                 "PurchaseWindow", window,
                 "PurchasedArmor", SceneKit.Add<Image>("PurchasedArmor", window.transform),
@@ -222,7 +223,7 @@ namespace Host
                 "_purchaseWindowCloseButton", Off(Btn("PurchaseWindowCloseButton", window.transform, ui.OnClosePurchaseWindowClicked)).gameObject,
                 "_purchaseWindowAvailableWeaponsIcons", WeaponIcons(window.transform));
 
-            var piggyWindow = Panel("PurchasePiggyWindow", canvas);
+            var piggyWindow = Dialog("PurchasePiggyWindow", canvas);
             var purchasedPiggy = SceneKit.Add<Image>("PurchasedPiggy", piggyWindow.transform);
             purchasedPiggy.gameObject.AddComponent<Animator>();
             Btn("PurchasePiggyWindowCloseButton", piggyWindow.transform, ui.HidePiggyPurchaseWindow);
@@ -238,7 +239,7 @@ namespace Host
         /// </summary>
         private static void BuildGameOverScreen(UIController ui, Transform canvas, ShareLastMomentsWindow shareWindow)
         {
-            var leaderboard = Panel("Leaderboard", canvas);
+            var leaderboard = Dialog("Leaderboard", canvas);
             var closeLeaderboardButton = ButtonOf<ButtonComponent>("CloseLeaderboardButton", leaderboard.transform);
             SceneKit.Set(ui, "_leaderboards", SceneKit.Add<Leaderboard>(leaderboard,
                 "_rivals", Rivals(("Arthur", 300), ("Lancelot", 200), ("Gawain", 120), ("Percival", 60), ("Galahad", 25)),
@@ -247,7 +248,7 @@ namespace Host
                 "_closeButton", closeLeaderboardButton));
             var adRewardWindow = Popup<AdRewardWindow>("AdRewardWindow", canvas, "_reward", Reward(ResourceType.Coins, 100, 300, 50, 50));
             SceneKit.Set(ui, "_adRewardWindow", adRewardWindow);
-            var reviveOffer = Panel("ReviveOffer", canvas);
+            var reviveOffer = Dialog("ReviveOffer", canvas);
             var screen = SceneKit.Node("GameOverScreen", canvas).transform;
             var central = Panel("CentralButtons", screen);
             Btn("SettingsButton", central.transform, ui.ShowSettings);
@@ -293,7 +294,7 @@ namespace Host
         {
             var window = Panel("DailyQuestsWindow", canvas);
             var container = SceneKit.Node("Container", window.transform);
-            var discardDialog = Panel("DiscardDialog", canvas);
+            var discardDialog = Dialog("DiscardDialog", canvas);
             var rewardWindow = Popup<DailyQuestRewardWindow>("DailyQuestRewardWindow", canvas, "_reward", Reward(ResourceType.Coins, 200, 400, 100, 50));
             var closeButton = Off(ButtonOf<ButtonComponent>("DailyQuestsWindowCloseButton", window.transform));
             SceneKit.Set(ui, "_dailyQuestsWindow", SceneKit.Add<DailyQuestsWindow>(window,
@@ -314,14 +315,14 @@ namespace Host
         /// </summary>
         private static void BuildSettingsWindow(UIController ui, Transform canvas)
         {
-            var languageWindow = Panel("LanguageWindow", canvas);
+            var languageWindow = Dialog("LanguageWindow", canvas);
             SceneKit.Add<LanguageWindow>(languageWindow, "_buttonComponents", new[] { SystemLanguage.English, SystemLanguage.Russian }
                 .Select(language => ButtonOf<ButtonComponent>(language.ToString(), languageWindow.transform)).ToArray());
             Btn("LanguageCloseButton", languageWindow.transform, () => languageWindow.SetActive(false));
-            var creditsWindow = Panel("CreditsWindow", canvas);
+            var creditsWindow = Dialog("CreditsWindow", canvas);
             SceneKit.Add<CreditsWindow>(creditsWindow, "_webButton", Btn("WebButton", creditsWindow.transform));
             Btn("CreditsCloseButton", creditsWindow.transform, () => creditsWindow.SetActive(false));
-            var settingsWindow = Panel("SettingsWindow", canvas);
+            var settingsWindow = Dialog("SettingsWindow", canvas);
             Btn("SettingsCloseButton", settingsWindow.transform, ui.HideSettings);
             Btn("LanguageButton", settingsWindow.transform, () => languageWindow.SetActive(true));
             Btn("CreditsButton", settingsWindow.transform, () => creditsWindow.SetActive(true));
@@ -344,7 +345,7 @@ namespace Host
             var piggyBankBonus = Panel("PiggyBankBonus", canvas);
             var weaponLine = Panel("WeaponLine", canvas);
             var scrollInterface = Panel("ScrollInterface", canvas);
-            var quitDialog = Panel("QuitDialog", canvas);
+            var quitDialog = Dialog("QuitDialog", canvas);
             SceneKit.Set(ui,
                 "_kingsChestWindow", kingsChestWindow,
                 "_tempOfferWindow", tempOfferWindow,
@@ -372,7 +373,7 @@ namespace Host
         private static void BuildHeartsPanel(Transform canvas)
         {
             var hearts = SceneKit.Node("HeartsPanel", canvas);
-            var buyHeartsDialog = Panel("BuyHeartsConfirmationDialog", hearts.transform);
+            var buyHeartsDialog = Dialog("BuyHeartsConfirmationDialog", hearts.transform);
             var heartsPanel = SceneKit.Add<HeartsPanel>(hearts,
                 "_recoveryTime", 600,
                 "_format", "{0:00}:{1:00}",
@@ -389,10 +390,10 @@ namespace Host
 
         private static void BuildProgressSavingSystem(GameObject canvas)
         {
-            var mismatch = Panel("AccountsMismatchDialog", canvas.transform);
-            var conflict = Panel("ConflictDialog", canvas.transform);
+            var mismatch = Dialog("AccountsMismatchDialog", canvas.transform);
+            var conflict = Dialog("ConflictDialog", canvas.transform);
             SceneKit.Add<ProgressSavingSystemController>(canvas,
-                "_waitingScreen", Label("WaitingText", Panel("WaitingScreen", canvas.transform).transform, "Please wait").transform.parent.gameObject,
+                "_waitingScreen", Label("WaitingText", Dialog("WaitingScreen", canvas.transform).transform, "Please wait").transform.parent.gameObject,
                 "_syncronizationFailedWindow", Popup<NotificationWindow>("SyncronizationFailedWindow", canvas.transform),
                 "_accountsMismatchDialog", SceneKit.Add<AccountsMismatchDialog>(mismatch,
                     "_message", Localized("Message", mismatch.transform, "Accounts mismatch"),
@@ -409,7 +410,7 @@ namespace Host
 
         private static T ReleaseNotification<T>(string name, Transform canvas, string toggleField) where T : MonoBehaviour
         {
-            var window = Panel(name, canvas);
+            var window = Dialog(name, canvas);
             return SceneKit.Add<T>(window,
                 toggleField, Toggle(name + "Toggle", window.transform),
                 "_followUsButton", Btn(name + "FollowUsButton", window.transform),
@@ -504,11 +505,12 @@ namespace Host
         }
 
         /// <summary>
-        /// A window that the base Window shows and hides: inactive, with its animator and close button.
+        /// A window that the base Window shows and hides: inactive, with its animator, blocker and close
+        /// button.
         /// </summary>
         private static T Popup<T>(string name, Transform canvas, params object[] fields) where T : Window
         {
-            var window = Panel(name, canvas);
+            var window = Dialog(name, canvas);
             return SceneKit.Add<T>(window, fields.Concat(new object[]
             {
                 "_animator", window.GetComponent<Animator>(), "_closeButton", ButtonOf<ButtonComponent>(name + "CloseButton", window.transform)
@@ -524,6 +526,16 @@ namespace Host
             panel.AddComponent<Animator>();
             panel.SetActive(false);
             return panel;
+        }
+
+        /// <summary>
+        /// An inactive panel over the game, whose blocker keeps the taps that miss its buttons from the game.
+        /// </summary>
+        private static GameObject Dialog(string name, Transform parent)
+        {
+            var dialog = Panel(name, parent);
+            Blocker("Blocker", dialog.transform);
+            return dialog;
         }
 
         private static Button Btn(string name, Transform parent, Action onClick = null)

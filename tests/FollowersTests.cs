@@ -57,7 +57,7 @@ namespace Game.Tests
             GameSettings.GameSessionsAmount = 5;
             _game.ToStartMenu();
             GameSettings.GameSessionsAmount = sessions;
-            _game.Run("click FollowerButton", "click FalconItem", "click FollowersWindowCloseButton");
+            _game.Run("click FollowerButton", "click FalconItem", "click FollowersWindowCloseButton", "wait 0.5");
             Assert.Equal(FollowerType.Falcon, Followers.SelectedFollowerType.Value);
             Assert.Equal("FalconIcon", Object.FindObjectOfType<FollowerButton>().GetComponentsInChildren<Image>().First(i => i.name == "icon").sprite.name);
 

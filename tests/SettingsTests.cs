@@ -80,6 +80,7 @@ namespace Game.Tests
             LocalizationText.Language.Value = SystemLanguage.French;
             Assert.Equal("BEST: 42", ui.BestScore.GetComponent<Text>().text);
             LocalizationText.Language.Value = SystemLanguage.English;
+            _game.Run("click LanguageCloseButton", "click SettingsCloseButton");
         }
 
         [Fact]
@@ -92,6 +93,16 @@ namespace Game.Tests
             Assert.Contains("[QuitDialog] buttons: QuitYesButton, QuitNoButton", shows[0]);
             Assert.DoesNotContain("QuitDialog", shows[1]);
             Assert.Contains("Application.Quit", shows[2]);
+        }
+
+        [Fact]
+        public void ATapOnAnOpenDialogDoesNotReachTheGame()
+        {
+            _game.Run("back", "tap");
+            Assert.False(GameController.isGameStarted);
+
+            _game.Run("click QuitNoButton", "tap");
+            Assert.True(GameController.isGameStarted);
         }
 
         [Fact]

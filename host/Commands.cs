@@ -51,7 +51,7 @@ namespace Host
                     PlayerLoop.Step();
                     break;
                 case "click":
-                    Click(string.Join(" ", words.Skip(1)));
+                    Click(words.ElementAtOrDefault(1), words.Length > 2 ? int.Parse(words[2]) : 1);
                     break;
                 case "wait":
                     PlayerLoop.Run(Seconds(words, 1));
@@ -66,7 +66,7 @@ namespace Host
                 case "quit":
                     return false;
                 default:
-                    _output.WriteLine("commands: tap, hold <seconds>, release, back, click <button>, wait <seconds>, show, screen <width> <height>, quit");
+                    _output.WriteLine("commands: tap, hold <seconds>, release, back, click <button> [n], wait <seconds>, show, screen <width> <height>, quit");
                     break;
             }
 
@@ -88,10 +88,13 @@ namespace Host
             return position.x.ToString("0.0", CultureInfo.InvariantCulture) + ", " + position.y.ToString("0.0", CultureInfo.InvariantCulture);
         }
 
-        private void Click(string name)
+        /// <summary>
+        /// Clicks the nth active button of that name, the first unless told otherwise.
+        /// </summary>
+        private void Click(string name, int nth)
         {
             var button = MainOptim.Canvas == null ? null : MainOptim.Canvas.GetComponentsInChildren<Button>()
-                .FirstOrDefault(b => string.Equals(b.name, name, StringComparison.OrdinalIgnoreCase));
+                .Where(b => string.Equals(b.name, name, StringComparison.OrdinalIgnoreCase)).ElementAtOrDefault(nth - 1);
             if (button == null || !button.interactable)
             {
                 _output.WriteLine(button == null ? "no active button named " + name : name + " is not interactable");

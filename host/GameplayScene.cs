@@ -77,6 +77,8 @@ namespace Host
                 // The tower chests stand at the tower's foot, where the hero's first dash lands.
                 "TowerChestSpawn", SceneKit.Node("TowerChestSpawn", scene, 1.1f, -3),
                 "GiftSpawnPoint", SceneKit.Node("GiftSpawnPoint", scene, 2, -3));
+            // The gift waits by the tower on ground of its own, which stays when the start block is hidden.
+            Box("GiftGround", scene, GroundLayer, 1, 3, -6, -4);
 
             var tutorialNode = SceneKit.Node("TutorialController", scene);
             var tutorial = SceneKit.Add<TutorialController>(tutorialNode,

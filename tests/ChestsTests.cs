@@ -27,6 +27,10 @@ namespace Game.Tests
             var amount = GameSettings.KingChestsAmount.Value;
             var nextGiftTime = GameData.NextGiftTime.Value;
             GameData.NextGiftTime.Value = DateTime.MinValue;
+            // As after a game over, the gift comes while the start block and the hero are away.
+            var startBlock = GameController.Instance.LevelController.LevelBlocksList[0].gameObject;
+            startBlock.SetActive(false);
+            GameController.PlayerCharacter.gameObject.SetActive(false);
             GameController.Instance.UIController.KingsChestWindow.Show();
             _game.Run("click KingsChestOpenButton");
             Assert.Equal(amount + 1, GameSettings.KingChestsAmount);
@@ -35,7 +39,9 @@ namespace Game.Tests
 
             var chest = Object.FindObjectOfType<GiftChest>();
             var heights = Enumerable.Range(0, 150).Select(i => { _game.Run("wait 0.02"); return chest.transform.position.y; }).ToList();
-            Assert.True(heights.Max() - heights.Min() > 1);
+            Assert.True(heights.Max() - heights.Min() > 1 && heights.Min() > -4);
+            startBlock.SetActive(true);
+            GameController.PlayerCharacter.gameObject.SetActive(true);
             var coins = GameController.Coins;
             for (var i = 0; i < 10 && !chest.IsOpen; i++)
             {

@@ -32,8 +32,8 @@ namespace Game.Tests
             _game = game;
             SceneKit.Set(Client.Instance, "_serverUrl", server.Url);
             _game.ToStartMenu();
-            // A new player has not opened the tower's gift chest that other tests may have.
-            GameData.IsTowerGiftChestOpened = false;
+            // Every player past the tutorial has opened the tower's gift chest.
+            GameData.IsTowerGiftChestOpened = true;
             Environment.SetEnvironmentVariable("GAME_USER_ID", _user);
             _manager = new ProgressSavingManager(5);
         }

@@ -34,11 +34,11 @@ namespace ServerSharedCode.ProgressSaving
         public bool IsReviveUsed { get; set; }
 
         /// <summary>
-        /// A new progress with nothing in it.
+        /// A new progress with nothing in it, made with no format (revision 0).
         /// </summary>
         public static GameProgress Empty
         {
-            get { return new GameProgress { Revision = CurrentRevision }; }
+            get { return new GameProgress(); }
         }
 
         /// <summary>

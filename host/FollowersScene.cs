@@ -61,17 +61,19 @@ namespace Host
                     follower = SceneKit.Add<TeleportingFollower>(prefab, "_teleportDistance", 12f, "_teleportOffset", new Vector3(-2, 2));
                     break;
                 default:
-                    // The princess and the elf run behind the hero; the elf shoots an arrow every
-                    // second dash.
+                    // The princess and the elf run behind the hero, and come back over him when
+                    // they have fallen behind; the elf shoots an arrow every second dash.
                     prefab.AddComponent<Rigidbody2D>().freezeRotation = true;
                     prefab.AddComponent<BoxCollider2D>();
                     if (type == FollowerType.Princess)
                     {
-                        follower = SceneKit.Add<JumpingFollower>(prefab, "_followSpeed", 3f, "_jumpForce", 300f, "_offset", new Vector3(-3, 0));
+                        follower = SceneKit.Add<JumpingFollower>(prefab, "_followSpeed", 3f, "_jumpForce", 300f, "_offset", new Vector3(-3, 0),
+                            "_teleportDistance", 12f, "_teleportOffset", new Vector3(-3, 2));
                         break;
                     }
 
-                    follower = SceneKit.Add<Elf>(prefab, "_followSpeed", 3f, "_jumpForce", 300f, "_offset", new Vector3(-2, 0), "_damage", 1f);
+                    follower = SceneKit.Add<Elf>(prefab, "_followSpeed", 3f, "_jumpForce", 300f, "_offset", new Vector3(-2, 0),
+                        "_teleportDistance", 12f, "_teleportOffset", new Vector3(-2, 2), "_damage", 1f);
                     SceneKit.Add<Shooter>(prefab, "_projectile", Shot<ElfArrow>("ElfArrow", new Vector2(0.5f, 0.3f), new Vector2(1, 0.3f), new Vector2(1000, 150), 1f), "_cooldown", 1);
                     break;
             }

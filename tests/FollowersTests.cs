@@ -82,6 +82,39 @@ namespace Game.Tests
         }
 
         [Fact]
+        public void AnElfFallenBehindComesBackByTheHeroAndShootsOn()
+        {
+            Followers.SetWasFollowerSaved(FollowerType.Elf, true);
+            Followers.SelectedFollowerType.Value = FollowerType.Elf;
+            _game.ToStartMenu();
+            _game.Run("tap", "wait 1");
+            var elf = Object.FindObjectsOfType<Elf>().Single();
+            var hero = GameController.PlayerCharacter;
+            // As down a gap: far under the hero, it is put back over him.
+            elf.transform.position += new Vector3(0, -15);
+            _game.Run("wait 0.1");
+            Assert.InRange(elf.transform.position.y, hero.transform.position.y - 2, hero.transform.position.y + 3);
+
+            // Its next arrow kills a monster in its flight.
+            ElfArrow arrow = null;
+            for (var i = 0; i < 3 && arrow == null; i++)
+            {
+                _game.Run("wait 0.3", "tap");
+                arrow = Object.FindObjectOfType<ElfArrow>();
+            }
+            var monster = Object.Instantiate(Game.LevelController.SpawnController.Monsters[0], arrow.transform.position + new Vector3(1.5f, 0), Quaternion.identity).GetComponent<Monster>();
+            monster.IsJumping = false;
+            GameObject killer = null;
+            Action<Monster, GameObject, DeathType> died = (m, k, d) => killer = m == monster ? k : killer;
+            Monster.Died += died;
+            _game.Run("wait 0.3");
+            Monster.Died -= died;
+            Followers.SetWasFollowerSaved(FollowerType.Elf, false);
+            Followers.SelectedFollowerType.Value = null;
+            Assert.Same(elf.gameObject, killer);
+        }
+
+        [Fact]
         public void SavedAvailableAndSelectedFollowersAreKeptAcrossAReload()
         {
             var prefsFile = PlayerPrefs.FilePath;

@@ -4,10 +4,10 @@ namespace Assets.Scripts.Player.Followers
 {
     /// <summary>
     /// Follower that runs on the ground behind the owner, keeping _offset on x, and jumps whenever
-    /// the owner jumps.
+    /// the owner jumps; fallen too far behind, it comes back by the owner as a teleporting follower.
     /// </summary>
     [RequireComponent(typeof(Rigidbody2D))]
-    public class JumpingFollower : Follower
+    public class JumpingFollower : TeleportingFollower
     {
         [SerializeField]
         private float _followSpeed;

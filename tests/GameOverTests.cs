@@ -105,6 +105,15 @@ namespace Game.Tests
 
             _game.Run("click ShareLastMomentsWindowCloseButton", "wait 1");
             Assert.True(Shown("_leaderboards") && Shown("_openShareLastMomentsButton"));
+
+            // After the game-over replay, the share button's window replays the frames, and again.
+            ((LastMoments)SceneKit.Get(Screen, "_lastMoments")).Show(frames, FramesRecorder.Instance.FrameTime);
+            for (var i = 0; i < 2; i++)
+            {
+                _game.Run("click OpenShareLastMomentsButton");
+                Assert.Contains(share.GetComponentsInChildren<UnityEngine.UI.RawImage>()[0].texture, frames);
+                _game.Run("click ShareLastMomentsWindowCloseButton", "wait 1");
+            }
         }
 
         [Fact]

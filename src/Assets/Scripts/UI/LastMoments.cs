@@ -75,12 +75,8 @@ namespace Assets.Scripts.UI
 
     public void Hide()
     {
-      if (_frames != null)
-      {
-        // Clears the passed list itself, so the caller's frame list is emptied too.
-        _frames.Clear();
-        _frames = null;
-      }
+      // Lets go of the passed list without emptying it: its owner clears it.
+      _frames = null;
       gameObject.SetActive(false);
     }
   }

@@ -3,7 +3,6 @@ using Assets.Scripts.Services;
 using Assets.Scripts.Player.Weapons;
 using UnityEngine;
 using UnityEngine.Purchasing;
-using UnityEngine.Serialization;
 using Random = UnityEngine.Random;
 
 

@@ -1,4 +1,4 @@
-// Stand-in for Unity's script attributes SerializeField, RequireComponent and FormerlySerializedAs; they only mark code here.
+// Stand-in for Unity's script attributes SerializeField and RequireComponent (AddComponent adds the required component).
 using System;
 
 namespace UnityEngine
@@ -17,19 +17,5 @@ namespace UnityEngine
         {
             m_Type0 = requiredComponent;
         }
-    }
-}
-
-namespace UnityEngine.Serialization
-{
-    [AttributeUsage(AttributeTargets.Field, AllowMultiple = true)]
-    public class FormerlySerializedAsAttribute : Attribute
-    {
-        public FormerlySerializedAsAttribute(string oldName)
-        {
-            this.oldName = oldName;
-        }
-
-        public string oldName { get; private set; }
     }
 }

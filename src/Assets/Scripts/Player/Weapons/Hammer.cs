@@ -2,7 +2,6 @@ using System;
 using Assets.Scripts.Services;
 using UnityEngine;
 using UnityEngine.Purchasing;
-using UnityEngine.Serialization;
 
 namespace Assets.Scripts.Player.Weapons
 {

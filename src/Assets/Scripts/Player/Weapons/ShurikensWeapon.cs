@@ -3,7 +3,6 @@ using Assets.Scripts.Services;
 using JetBrains.Annotations;
 using UnityEngine;
 using UnityEngine.Purchasing;
-using UnityEngine.Serialization;
 
 namespace Assets.Scripts.Player.Weapons
 {

@@ -20,14 +20,7 @@ namespace UnityEngine.Purchasing
 
     public enum PurchaseFailureReason
     {
-        PurchasingUnavailable = 0,
-        ExistingPurchasePending = 1,
-        ProductUnavailable = 2,
-        SignatureInvalid = 3,
-        UserCancelled = 4,
-        PaymentDeclined = 5,
-        DuplicateTransaction = 6,
-        Unknown = 7
+        UserCancelled = 4
     }
 
     public enum InitializationFailureReason

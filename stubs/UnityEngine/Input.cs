@@ -98,13 +98,5 @@ namespace UnityEngine
                 _touch.phase = TouchPhase.Stationary;
             }
         }
-
-        internal static void Reset()
-        {
-            _touching = false;
-            _endQueued = false;
-            _keysDown.Clear();
-            mousePosition = Vector3.zero;
-        }
     }
 }

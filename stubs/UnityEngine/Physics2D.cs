@@ -190,12 +190,6 @@ namespace UnityEngine
             return _ignoredLayers.Contains((Math.Min(layer1, layer2), Math.Max(layer1, layer2)));
         }
 
-        internal static void Reset()
-        {
-            _ignoredLayers.Clear();
-            _contacts.Clear();
-        }
-
         /// <summary>
         /// One fixed step: moves the bodies, pushes dynamic bodies out of solid boxes, then sends
         /// the Enter, Stay and Exit messages of the contacts found.

@@ -85,27 +85,6 @@ namespace UnityEngine
             }
         }
 
-        public static void Clear()
-        {
-            foreach (var go in _gameObjects.ToArray())
-            {
-                if (!go._destroyed && go.transform._parent == null)
-                {
-                    DestroyNow(go);
-                }
-            }
-            _gameObjects.Clear();
-            _behaviours.Clear();
-            _pendingStart.Clear();
-            _destroyQueue.Clear();
-            _coroutines.Clear();
-            _invokes.Clear();
-            Physics2D.Reset();
-            _endOfFrame = null;
-            Time.Reset();
-            Input.Reset();
-        }
-
         internal static IEnumerable<GameObject> GameObjects()
         {
             foreach (var go in _gameObjects.ToArray())

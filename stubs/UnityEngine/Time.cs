@@ -38,14 +38,5 @@ namespace UnityEngine
             _deltaTime = FrameTime * _timeScale;
             _time += _deltaTime;
         }
-
-        internal static void Reset()
-        {
-            _time = _fixedTime = 0;
-            _deltaTime = 0f;
-            _inFixedStep = false;
-            _timeScale = 1f;
-            _fixedDeltaTime = 0.02f;
-        }
     }
 }

@@ -12,11 +12,6 @@ namespace UnityEngine.Events
     public abstract class UnityEventBase
     {
         internal List<Delegate> _listeners = new List<Delegate>();
-
-        public void RemoveAllListeners()
-        {
-            _listeners.Clear();
-        }
     }
 
     [Serializable]

@@ -24,11 +24,6 @@ namespace UnityEngine
             get { return Time.time - _playedAt; }
         }
 
-        public bool IsPlaying
-        {
-            get { return _state != null && StateTime < StateLength; }
-        }
-
         public void Play(string stateName)
         {
             _state = stateName;
@@ -37,7 +32,7 @@ namespace UnityEngine
 
         public AnimatorStateInfo GetCurrentAnimatorStateInfo(int layerIndex)
         {
-            return new AnimatorStateInfo(_state, StateTime / StateLength);
+            return new AnimatorStateInfo(StateTime / StateLength);
         }
 
         public void SetBool(string name, bool value)
@@ -53,25 +48,12 @@ namespace UnityEngine
 
     public struct AnimatorStateInfo
     {
-        private readonly string _name;
-
-        internal AnimatorStateInfo(string name, float normalizedTime)
+        internal AnimatorStateInfo(float normalizedTime)
         {
-            _name = name;
             this.normalizedTime = normalizedTime;
         }
 
         public float normalizedTime { get; private set; }
-
-        public float length
-        {
-            get { return Animator.StateLength; }
-        }
-
-        public bool IsName(string name)
-        {
-            return _name == name;
-        }
     }
 
     [Serializable]
@@ -113,17 +95,6 @@ namespace UnityEngine
         public int length
         {
             get { return keys.Length; }
-        }
-
-        public static AnimationCurve Linear(float timeStart, float valueStart, float timeEnd, float valueEnd)
-        {
-            float t = (valueEnd - valueStart) / (timeEnd - timeStart);
-            return new AnimationCurve(new Keyframe(timeStart, valueStart, 0f, t), new Keyframe(timeEnd, valueEnd, t, 0f));
-        }
-
-        public static AnimationCurve EaseInOut(float timeStart, float valueStart, float timeEnd, float valueEnd)
-        {
-            return new AnimationCurve(new Keyframe(timeStart, valueStart), new Keyframe(timeEnd, valueEnd));
         }
 
         public float Evaluate(float time)

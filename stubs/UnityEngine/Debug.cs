@@ -15,11 +15,6 @@ namespace UnityEngine
             Log(string.Format(format, args));
         }
 
-        public static void LogWarning(object message)
-        {
-            Log("Warning: " + message);
-        }
-
         public static void LogError(object message)
         {
             Log("Error: " + message);

@@ -26,7 +26,7 @@ namespace UnityEngine.SceneManagement
             {
                 foreach (var go in PlayerLoop.GameObjects())
                 {
-                    if (go.transform.parent == null && !go._dontDestroyOnLoad)
+                    if (go.transform.parent == null)
                     {
                         PlayerLoop.DestroyNow(go);
                     }

@@ -14,7 +14,6 @@ namespace UnityEngine
     {
         [NonSerialized] internal readonly List<Component> _components = new List<Component>();
         [NonSerialized] internal Transform _transform;
-        [NonSerialized] internal bool _dontDestroyOnLoad;
         [NonSerialized] internal bool _isPrefab;
         internal bool _activeSelf = true;
         private string _tag = "Untagged";

@@ -1,4 +1,4 @@
-// Stand-in for Unity's UnityEngine.AudioSource and AudioClip: they record what was played and make no sound.
+// Stand-in for Unity's UnityEngine.AudioSource and AudioClip: the source counts its plays and makes no sound.
 using System;
 
 namespace UnityEngine
@@ -13,7 +13,6 @@ namespace UnityEngine
         public float volume = 1f;
         public float pitch = 1f;
 
-        [NonSerialized] public AudioClip LastPlayed;
         [NonSerialized] public int PlayCount;
         [NonSerialized] private bool _playing;
 
@@ -24,13 +23,13 @@ namespace UnityEngine
 
         public void Play()
         {
-            Record(clip);
+            Record();
             _playing = true;
         }
 
         public void PlayOneShot(AudioClip clip)
         {
-            Record(clip);
+            Record();
         }
 
         public void Stop()
@@ -38,9 +37,8 @@ namespace UnityEngine
             _playing = false;
         }
 
-        private void Record(AudioClip played)
+        private void Record()
         {
-            LastPlayed = played;
             PlayCount++;
         }
     }

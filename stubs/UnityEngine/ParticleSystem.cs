@@ -1,4 +1,4 @@
-// Stand-in for Unity's UnityEngine.ParticleSystem: records Play/Stop/Emit and the obsolete emissionRate/startLifetime; no particles.
+// Stand-in for Unity's UnityEngine.ParticleSystem: records Play/Stop and the obsolete emissionRate/startLifetime; no particles.
 using System;
 
 namespace UnityEngine
@@ -9,7 +9,6 @@ namespace UnityEngine
         public float startLifetime { get; set; } = 5f;
 
         [NonSerialized] private bool _playing;
-        [NonSerialized] public int EmittedCount;
 
         public bool isPlaying
         {
@@ -28,7 +27,6 @@ namespace UnityEngine
 
         public void Emit(int count)
         {
-            EmittedCount += count;
         }
     }
 }

@@ -1,4 +1,4 @@
-// Stand-in for Unity's UnityEngine.Social sign-in: one local player whose id and name come from GAME_USER_ID / GAME_USER_NAME.
+// Stand-in for Unity's UnityEngine.Social sign-in: one local player, signed in when asked, with SocialSignIn.LocalAccount's id and name (GAME_USER_ID / GAME_USER_NAME, by default local-player / Player).
 using System;
 
 namespace UnityEngine
@@ -33,12 +33,12 @@ namespace UnityEngine
         {
             public string id
             {
-                get { return Environment.GetEnvironmentVariable("GAME_USER_ID") ?? "local-player"; }
+                get { return SocialSignIn.LocalAccount.Id; }
             }
 
             public string userName
             {
-                get { return Environment.GetEnvironmentVariable("GAME_USER_NAME") ?? "Player"; }
+                get { return SocialSignIn.LocalAccount.Name; }
             }
 
             public bool authenticated { get; private set; }

@@ -31,12 +31,12 @@ namespace Host
 
         public static Follower Follower(FollowerType type)
         {
-            foreach (var layer in new[] { 9, 16, FollowerLayer })
+            foreach (var layer in new[] { GameplayScene.MonsterLayer, GameplayScene.HeroLayer, FollowerLayer })
             {
                 Physics2D.IgnoreLayerCollision(FollowerLayer, layer);
             }
 
-            Physics2D.IgnoreLayerCollision(ShotLayer, 16);
+            Physics2D.IgnoreLayerCollision(ShotLayer, GameplayScene.HeroLayer);
             var prefab = SceneKit.Prefab(type.ToString());
             prefab.layer = FollowerLayer;
             prefab.AddComponent<AudioSource>();

@@ -11,8 +11,6 @@ namespace Host
     /// </summary>
     public static class TowerScene
     {
-        private const int GroundLayer = 8;
-
         // Floors are 2 high and solid (the hero stands on the top one); the peak holds the
         // connection the hero stands at, 1 above the top floor.
         public static void Build(Transform scene, GameController game)
@@ -43,7 +41,7 @@ namespace Host
             var node = SceneKit.Prefab(name);
             if (height > 1)
             {
-                GameplayScene.Box("Ground", node.transform, GroundLayer, -1, 1, 0, height);
+                GameplayScene.Box("Ground", node.transform, GameplayScene.GroundLayer, -1, 1, 0, height);
             }
 
             return SceneKit.Add<TowerFloor>(node, "_connection", SceneKit.Node("Connection", node.transform, 0, height));

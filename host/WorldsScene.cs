@@ -13,7 +13,7 @@ namespace Host
     /// </summary>
     public static class WorldsScene
     {
-        private const int MonsterLayer = 9, HazardLayer = 15, BlastLayer = 27;
+        private const int HazardLayer = 15, BlastLayer = 27;
         private const float Length = 20;
 
         public static void Build(Transform scene, Transform canvas, LevelController level, GameController game)
@@ -142,7 +142,7 @@ namespace Host
         // A trigger box in front of (left of) the monster, where the hero comes from.
         private static T Ahead<T>(GameObject monster, float reach, params object[] fields) where T : Component
         {
-            var node = GameplayScene.Box(typeof(T).Name, monster.transform, MonsterLayer, -reach, 0, -0.5f, 3).gameObject;
+            var node = GameplayScene.Box(typeof(T).Name, monster.transform, GameplayScene.MonsterLayer, -reach, 0, -0.5f, 3).gameObject;
             node.GetComponent<BoxCollider2D>().isTrigger = true;
             return SceneKit.Add<T>(node, fields);
         }
@@ -153,7 +153,7 @@ namespace Host
             var monster = GameplayScene.Monster("Kamikaze", 1, 2);
             var blast = Trigger(SceneKit.Prefab("Explosion"), 10, 6, 0);
             blast.layer = BlastLayer;
-            var tnt = GameplayScene.Box("Tnt", monster.transform, MonsterLayer, -0.3f, 0.3f, 0, 0.6f).gameObject;
+            var tnt = GameplayScene.Box("Tnt", monster.transform, GameplayScene.MonsterLayer, -0.3f, 0.3f, 0, 0.6f).gameObject;
             tnt.tag = "Tnt";
             tnt.GetComponent<BoxCollider2D>().isTrigger = true;
             SceneKit.Set(monster.GetComponent<Monster>(),
@@ -204,7 +204,7 @@ namespace Host
         private static GameObject Spiked()
         {
             var monster = GameplayScene.Monster("SpikedOrc", 1, 4);
-            var spikes = GameplayScene.Box("HelmSpikes", monster.transform, MonsterLayer, -0.6f, 0.6f, 0.5f, 1.2f);
+            var spikes = GameplayScene.Box("HelmSpikes", monster.transform, GameplayScene.MonsterLayer, -0.6f, 0.6f, 0.5f, 1.2f);
             spikes.isTrigger = true;
             SceneKit.Add<HelmSpikes>(spikes.gameObject);
             return monster;

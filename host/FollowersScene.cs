@@ -136,10 +136,7 @@ namespace Host
 
         private static T Trigger<T>(string name, LevelBlock block, float x) where T : Component
         {
-            var node = SceneKit.Node(name, block.transform, x, 8);
-            var box = node.AddComponent<BoxCollider2D>();
-            box.size = new Vector2(1, 20);
-            box.isTrigger = true;
+            var node = GameplayScene.Trigger(SceneKit.Node(name, block.transform, x, 8), 1, 20, 0);
             return SceneKit.Add<T>(node, "LevelBlock", block);
         }
     }

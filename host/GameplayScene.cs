@@ -164,6 +164,16 @@ namespace Host
             return box;
         }
 
+        // A trigger box on the object itself, so that its own scripts hear of what enters it.
+        internal static GameObject Trigger(GameObject node, float width, float height, float up)
+        {
+            var box = node.AddComponent<BoxCollider2D>();
+            box.size = new Vector2(width, height);
+            box.offset = new Vector2(0, up);
+            box.isTrigger = true;
+            return node;
+        }
+
         // LevelController moves the camera rig; block 0 is the start block in the scene, at the tower.
         private static LevelController Level(Transform scene, GameController game)
         {

@@ -121,7 +121,7 @@ namespace Host
         private static GameObject Head<THead, TWeapon>(GameObject weapon, string field, float width, float height) where THead : Component where TWeapon : Weapon
         {
             var head = SceneKit.Node(typeof(THead).Name, weapon.transform, 0.5f + width / 2, 0);
-            Box(head, width, height);
+            GameplayScene.Trigger(head, width, height, 0);
             SceneKit.Add<THead>(head, field, weapon.AddComponent<TWeapon>());
             return head;
         }
@@ -131,15 +131,7 @@ namespace Host
             var node = SceneKit.Prefab(name);
             node.AddComponent<Rigidbody2D>().gravityScale = gravity;
             node.AddComponent<AudioSource>();
-            Box(node, width, height);
-            return node;
-        }
-
-        private static void Box(GameObject node, float width, float height)
-        {
-            var box = node.AddComponent<BoxCollider2D>();
-            box.size = new Vector2(width, height);
-            box.isTrigger = true;
+            return GameplayScene.Trigger(node, width, height, 0);
         }
 
         private static ThrowingKnifeShellScript Blade(string name, WeaponType type, Vector2 force, float gravity)
@@ -161,7 +153,7 @@ namespace Host
         private static Explosion Explosion()
         {
             var node = SceneKit.Prefab("Explosion");
-            Box(node, 3, 3);
+            GameplayScene.Trigger(node, 3, 3, 0);
             return SceneKit.Add<Explosion>(node, "_damage", 2f, "_lifeTime", 0.5f);
         }
 

@@ -99,7 +99,7 @@ namespace Host
             node.AddComponent<AudioSource>();
             if (block != null)
             {
-                Trigger(node, 3, 10, 5);
+                GameplayScene.Trigger(node, 3, 10, 5);
             }
             return SceneKit.Add<PortalScript>(node, "LevelBlock", block, "_world", world, "_activationTimout", 2f, "_isFrom", block == null);
         }
@@ -115,21 +115,11 @@ namespace Host
             Spawner<UnlockableSpawn>(block, boss, 14, 1.5f, "_isBossSpawn", true);
             var trap = SceneKit.Node("HeroTrap", block.transform, 14, 1.5f);
             trap.AddComponent<SpriteRenderer>();
-            Trigger(trap, 2, 3, 0);
+            GameplayScene.Trigger(trap, 2, 3, 0);
             SceneKit.Add<HeroTrapScript>(trap,
                 "_fallenWarriors", new[] { Body("FallenWarrior", block.transform, 13) },
                 "_sheeps", new[] { 12.5f, 15.5f }.Select(x => SceneKit.Add<SheepScript>(Body("Sheep", block.transform, x))).ToArray());
             return block;
-        }
-
-        // A trigger box on the object itself, so that its own scripts hear of what enters it.
-        private static GameObject Trigger(GameObject node, float width, float height, float up)
-        {
-            var box = node.AddComponent<BoxCollider2D>();
-            box.size = new Vector2(width, height);
-            box.offset = new Vector2(0, up);
-            box.isTrigger = true;
-            return node;
         }
 
         private static GameObject Body(string name, Transform parent, float x)
@@ -151,7 +141,7 @@ namespace Host
         private static GameObject Kamikaze()
         {
             var monster = GameplayScene.Monster("Kamikaze", 1, 2);
-            var blast = Trigger(SceneKit.Prefab("Explosion"), 10, 6, 0);
+            var blast = GameplayScene.Trigger(SceneKit.Prefab("Explosion"), 10, 6, 0);
             blast.layer = BlastLayer;
             var tnt = GameplayScene.Box("Tnt", monster.transform, GameplayScene.MonsterLayer, -0.3f, 0.3f, 0, 0.6f).gameObject;
             tnt.tag = "Tnt";

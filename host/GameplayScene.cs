@@ -105,8 +105,7 @@ namespace Host
             var pooledCoin = Coin();
             pooledCoin.gameObject.SetActive(false);
             SceneKit.Add<CoinPullScript>("CoinPull", scene, "_coin", pooledCoin);
-            SceneKit.Add<BloodBlockPull>("BloodBlockPull", scene, "BloodCube", SceneKit.Add<BloodScript>(SceneKit.Prefab("BloodCube"),
-                "_minForce", new Vector2(-100, 100), "_maxForce", new Vector2(100, 300), "_lifeTime", 1f));
+            SceneKit.Add<BloodBlockPull>("BloodBlockPull", scene, "BloodCube", Particle("BloodCube"));
             SceneKit.Add<FollowersManager>("FollowersManager", scene, "PrincessStealTimeout", 86400f);
             var items = SceneKit.Add<ItemsManager>("ItemsManager", scene, "GameController", game);
             SceneKit.Add<PushNotifications>("PushNotifications", scene);
@@ -321,6 +320,12 @@ namespace Host
             node.AddComponent<BoxCollider2D>().isTrigger = true;
             SceneKit.Add<FlGoldScript>(node, "Coin", Coin());
             return node;
+        }
+
+        // A blank particle, thrown up and gone after a second.
+        internal static BloodScript Particle(string name)
+        {
+            return SceneKit.Add<BloodScript>(SceneKit.Prefab(name), "_minForce", new Vector2(-100, 100), "_maxForce", new Vector2(100, 300), "_lifeTime", 1f);
         }
 
         private static List<AudioClip> Clips(string name, int count)

@@ -258,7 +258,7 @@ namespace Host
         private static void Pool<T>(Transform scene, string particle, string field, params object[] fields) where T : Component
         {
             var pool = SceneKit.Add<T>(typeof(T).Name, scene, fields);
-            SceneKit.Set(pool, field, SceneKit.Add<BloodScript>(SceneKit.Prefab(particle), "_minForce", new Vector2(-100, 100), "_maxForce", new Vector2(100, 300), "_lifeTime", 1f));
+            SceneKit.Set(pool, field, GameplayScene.Particle(particle));
         }
 
         private static List<Sprite> Sprites(string name)

@@ -49,24 +49,6 @@ namespace Host
             }
         }
 
-        /// <summary>
-        /// Stands for a window's hide animation, which takes it off the screen: once the
-        /// window's animator has played that state, the window is put away.
-        /// </summary>
-        public class HiddenByAnimation : MonoBehaviour
-        {
-            public string State;
-
-            private void Update()
-            {
-                var animator = GetComponent<Animator>();
-                if (animator.CurrentState == State && animator.StateTime >= Animator.StateLength)
-                {
-                    gameObject.SetActive(false);
-                }
-            }
-        }
-
         private static GameObject Particles(string name, Transform parent)
         {
             var node = SceneKit.Node(name, parent);

@@ -185,7 +185,7 @@ namespace Host
         private static void BuildArmorWindow(UIController ui, Transform canvas)
         {
             var window = Dialog("ArmorWindow", canvas);
-            SceneKit.Add<HeroesScene.HiddenByAnimation>(window, "State", "WindowHide");
+            SceneKit.Add<HiddenByAnimation>(window, "State", "WindowHide");
             var viewport = SceneKit.Node("Viewport", window.transform);
             ((RectTransform)viewport.transform).sizeDelta = new Vector2(600, 100);
             var buyArmorButton = Off(Btn("BuyArmorButton", window.transform, ui.BuyArmor));
@@ -208,6 +208,24 @@ namespace Host
                 "ArmorPrice", Label("ArmorPrice", buyArmorButton.transform),
                 "_buyButtonStar", SceneKit.Add<Image>("BuyButtonStar", buyArmorButton.transform),
                 "_armorWindowAvailableWeaponsIcons", WeaponIcons(window.transform));
+        }
+
+        /// <summary>
+        /// Stands for a window's hide animation, which takes it off the screen: once the
+        /// window's animator has played that state, the window is put away.
+        /// </summary>
+        public class HiddenByAnimation : MonoBehaviour
+        {
+            public string State;
+
+            private void Update()
+            {
+                var animator = GetComponent<Animator>();
+                if (animator.CurrentState == State && animator.StateTime >= Animator.StateLength)
+                {
+                    gameObject.SetActive(false);
+                }
+            }
         }
 
         private static void BuildPurchaseWindows(UIController ui, Transform canvas, ShareLastMomentsWindow shareWindow)

@@ -51,6 +51,22 @@ namespace Assets.Scripts.Services
             Instance.StartCoroutine(AnimationRoutine(animator, normalizedTime, action));
         }
 
+        /// <summary>
+        /// Turns the object off at once, or plays the animator's disappearance and turns the object
+        /// off when it ends, unless Stop on the same pointer comes first.
+        /// </summary>
+        public static void Hide(ref IEnumerator pointer, GameObject target, Animator animator, bool immediately)
+        {
+            Stop(ref pointer);
+            if (immediately)
+            {
+                target.SetActive(false);
+                return;
+            }
+            animator.Play("Disappearance");
+            AfterNewAnimationComplete(ref pointer, animator, () => target.SetActive(false));
+        }
+
         private static void Start(ref IEnumerator pointer, IEnumerator routine)
         {
             Stop(ref pointer);

@@ -28,18 +28,7 @@ namespace Assets.Scripts.UI
 
         public void Hide(bool immediately = false)
         {
-            CoroutinesHolder.Stop(ref _hidePointer);
-            if (immediately)
-            {
-                gameObject.SetActive(false);
-                return;
-            }
-            _animator.Play("Disappearance");
-            CoroutinesHolder.AfterNewAnimationComplete(ref _hidePointer, _animator, () =>
-            {
-                _hidePointer = null;
-                gameObject.SetActive(false);
-            });
+            CoroutinesHolder.Hide(ref _hidePointer, gameObject, _animator, immediately);
         }
 
         /// <summary>

@@ -49,18 +49,7 @@ namespace Assets.Scripts.UI.Components
         /// </summary>
         public void Hide(bool immediately)
         {
-            CoroutinesHolder.Stop(ref _hidePointer);
-            if (immediately)
-            {
-                gameObject.SetActive(false);
-                return;
-            }
-            _animator.Play("Disappearance");
-            CoroutinesHolder.AfterNewAnimationComplete(ref _hidePointer, _animator, () =>
-            {
-                _hidePointer = null;
-                gameObject.SetActive(false);
-            });
+            CoroutinesHolder.Hide(ref _hidePointer, gameObject, _animator, immediately);
         }
     }
 }

@@ -31,12 +31,12 @@ namespace Host
 
         public static Follower Follower(FollowerType type)
         {
-            foreach (var layer in new[] { 9, 16, FollowerLayer })
+            foreach (var layer in new[] { GameplayScene.MonsterLayer, GameplayScene.HeroLayer, FollowerLayer })
             {
                 Physics2D.IgnoreLayerCollision(FollowerLayer, layer);
             }
 
-            Physics2D.IgnoreLayerCollision(ShotLayer, 16);
+            Physics2D.IgnoreLayerCollision(ShotLayer, GameplayScene.HeroLayer);
             var prefab = SceneKit.Prefab(type.ToString());
             prefab.layer = FollowerLayer;
             prefab.AddComponent<AudioSource>();
@@ -136,10 +136,7 @@ namespace Host
 
         private static T Trigger<T>(string name, LevelBlock block, float x) where T : Component
         {
-            var node = SceneKit.Node(name, block.transform, x, 8);
-            var box = node.AddComponent<BoxCollider2D>();
-            box.size = new Vector2(1, 20);
-            box.isTrigger = true;
+            var node = GameplayScene.Trigger(SceneKit.Node(name, block.transform, x, 8), 1, 20, 0);
             return SceneKit.Add<T>(node, "LevelBlock", block);
         }
     }

@@ -105,8 +105,7 @@ namespace Host
             var pooledCoin = Coin();
             pooledCoin.gameObject.SetActive(false);
             SceneKit.Add<CoinPullScript>("CoinPull", scene, "_coin", pooledCoin);
-            SceneKit.Add<BloodBlockPull>("BloodBlockPull", scene, "BloodCube", SceneKit.Add<BloodScript>(SceneKit.Prefab("BloodCube"),
-                "_minForce", new Vector2(-100, 100), "_maxForce", new Vector2(100, 300), "_lifeTime", 1f));
+            SceneKit.Add<BloodBlockPull>("BloodBlockPull", scene, "BloodCube", Particle("BloodCube"));
             SceneKit.Add<FollowersManager>("FollowersManager", scene, "PrincessStealTimeout", 86400f);
             var items = SceneKit.Add<ItemsManager>("ItemsManager", scene, "GameController", game);
             SceneKit.Add<PushNotifications>("PushNotifications", scene);
@@ -162,6 +161,16 @@ namespace Host
             var box = node.AddComponent<BoxCollider2D>();
             box.size = new Vector2(right - left, top - bottom);
             return box;
+        }
+
+        // A trigger box on the object itself, so that its own scripts hear of what enters it.
+        internal static GameObject Trigger(GameObject node, float width, float height, float up)
+        {
+            var box = node.AddComponent<BoxCollider2D>();
+            box.size = new Vector2(width, height);
+            box.offset = new Vector2(0, up);
+            box.isTrigger = true;
+            return node;
         }
 
         // LevelController moves the camera rig; block 0 is the start block in the scene, at the tower.
@@ -311,6 +320,12 @@ namespace Host
             node.AddComponent<BoxCollider2D>().isTrigger = true;
             SceneKit.Add<FlGoldScript>(node, "Coin", Coin());
             return node;
+        }
+
+        // A blank particle, thrown up and gone after a second.
+        internal static BloodScript Particle(string name)
+        {
+            return SceneKit.Add<BloodScript>(SceneKit.Prefab(name), "_minForce", new Vector2(-100, 100), "_maxForce", new Vector2(100, 300), "_lifeTime", 1f);
         }
 
         private static List<AudioClip> Clips(string name, int count)

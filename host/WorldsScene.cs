@@ -13,7 +13,7 @@ namespace Host
     /// </summary>
     public static class WorldsScene
     {
-        private const int MonsterLayer = 9, HazardLayer = 15, BlastLayer = 27;
+        private const int HazardLayer = 15, BlastLayer = 27;
         private const float Length = 20;
 
         public static void Build(Transform scene, Transform canvas, LevelController level, GameController game)
@@ -99,7 +99,7 @@ namespace Host
             node.AddComponent<AudioSource>();
             if (block != null)
             {
-                Trigger(node, 3, 10, 5);
+                GameplayScene.Trigger(node, 3, 10, 5);
             }
             return SceneKit.Add<PortalScript>(node, "LevelBlock", block, "_world", world, "_activationTimout", 2f, "_isFrom", block == null);
         }
@@ -115,21 +115,11 @@ namespace Host
             Spawner<UnlockableSpawn>(block, boss, 14, 1.5f, "_isBossSpawn", true);
             var trap = SceneKit.Node("HeroTrap", block.transform, 14, 1.5f);
             trap.AddComponent<SpriteRenderer>();
-            Trigger(trap, 2, 3, 0);
+            GameplayScene.Trigger(trap, 2, 3, 0);
             SceneKit.Add<HeroTrapScript>(trap,
                 "_fallenWarriors", new[] { Body("FallenWarrior", block.transform, 13) },
                 "_sheeps", new[] { 12.5f, 15.5f }.Select(x => SceneKit.Add<SheepScript>(Body("Sheep", block.transform, x))).ToArray());
             return block;
-        }
-
-        // A trigger box on the object itself, so that its own scripts hear of what enters it.
-        private static GameObject Trigger(GameObject node, float width, float height, float up)
-        {
-            var box = node.AddComponent<BoxCollider2D>();
-            box.size = new Vector2(width, height);
-            box.offset = new Vector2(0, up);
-            box.isTrigger = true;
-            return node;
         }
 
         private static GameObject Body(string name, Transform parent, float x)
@@ -142,7 +132,7 @@ namespace Host
         // A trigger box in front of (left of) the monster, where the hero comes from.
         private static T Ahead<T>(GameObject monster, float reach, params object[] fields) where T : Component
         {
-            var node = GameplayScene.Box(typeof(T).Name, monster.transform, MonsterLayer, -reach, 0, -0.5f, 3).gameObject;
+            var node = GameplayScene.Box(typeof(T).Name, monster.transform, GameplayScene.MonsterLayer, -reach, 0, -0.5f, 3).gameObject;
             node.GetComponent<BoxCollider2D>().isTrigger = true;
             return SceneKit.Add<T>(node, fields);
         }
@@ -151,9 +141,9 @@ namespace Host
         private static GameObject Kamikaze()
         {
             var monster = GameplayScene.Monster("Kamikaze", 1, 2);
-            var blast = Trigger(SceneKit.Prefab("Explosion"), 10, 6, 0);
+            var blast = GameplayScene.Trigger(SceneKit.Prefab("Explosion"), 10, 6, 0);
             blast.layer = BlastLayer;
-            var tnt = GameplayScene.Box("Tnt", monster.transform, MonsterLayer, -0.3f, 0.3f, 0, 0.6f).gameObject;
+            var tnt = GameplayScene.Box("Tnt", monster.transform, GameplayScene.MonsterLayer, -0.3f, 0.3f, 0, 0.6f).gameObject;
             tnt.tag = "Tnt";
             tnt.GetComponent<BoxCollider2D>().isTrigger = true;
             SceneKit.Set(monster.GetComponent<Monster>(),
@@ -204,7 +194,7 @@ namespace Host
         private static GameObject Spiked()
         {
             var monster = GameplayScene.Monster("SpikedOrc", 1, 4);
-            var spikes = GameplayScene.Box("HelmSpikes", monster.transform, MonsterLayer, -0.6f, 0.6f, 0.5f, 1.2f);
+            var spikes = GameplayScene.Box("HelmSpikes", monster.transform, GameplayScene.MonsterLayer, -0.6f, 0.6f, 0.5f, 1.2f);
             spikes.isTrigger = true;
             SceneKit.Add<HelmSpikes>(spikes.gameObject);
             return monster;
@@ -268,7 +258,7 @@ namespace Host
         private static void Pool<T>(Transform scene, string particle, string field, params object[] fields) where T : Component
         {
             var pool = SceneKit.Add<T>(typeof(T).Name, scene, fields);
-            SceneKit.Set(pool, field, SceneKit.Add<BloodScript>(SceneKit.Prefab(particle), "_minForce", new Vector2(-100, 100), "_maxForce", new Vector2(100, 300), "_lifeTime", 1f));
+            SceneKit.Set(pool, field, GameplayScene.Particle(particle));
         }
 
         private static List<Sprite> Sprites(string name)

@@ -70,8 +70,11 @@ namespace Game.Tests
             Action<string> started = id => pending = popOver.activeSelf;
             Purchaser.PurchaseStarted += started;
             GameSettings.GameSessionsAmount = 6;
+            Assets.Scripts.Services.PlayerPrefs.SetInt("knight_armor", 3);
             _game.ToStartMenu();
             _game.Run("click ArmorButton", "wait 1", "click Helmet3", "click BuyArmorButton");
+            // A star for each round played with a hero.
+            Assert.Equal(3, Ui.ArmorImages[0].transform.GetChild(2).GetComponentsInChildren<TMPro.TMP_Text>().Length);
             Assert.True(pending);
             Assert.False(popOver.activeSelf);
             Assert.False(GameData.Characters.IsUnlocked("unicorn_armor") || Game.AvailableArmors[3]);

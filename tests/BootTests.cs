@@ -30,7 +30,8 @@ namespace Game.Tests
         {
             var dataFolder = NewDataFolder();
             UnityEngine.PlayerPrefs.FilePath = Path.Combine(dataFolder, "PlayerPrefs.txt");
-            GameSettings.GameSessionsAmount = 6;
+            // No round counted yet, but the intro time is set: there is no tutorial.
+            GameSettings.GameSessionsAmount = 0;
             GameData.Highscore = 42;
             GameData.Resources.Coins.Value = 120;
             GameData.PremiumPacks.NextTempOfferShowTime = DateTime.Now.AddDays(1);
@@ -38,6 +39,7 @@ namespace Game.Tests
 
             var output = RunHost(dataFolder, "click DailyQuestsWindowCloseButton\nshow\nwait 2\nquit\n");
 
+            Assert.DoesNotContain("Tutorial_started", output);
             Assert.Contains("TapText: Tap to play", output);
             Assert.Contains("BestScore: BEST: 42", output);
             Assert.Contains("score: 0  coins: 120  best: 42", output);

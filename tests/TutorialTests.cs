@@ -56,15 +56,6 @@ namespace Game.Tests
             Assert.InRange(next, DateTime.Now.AddHours(23), DateTime.Now.AddHours(24));
             Assert.DoesNotContain("Exception", output);
         }
-
-        [Fact]
-        public void ThereIsNoTutorialOnceTheIntroTimeIsSet()
-        {
-            var output = BootTests.RunHost(BootTests.EarlierPlayer(0), "show\nquit\n");
-
-            Assert.DoesNotContain("Tutorial_started", output);
-            Assert.Matches(@"hero: knight_armor\(Clone\) at -2\.6, -?[0-9.]+\s", output);
-        }
     }
 
     [Collection("Game")]

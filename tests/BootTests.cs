@@ -14,18 +14,6 @@ namespace Game.Tests
     public class BootTests
     {
         [Fact]
-        public void FirstLaunchPutsTheHeroInTheTutorialUntilATap()
-        {
-            var output = RunHost(NewDataFolder(), "show\ntap\nwait 1\nshow\nquit\n");
-
-            var beforeTap = output.Substring(0, output.IndexOf("score:", StringComparison.Ordinal));
-            Assert.Contains("TutorialTapHint: Tap to start", beforeTap);
-            Assert.Matches(@"hero: knight_armor\(Clone\) at -37\.0, -?[0-9.]+ \(tutorial\)", output);
-            Assert.DoesNotContain("TutorialTapHint", output.Substring(beforeTap.Length));
-            Assert.DoesNotContain("Exception", output);
-        }
-
-        [Fact]
         public void AnEarlierPlayerSeesTheStartMenuWithTheSavedBestScoreAndCoins()
         {
             var dataFolder = NewDataFolder();

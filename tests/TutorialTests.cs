@@ -16,22 +16,28 @@ namespace Game.Tests
         {
             using (var host = BootTests.StartHost(BootTests.NewDataFolder()))
             {
-                // Taps dash the hero through the tutorial block; a death starts it again.
+                // The hero waits in the tutorial block with the tap hint; taps dash it through the
+                // block, and a death starts it again.
                 var output = new StringBuilder();
                 string line = "(tutorial)";
-                for (var taps = 0; taps < 80 && line.Contains("(tutorial)"); taps++)
+                for (var taps = 0; taps <= 80 && line.Contains("(tutorial)"); taps++)
                 {
-                    host.StandardInput.WriteLine("tap\nwait 0.5\nshow");
+                    host.StandardInput.WriteLine(taps == 0 ? "show" : "tap\nwait 0.5\nshow");
                     while (!(line = host.StandardOutput.ReadLine()).StartsWith("hero:"))
                     {
                         output.AppendLine(line);
                     }
+                    output.AppendLine(line);
                 }
 
                 host.StandardInput.Write("wait 2\nshow\ntap\nwait 3\ntap\nwait 0.3\nshow\nquit\n");
                 output.Append(host.StandardOutput.ReadToEnd());
                 host.WaitForExit();
                 var text = output.ToString();
+                var firstHero = text.IndexOf("hero:", StringComparison.Ordinal);
+                Assert.Contains("TutorialTapHint: Tap to start", text.Substring(0, firstHero));
+                Assert.Matches(@"^hero: knight_armor\(Clone\) at -37\.0, -?[0-9.]+ \(tutorial\)", text.Substring(firstHero));
+                Assert.DoesNotContain("TutorialTapHint", text.Substring(firstHero, text.IndexOf("hero:", firstHero + 1, StringComparison.Ordinal) - firstHero));
                 var intro = text.IndexOf("IntroPause", text.IndexOf("Fifnish_Tutorial", StringComparison.Ordinal), StringComparison.Ordinal);
                 Assert.True(intro > 0, text);
                 Assert.Contains("TapText: Tap to play", text.Substring(intro));

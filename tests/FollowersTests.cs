@@ -11,6 +11,8 @@ using Object = UnityEngine.Object;
 
 namespace Game.Tests
 {
+    using static GameFixture;
+
     [Collection("Game")]
     public class FollowersTests
     {
@@ -20,11 +22,6 @@ namespace Game.Tests
         {
             _game = game;
             _game.ToStartMenu();
-        }
-
-        private static GameController Game
-        {
-            get { return GameController.Instance; }
         }
 
         [Fact]

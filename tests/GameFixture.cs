@@ -25,6 +25,20 @@ namespace Game.Tests
         public Commands Commands { get; }
 
         /// <summary>
+        /// The game's controller, reached by the tests with <c>using static GameFixture</c> inside
+        /// their namespace block (at file level <c>Game</c> is the namespace).
+        /// </summary>
+        public static GameController Game
+        {
+            get { return GameController.Instance; }
+        }
+
+        public static UIController Ui
+        {
+            get { return GameController.Instance.UIController; }
+        }
+
+        /// <summary>
         /// Back to the start menu of a new round, with the fixture's saved data, no tower chest, no
         /// monster and no coin in flight.
         /// </summary>

@@ -12,6 +12,8 @@ using PlayerPrefs = Assets.Scripts.Services.PlayerPrefs;
 
 namespace Game.Tests
 {
+    using static GameFixture;
+
     [Collection("Game")]
     public class GameOverTests : IDisposable
     {
@@ -23,11 +25,6 @@ namespace Game.Tests
         {
             _game = game;
             _game.ToStartMenu();
-        }
-
-        private static GameController Game
-        {
-            get { return GameController.Instance; }
         }
 
         private static GameOverScreen Screen

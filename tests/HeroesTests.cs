@@ -5,6 +5,8 @@ using Xunit;
 
 namespace Game.Tests
 {
+    using static GameFixture;
+
     [Collection("Game")]
     public class HeroesTests : IDisposable
     {
@@ -15,11 +17,6 @@ namespace Game.Tests
         {
             _game = game;
             _game.ToStartMenu();
-        }
-
-        private static GameController Game
-        {
-            get { return GameController.Instance; }
         }
 
         public void Dispose()

@@ -10,6 +10,8 @@ using Xunit;
 
 namespace Game.Tests
 {
+    using static GameFixture;
+
     /// <summary>
     /// The store: heroes and premium packs bought through Purchaser, and the temp offer.
     /// </summary>
@@ -23,16 +25,6 @@ namespace Game.Tests
         {
             _game = game;
             _game.ToStartMenu();
-        }
-
-        private static GameController Game
-        {
-            get { return GameController.Instance; }
-        }
-
-        private static UIController Ui
-        {
-            get { return Game.UIController; }
         }
 
         public void Dispose()

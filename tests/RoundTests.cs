@@ -6,6 +6,8 @@ using Object = UnityEngine.Object;
 
 namespace Game.Tests
 {
+    using static GameFixture;
+
     [Collection("Game")]
     public class RoundTests
     {
@@ -15,16 +17,6 @@ namespace Game.Tests
         {
             _game = game;
             _game.ToStartMenu();
-        }
-
-        private static GameController Game
-        {
-            get { return GameController.Instance; }
-        }
-
-        private static UIController Ui
-        {
-            get { return GameController.Instance.UIController; }
         }
 
         [Fact]

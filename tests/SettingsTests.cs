@@ -9,6 +9,8 @@ using Xunit;
 
 namespace Game.Tests
 {
+    using static GameFixture;
+
     /// <summary>
     /// The settings and the start menu's small windows, in main_optim booted in-process as the host
     /// does, or in the host itself.
@@ -22,11 +24,6 @@ namespace Game.Tests
         {
             _game = game;
             _game.ToStartMenu();
-        }
-
-        private static UIController Ui
-        {
-            get { return GameController.Instance.UIController; }
         }
 
         [Fact]

@@ -9,6 +9,8 @@ using Object = UnityEngine.Object;
 
 namespace Game.Tests
 {
+    using static GameFixture;
+
     /// <summary>
     /// The hero tower: its upgrade for stars, the hero on its peak, and the spells it opens.
     /// </summary>
@@ -21,11 +23,6 @@ namespace Game.Tests
         {
             _game = game;
             _game.ToStartMenu();
-        }
-
-        private static GameController Game
-        {
-            get { return GameController.Instance; }
         }
 
         [Fact]

@@ -33,13 +33,7 @@ namespace Game.Tests
             var hero = GameController.PlayerCharacter;
             for (var i = 0; i < 10 && !quest.IsComplete; i++)
             {
-                var monster = Object.Instantiate(GameController.Instance.LevelController.SpawnController.Monsters[0],
-                    hero.transform.position + new Vector3(3, -0.25f, 0), Quaternion.identity).GetComponent<Monster>();
-                monster.IsJumping = false;
-                for (var dash = 0; dash < 20 && !quest.IsComplete; dash++)
-                {
-                    _game.Run("tap", "wait 0.3");
-                }
+                _game.DashIntoAMonsterAhead();
             }
             Assert.True(quest.IsComplete && quest.IsUpdated);
 

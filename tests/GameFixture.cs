@@ -1,3 +1,4 @@
+using System;
 using System.IO;
 using Assets.Scripts.UI.Windows;
 using Host;
@@ -62,6 +63,27 @@ namespace Game.Tests
             }
             // A completed daily quest shows its window in place of the menu; closing it goes on.
             Run("wait 0.5", "click DailyQuestsWindowCloseButton", "wait 0.5");
+        }
+
+        /// <summary>
+        /// Puts a monster standing ahead of the hero and dashes into it until it dies, at most 20
+        /// dashes; returns what killed it, null while it lives.
+        /// </summary>
+        public GameObject DashIntoAMonsterAhead()
+        {
+            var hero = GameController.PlayerCharacter;
+            var monster = UnityEngine.Object.Instantiate(GameController.Instance.LevelController.SpawnController.Monsters[0],
+                hero.transform.position + new Vector3(3, -0.25f, 0), Quaternion.identity).GetComponent<Monster>();
+            monster.IsJumping = false;
+            GameObject killer = null;
+            Action<Monster, GameObject, DeathType> died = (m, k, d) => killer = m == monster ? k : killer;
+            Monster.Died += died;
+            for (var dash = 0; dash < 20 && !monster.IsDead; dash++)
+            {
+                Run("tap", "wait 0.3");
+            }
+            Monster.Died -= died;
+            return killer;
         }
 
         public void Run(params string[] commands)

@@ -44,18 +44,7 @@ namespace Game.Tests
             for (var i = 0; i < 10 && flying == 0; i++)
             {
                 var coins = GameController.Coins;
-                var monster = Object.Instantiate(GameController.Instance.LevelController.SpawnController.Monsters[0],
-                    hero.transform.position + new Vector3(3, -0.25f, 0), Quaternion.identity).GetComponent<Monster>();
-                monster.IsJumping = false;
-                GameObject killer = null;
-                Action<Monster, GameObject, DeathType> died = (m, k, d) => killer = m == monster ? k : killer;
-                Monster.Died += died;
-                for (var dash = 0; dash < 20 && !monster.IsDead; dash++)
-                {
-                    _game.Run("tap", "wait 0.3");
-                }
-                Monster.Died -= died;
-                Assert.Equal(hero.gameObject, killer);
+                Assert.Equal(hero.gameObject, _game.DashIntoAMonsterAhead());
                 flying = Object.FindObjectOfType<CoinPullScript>().GetComponentsInChildren<CoinScript>().Length;
                 _game.Run("wait 3");
                 // Gold picked up on the way may add to them.

@@ -6,7 +6,6 @@ using Assets.Scripts.DailyQuests.Models;
 using Assets.Scripts.Services;
 using Assets.Scripts.UI.Windows.RewardWindows;
 using TMPro;
-using UnityEngine;
 using Xunit;
 using Object = UnityEngine.Object;
 using Prefs = Assets.Scripts.Services.PlayerPrefs;
@@ -30,7 +29,6 @@ namespace Game.Tests
             var quest = DailyQuestsManager.DailyQuestsModels.First(m => m.Type == DailyQuestModel.QuestType.KillMonsters);
             quest.Progress = quest.Goal - 1;
             _game.Run("tap", "wait 1");
-            var hero = GameController.PlayerCharacter;
             for (var i = 0; i < 10 && !quest.IsComplete; i++)
             {
                 _game.DashIntoAMonsterAhead();
@@ -38,7 +36,7 @@ namespace Game.Tests
             Assert.True(quest.IsComplete && quest.IsUpdated);
 
             // After the round the completed quest brings the window up in place of the start menu.
-            hero.transform.position = new Vector3(hero.transform.position.x, -13, 0);
+            _game.DropTheHero();
             _game.Run("wait 7", "click RestartButton", "wait 0.5");
             Assert.True(GameController.Instance.UIController.DailyQuestsWindow.IsShown);
             var coins = (int)GameData.Resources.Coins.Value;

@@ -86,6 +86,15 @@ namespace Game.Tests
             return killer;
         }
 
+        /// <summary>
+        /// Puts the hero into the trigger under the level, as a fall down a gap does.
+        /// </summary>
+        public void DropTheHero()
+        {
+            var hero = GameController.PlayerCharacter;
+            hero.transform.position = new Vector3(hero.transform.position.x, -13, 0);
+        }
+
         public void Run(params string[] commands)
         {
             foreach (var command in commands)

@@ -48,8 +48,7 @@ namespace Game.Tests
         private void PlayAndFall()
         {
             _game.Run("tap", "wait 1", "tap", "wait 0.6");
-            var hero = GameController.PlayerCharacter;
-            hero.transform.position = new Vector3(hero.transform.position.x, -13, 0);
+            _game.DropTheHero();
         }
 
         [Fact]

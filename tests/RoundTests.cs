@@ -54,7 +54,7 @@ namespace Game.Tests
 
             // The hero falls into the trigger under the level: the round's coins and score are kept.
             var points = GameController.Points;
-            hero.transform.position = new Vector3(hero.transform.position.x, -13, 0);
+            _game.DropTheHero();
             // The game-over screen may first show the daily quests the kills moved, for 3 s.
             _game.Run("wait 7");
             Assert.True(hero.IsDead);

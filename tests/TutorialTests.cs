@@ -1,7 +1,6 @@
 using System;
 using System.IO;
 using System.Text;
-using UnityEngine;
 using Xunit;
 
 namespace Game.Tests
@@ -86,7 +85,7 @@ namespace Game.Tests
             game.GameReset();
             var hero = GameController.PlayerCharacter;
             GameController.AddCoin(5);
-            hero.transform.position = new Vector3(hero.transform.position.x, -13, 0);
+            _game.DropTheHero();
             _game.Run("wait 1.5");
             var next = GameController.PlayerCharacter;
             game.IsTutorial = false;

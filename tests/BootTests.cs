@@ -14,23 +14,12 @@ namespace Game.Tests
     public class BootTests
     {
         [Fact]
-        public void FirstLaunchPutsTheHeroInTheTutorialUntilATap()
-        {
-            var output = RunHost(NewDataFolder(), "show\ntap\nwait 1\nshow\nquit\n");
-
-            var beforeTap = output.Substring(0, output.IndexOf("score:", StringComparison.Ordinal));
-            Assert.Contains("TutorialTapHint: Tap to start", beforeTap);
-            Assert.Matches(@"hero: knight_armor\(Clone\) at -37\.0, -?[0-9.]+ \(tutorial\)", output);
-            Assert.DoesNotContain("TutorialTapHint", output.Substring(beforeTap.Length));
-            Assert.DoesNotContain("Exception", output);
-        }
-
-        [Fact]
         public void AnEarlierPlayerSeesTheStartMenuWithTheSavedBestScoreAndCoins()
         {
             var dataFolder = NewDataFolder();
             UnityEngine.PlayerPrefs.FilePath = Path.Combine(dataFolder, "PlayerPrefs.txt");
-            GameSettings.GameSessionsAmount = 6;
+            // No round counted yet, but the intro time is set: there is no tutorial.
+            GameSettings.GameSessionsAmount = 0;
             GameData.Highscore = 42;
             GameData.Resources.Coins.Value = 120;
             GameData.PremiumPacks.NextTempOfferShowTime = DateTime.Now.AddDays(1);
@@ -38,6 +27,7 @@ namespace Game.Tests
 
             var output = RunHost(dataFolder, "click DailyQuestsWindowCloseButton\nshow\nwait 2\nquit\n");
 
+            Assert.DoesNotContain("Tutorial_started", output);
             Assert.Contains("TapText: Tap to play", output);
             Assert.Contains("BestScore: BEST: 42", output);
             Assert.Contains("score: 0  coins: 120  best: 42", output);

@@ -1,3 +1,4 @@
+using System;
 using System.IO;
 using Assets.Scripts.UI.Windows;
 using Host;
@@ -25,6 +26,20 @@ namespace Game.Tests
         public Commands Commands { get; }
 
         /// <summary>
+        /// The game's controller, reached by the tests with <c>using static GameFixture</c> inside
+        /// their namespace block (at file level <c>Game</c> is the namespace).
+        /// </summary>
+        public static GameController Game
+        {
+            get { return GameController.Instance; }
+        }
+
+        public static UIController Ui
+        {
+            get { return GameController.Instance.UIController; }
+        }
+
+        /// <summary>
         /// Back to the start menu of a new round, with the fixture's saved data, no tower chest, no
         /// monster and no coin in flight.
         /// </summary>
@@ -48,6 +63,36 @@ namespace Game.Tests
             }
             // A completed daily quest shows its window in place of the menu; closing it goes on.
             Run("wait 0.5", "click DailyQuestsWindowCloseButton", "wait 0.5");
+        }
+
+        /// <summary>
+        /// Puts a monster standing ahead of the hero and dashes into it until it dies, at most 20
+        /// dashes; returns what killed it, null while it lives.
+        /// </summary>
+        public GameObject DashIntoAMonsterAhead()
+        {
+            var hero = GameController.PlayerCharacter;
+            var monster = UnityEngine.Object.Instantiate(GameController.Instance.LevelController.SpawnController.Monsters[0],
+                hero.transform.position + new Vector3(3, -0.25f, 0), Quaternion.identity).GetComponent<Monster>();
+            monster.IsJumping = false;
+            GameObject killer = null;
+            Action<Monster, GameObject, DeathType> died = (m, k, d) => killer = m == monster ? k : killer;
+            Monster.Died += died;
+            for (var dash = 0; dash < 20 && !monster.IsDead; dash++)
+            {
+                Run("tap", "wait 0.3");
+            }
+            Monster.Died -= died;
+            return killer;
+        }
+
+        /// <summary>
+        /// Puts the hero into the trigger under the level, as a fall down a gap does.
+        /// </summary>
+        public void DropTheHero()
+        {
+            var hero = GameController.PlayerCharacter;
+            hero.transform.position = new Vector3(hero.transform.position.x, -13, 0);
         }
 
         public void Run(params string[] commands)

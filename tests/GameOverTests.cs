@@ -12,6 +12,8 @@ using PlayerPrefs = Assets.Scripts.Services.PlayerPrefs;
 
 namespace Game.Tests
 {
+    using static GameFixture;
+
     [Collection("Game")]
     public class GameOverTests : IDisposable
     {
@@ -23,11 +25,6 @@ namespace Game.Tests
         {
             _game = game;
             _game.ToStartMenu();
-        }
-
-        private static GameController Game
-        {
-            get { return GameController.Instance; }
         }
 
         private static GameOverScreen Screen
@@ -51,8 +48,7 @@ namespace Game.Tests
         private void PlayAndFall()
         {
             _game.Run("tap", "wait 1", "tap", "wait 0.6");
-            var hero = GameController.PlayerCharacter;
-            hero.transform.position = new Vector3(hero.transform.position.x, -13, 0);
+            _game.DropTheHero();
         }
 
         [Fact]

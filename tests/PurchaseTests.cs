@@ -10,6 +10,8 @@ using Xunit;
 
 namespace Game.Tests
 {
+    using static GameFixture;
+
     /// <summary>
     /// The store: heroes and premium packs bought through Purchaser, and the temp offer.
     /// </summary>
@@ -23,16 +25,6 @@ namespace Game.Tests
         {
             _game = game;
             _game.ToStartMenu();
-        }
-
-        private static GameController Game
-        {
-            get { return GameController.Instance; }
-        }
-
-        private static UIController Ui
-        {
-            get { return Game.UIController; }
         }
 
         public void Dispose()
@@ -70,8 +62,11 @@ namespace Game.Tests
             Action<string> started = id => pending = popOver.activeSelf;
             Purchaser.PurchaseStarted += started;
             GameSettings.GameSessionsAmount = 6;
+            Assets.Scripts.Services.PlayerPrefs.SetInt("knight_armor", 3);
             _game.ToStartMenu();
             _game.Run("click ArmorButton", "wait 1", "click Helmet3", "click BuyArmorButton");
+            // A star for each round played with a hero.
+            Assert.Equal(3, Ui.ArmorImages[0].transform.GetChild(2).GetComponentsInChildren<TMPro.TMP_Text>().Length);
             Assert.True(pending);
             Assert.False(popOver.activeSelf);
             Assert.False(GameData.Characters.IsUnlocked("unicorn_armor") || Game.AvailableArmors[3]);

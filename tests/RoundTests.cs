@@ -6,6 +6,8 @@ using Object = UnityEngine.Object;
 
 namespace Game.Tests
 {
+    using static GameFixture;
+
     [Collection("Game")]
     public class RoundTests
     {
@@ -15,16 +17,6 @@ namespace Game.Tests
         {
             _game = game;
             _game.ToStartMenu();
-        }
-
-        private static GameController Game
-        {
-            get { return GameController.Instance; }
-        }
-
-        private static UIController Ui
-        {
-            get { return GameController.Instance.UIController; }
         }
 
         [Fact]
@@ -52,18 +44,7 @@ namespace Game.Tests
             for (var i = 0; i < 10 && flying == 0; i++)
             {
                 var coins = GameController.Coins;
-                var monster = Object.Instantiate(GameController.Instance.LevelController.SpawnController.Monsters[0],
-                    hero.transform.position + new Vector3(3, -0.25f, 0), Quaternion.identity).GetComponent<Monster>();
-                monster.IsJumping = false;
-                GameObject killer = null;
-                Action<Monster, GameObject, DeathType> died = (m, k, d) => killer = m == monster ? k : killer;
-                Monster.Died += died;
-                for (var dash = 0; dash < 20 && !monster.IsDead; dash++)
-                {
-                    _game.Run("tap", "wait 0.3");
-                }
-                Monster.Died -= died;
-                Assert.Equal(hero.gameObject, killer);
+                Assert.Equal(hero.gameObject, _game.DashIntoAMonsterAhead());
                 flying = Object.FindObjectOfType<CoinPullScript>().GetComponentsInChildren<CoinScript>().Length;
                 _game.Run("wait 3");
                 // Gold picked up on the way may add to them.
@@ -73,7 +54,7 @@ namespace Game.Tests
 
             // The hero falls into the trigger under the level: the round's coins and score are kept.
             var points = GameController.Points;
-            hero.transform.position = new Vector3(hero.transform.position.x, -13, 0);
+            _game.DropTheHero();
             // The game-over screen may first show the daily quests the kills moved, for 3 s.
             _game.Run("wait 7");
             Assert.True(hero.IsDead);

@@ -1,7 +1,6 @@
 using System;
 using System.IO;
 using System.Text;
-using UnityEngine;
 using Xunit;
 
 namespace Game.Tests
@@ -16,22 +15,28 @@ namespace Game.Tests
         {
             using (var host = BootTests.StartHost(BootTests.NewDataFolder()))
             {
-                // Taps dash the hero through the tutorial block; a death starts it again.
+                // The hero waits in the tutorial block with the tap hint; taps dash it through the
+                // block, and a death starts it again.
                 var output = new StringBuilder();
                 string line = "(tutorial)";
-                for (var taps = 0; taps < 80 && line.Contains("(tutorial)"); taps++)
+                for (var taps = 0; taps <= 80 && line.Contains("(tutorial)"); taps++)
                 {
-                    host.StandardInput.WriteLine("tap\nwait 0.5\nshow");
+                    host.StandardInput.WriteLine(taps == 0 ? "show" : "tap\nwait 0.5\nshow");
                     while (!(line = host.StandardOutput.ReadLine()).StartsWith("hero:"))
                     {
                         output.AppendLine(line);
                     }
+                    output.AppendLine(line);
                 }
 
                 host.StandardInput.Write("wait 2\nshow\ntap\nwait 3\ntap\nwait 0.3\nshow\nquit\n");
                 output.Append(host.StandardOutput.ReadToEnd());
                 host.WaitForExit();
                 var text = output.ToString();
+                var firstHero = text.IndexOf("hero:", StringComparison.Ordinal);
+                Assert.Contains("TutorialTapHint: Tap to start", text.Substring(0, firstHero));
+                Assert.Matches(@"^hero: knight_armor\(Clone\) at -37\.0, -?[0-9.]+ \(tutorial\)", text.Substring(firstHero));
+                Assert.DoesNotContain("TutorialTapHint", text.Substring(firstHero, text.IndexOf("hero:", firstHero + 1, StringComparison.Ordinal) - firstHero));
                 var intro = text.IndexOf("IntroPause", text.IndexOf("Fifnish_Tutorial", StringComparison.Ordinal), StringComparison.Ordinal);
                 Assert.True(intro > 0, text);
                 Assert.Contains("TapText: Tap to play", text.Substring(intro));
@@ -55,15 +60,6 @@ namespace Game.Tests
             var next = DateTime.Parse(Assets.Scripts.Services.PlayerPrefs.GetString("NextIntroTime", string.Empty));
             Assert.InRange(next, DateTime.Now.AddHours(23), DateTime.Now.AddHours(24));
             Assert.DoesNotContain("Exception", output);
-        }
-
-        [Fact]
-        public void ThereIsNoTutorialOnceTheIntroTimeIsSet()
-        {
-            var output = BootTests.RunHost(BootTests.EarlierPlayer(0), "show\nquit\n");
-
-            Assert.DoesNotContain("Tutorial_started", output);
-            Assert.Matches(@"hero: knight_armor\(Clone\) at -2\.6, -?[0-9.]+\s", output);
         }
     }
 
@@ -89,7 +85,7 @@ namespace Game.Tests
             game.GameReset();
             var hero = GameController.PlayerCharacter;
             GameController.AddCoin(5);
-            hero.transform.position = new Vector3(hero.transform.position.x, -13, 0);
+            _game.DropTheHero();
             _game.Run("wait 1.5");
             var next = GameController.PlayerCharacter;
             game.IsTutorial = false;

@@ -28,18 +28,7 @@ namespace Assets.Scripts.UI
         public void HideShop(bool immediately)
         {
             IsOpen = false;
-            CoroutinesHolder.Stop(ref _hidePointer);
-            if (immediately)
-            {
-                _shopWindow.SetActive(false);
-                return;
-            }
-            _shopWindowAnimator.Play("Disappearance");
-            CoroutinesHolder.AfterNewAnimationComplete(ref _hidePointer, _shopWindowAnimator, () =>
-            {
-                _hidePointer = null;
-                _shopWindow.SetActive(false);
-            });
+            CoroutinesHolder.Hide(ref _hidePointer, _shopWindow, _shopWindowAnimator, immediately);
         }
     }
 }

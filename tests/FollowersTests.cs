@@ -61,16 +61,14 @@ namespace Game.Tests
             // The falcon charges at the round's first dash through a monster ahead, silent with the
             // sounds off.
             var falcon = Object.FindObjectsOfType<Falcon>().Single();
-            var monster = Object.Instantiate(level.SpawnController.Monsters[0], falcon.transform.position + new Vector3(7, 0), Quaternion.identity).GetComponent<Monster>();
-            monster.IsJumping = false;
-            GameObject killer = null;
-            Action<Monster, GameObject, DeathType> died = (m, k, d) => killer = m == monster ? k : killer;
-            Monster.Died += died;
+            var monster = StandingMonster(falcon.transform.position + new Vector3(7, 0));
             Settings.IsSoundsTurnedOff = true;
-            _game.Run("tap");
-            Assert.True(falcon.enabled);
-            _game.Run("wait 0.5");
-            Monster.Died -= died;
+            var killer = KillerOf(monster, () =>
+            {
+                _game.Run("tap");
+                Assert.True(falcon.enabled);
+                _game.Run("wait 0.5");
+            });
             Settings.IsSoundsTurnedOff = false;
             Assert.Equal(0, falcon.GetComponent<AudioSource>().PlayCount);
             Followers.SetWasFollowerSaved(FollowerType.Falcon, false);
@@ -99,13 +97,7 @@ namespace Game.Tests
                 _game.Run("wait 0.3", "tap");
                 arrow = Object.FindObjectOfType<ElfArrow>();
             }
-            var monster = Object.Instantiate(Game.LevelController.SpawnController.Monsters[0], arrow.transform.position + new Vector3(1.5f, 0), Quaternion.identity).GetComponent<Monster>();
-            monster.IsJumping = false;
-            GameObject killer = null;
-            Action<Monster, GameObject, DeathType> died = (m, k, d) => killer = m == monster ? k : killer;
-            Monster.Died += died;
-            _game.Run("wait 0.3");
-            Monster.Died -= died;
+            var killer = KillerOf(StandingMonster(arrow.transform.position + new Vector3(1.5f, 0)), () => _game.Run("wait 0.3"));
             Followers.SetWasFollowerSaved(FollowerType.Elf, false);
             Followers.SelectedFollowerType.Value = null;
             Assert.Same(elf.gameObject, killer);

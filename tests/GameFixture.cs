@@ -71,17 +71,35 @@ namespace Game.Tests
         /// </summary>
         public GameObject DashIntoAMonsterAhead()
         {
-            var hero = GameController.PlayerCharacter;
-            var monster = UnityEngine.Object.Instantiate(GameController.Instance.LevelController.SpawnController.Monsters[0],
-                hero.transform.position + new Vector3(3, -0.25f, 0), Quaternion.identity).GetComponent<Monster>();
+            var monster = StandingMonster(GameController.PlayerCharacter.transform.position + new Vector3(3, -0.25f, 0));
+            return KillerOf(monster, () =>
+            {
+                for (var dash = 0; dash < 20 && !monster.IsDead; dash++)
+                {
+                    Run("tap", "wait 0.3");
+                }
+            });
+        }
+
+        /// <summary>
+        /// A monster of the level's first kind, standing at that spot.
+        /// </summary>
+        public static Monster StandingMonster(Vector3 at)
+        {
+            var monster = UnityEngine.Object.Instantiate(GameController.Instance.LevelController.SpawnController.Monsters[0], at, Quaternion.identity).GetComponent<Monster>();
             monster.IsJumping = false;
+            return monster;
+        }
+
+        /// <summary>
+        /// What kills the monster while play runs; null while it lives.
+        /// </summary>
+        public static GameObject KillerOf(Monster monster, Action play)
+        {
             GameObject killer = null;
             Action<Monster, GameObject, DeathType> died = (m, k, d) => killer = m == monster ? k : killer;
             Monster.Died += died;
-            for (var dash = 0; dash < 20 && !monster.IsDead; dash++)
-            {
-                Run("tap", "wait 0.3");
-            }
+            play();
             Monster.Died -= died;
             return killer;
         }

@@ -146,9 +146,7 @@ namespace Game.Tests
         // A monster standing just ahead of the hero.
         private static Monster Monster(float hitPoints)
         {
-            var monster = Object.Instantiate(GameController.Instance.LevelController.SpawnController.Monsters[0],
-                Hero.transform.position + new Vector3(3, -0.25f, 0), Quaternion.identity).GetComponent<Monster>();
-            monster.IsJumping = false;
+            var monster = GameFixture.StandingMonster(Hero.transform.position + new Vector3(3, -0.25f, 0));
             monster.HitPoints = hitPoints;
             PlayerLoop.Step();
             return monster;

@@ -62,7 +62,7 @@ public class ChampionsCartScript : MonoBehaviour
 			// when far and eases when near.
 			if (Player.CharacterControllerTransform.position.x - _transform.position.x > DistDelta)
 			{
-				CurSpeed = FollowSpeed * (Player.CharacterControllerTransform.position.x - _transform.position.x + DistDelta);
+				CurSpeed = FollowSpeed * (Player.CharacterControllerTransform.position.x - _transform.position.x - DistDelta);
 			}
 			else
 			{
@@ -86,9 +86,9 @@ public class ChampionsCartScript : MonoBehaviour
 			}
 			else
 			{
-				if (Player.CharacterControllerTransform.position.y + 1.4f - transform.position.y > HightDelta)
+				if (Player.CharacterControllerTransform.position.y - 1.4f - transform.position.y > HightDelta)
 				{
-					CurVertSpeed = VertSpeed * (Player.CharacterControllerTransform.position.y + 1.4f - _transform.position.y);
+					CurVertSpeed = VertSpeed * (Player.CharacterControllerTransform.position.y - 1.4f - _transform.position.y);
 				}
 				else
 				{

@@ -99,5 +99,20 @@ namespace Game.Tests
             Assert.Empty(Game.GetTestDriveHelmetsIds(2));
             Assert.Equal(-1, Game.RandomNotOwnedHelmetId);
         }
+
+        [Fact]
+        public void ThePrincesCartHoldsItsHeightUnderTheHero()
+        {
+            Game.CurCharIndex = Array.FindIndex(Game.CharacterList, c => c.Id == "prince_armor");
+            Game.GameReset();
+            var prince = GameController.PlayerCharacter.transform;
+            var cart = GameController.PlayerCharacter.Cart.transform;
+            cart.position = prince.position + new UnityEngine.Vector3(0, -1.4f, 0);
+            for (var frame = 0; frame < 30; frame++)
+            {
+                UnityEngine.PlayerLoop.Step();
+                Assert.InRange(cart.position.y - prince.position.y, -1.45f, -1.35f);
+            }
+        }
     }
 }

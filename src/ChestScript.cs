@@ -107,7 +107,7 @@ public class ChestScript : MonoBehaviour
 				CurVertSpeed -= G * Time.deltaTime;
 				// Past the apex, once 0.3 s in, gravity drops to a tenth for HoverTimeout, then is
 				// restored; the 0.1 and 10 must stay reciprocal or G drifts every jump.
-				if ((!Drop) && (CurVertSpeed < 0) && (JumpTime > 0.3f))
+				if ((!Drop) && (!Hover) && (CurVertSpeed < 0) && (JumpTime > 0.3f))
 				{
 					Drop = true;
 					Hover = true;
@@ -156,6 +156,7 @@ public class ChestScript : MonoBehaviour
 	{
 		_anim.SetBool("Pushing", false);
 		Drop = false;
+		CurVertSpeed = VertSpeed;
 		_jumping = true;
 		isGrounded = false;
 		_rigidbody.AddForce(new Vector2(0, VertForce));

@@ -114,8 +114,8 @@ public class GiftChest : MonoBehaviour
 				JumpTime += Time.deltaTime;
 				CurVertSpeed -= G*Time.deltaTime;
 				// Hover starts once the tracked speed turns negative, after more than 0.3 s of a
-				// jump; G drops to a tenth, e.g. 20 becomes 2.
-				if (!Drop && CurVertSpeed<0 && JumpTime > 0.3f)
+				// jump and not while an earlier hover runs; G drops to a tenth, e.g. 20 becomes 2.
+				if (!Drop && !Hover && CurVertSpeed<0 && JumpTime > 0.3f)
 				{
 					Drop = true;
 					Hover = true;
@@ -165,6 +165,7 @@ public class GiftChest : MonoBehaviour
   {
 		
 		Drop = false;
+		CurVertSpeed = VertSpeed;
         _jumping = true;
 		isGrounded = false;
 		_rigidbody.AddForce(new Vector2(0, VertForce));

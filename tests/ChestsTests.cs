@@ -1,4 +1,5 @@
 using System;
+using System.Collections.Generic;
 using System.IO;
 using System.Linq;
 using Assets.Scripts.Game;
@@ -38,7 +39,21 @@ namespace Game.Tests
             Assert.InRange((GameData.NextGiftTime.Value - DateTime.Now).TotalSeconds, interval - 5, interval);
 
             var chest = Object.FindObjectOfType<GiftChest>();
-            var heights = Enumerable.Range(0, 150).Select(i => { _game.Run("wait 0.02"); return chest.transform.position.y; }).ToList();
+            // The hover of each hop starts at its top, where the tracked speed turns: after
+            // VertSpeed / G = 0.5 s. The first hover is the drop from the spawn point.
+            chest.VertSpeed = 15;
+            var hovers = new List<float>();
+            var heights = Enumerable.Range(0, 150).Select(i =>
+            {
+                var drop = chest.Drop;
+                _game.Run("wait 0.02");
+                if (!drop && chest.Drop)
+                {
+                    hovers.Add(chest.JumpTime);
+                }
+                return chest.transform.position.y;
+            }).ToList();
+            Assert.True(hovers.Count > 1 && hovers.Skip(1).All(t => t > 0.45f), string.Join(" ", hovers));
             Assert.True(heights.Max() - heights.Min() > 1 && heights.Min() > -4);
             startBlock.SetActive(true);
             GameController.PlayerCharacter.gameObject.SetActive(true);

@@ -9,8 +9,8 @@ public class CoinPullScript : MonoBehaviour
 {
 	[SerializeField] private CoinScript _coin;
 	/// <summary>
-	/// Static list: a second pool instance would append 200 more coins to it, and a spawn before
-	/// Start runs indexes an empty list.
+	/// Static list, filled anew by the pool that starts last; a spawn before Start runs indexes an
+	/// empty list.
 	/// </summary>
 	static List<CoinScript> CoinsStatic = new List<CoinScript>();
 	static int _curBloodNum;
@@ -18,6 +18,7 @@ public class CoinPullScript : MonoBehaviour
 
 	void Start () 
 	{
+		CoinsStatic.Clear ();
 		for (int i = 0; i < 200; i++) 
 		{
 			CoinsStatic.Add (Instantiate (_coin, _coin.transform.position, Quaternion.identity));

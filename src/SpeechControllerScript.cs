@@ -44,7 +44,9 @@ public class SpeechControllerScript : MonoBehaviour
 	// Use this for initialization
 	void Start()
 	{
-		// Static lists are only appended to, so every Start adds its clips again without clearing.
+		// The static lists are filled anew, so they hold the clips of the controller that started last.
+		HeroLastCriesStatic.Clear();
+		OrkLastCriesStatic.Clear();
 		for (int i = 0; i < HeroLastCries.Count; i++)
 		{
 			HeroLastCriesStatic.Add(HeroLastCries[i]);

@@ -410,7 +410,6 @@ public class LevelController : MonoBehaviour
                     GameController.IsGoButtonActive = true;
                 }
 
-                _introBlockN = 0;
                 CurSpeed = 0;
                 GameController.IsIntroPause = true;
                 IntroTimer = 0;
@@ -690,7 +689,7 @@ public class LevelController : MonoBehaviour
 			}
 			
 			// CurrentBlock is briefly set to block 0 and then replaced by the volcano start block.
-			// The new block is instantiated each teleport and is not pooled.
+			// The new block is instantiated each teleport, in place of the last trip's.
 			PreviousBlock = null;
 			CurrentBlock = LevelBlocksList[0];
 			_currentCPTransform = CurrentBlock.CheckPoint.transform;
@@ -698,7 +697,8 @@ public class LevelController : MonoBehaviour
 
 			// Volcano blocks sit at y=-100, far below summerland, so both worlds never overlap on
 			// screen.
-			CurrentBlock = Instantiate<LevelBlock>(_volcanoBlocks_1[0],new Vector3(_characterTransform.position.x, -100, 0) , Quaternion.identity);
+			if (_volcanoBlocksInsts[0]) Destroy(_volcanoBlocksInsts[0].gameObject);
+			CurrentBlock = _volcanoBlocksInsts[0] = Instantiate<LevelBlock>(_volcanoBlocks_1[0],new Vector3(_characterTransform.position.x, -100, 0) , Quaternion.identity);
 			transform.position = new Vector3 (transform.position.x, CurrentBlock.transform.position.y + 0.5f, transform.position.z);
 			_currentCPTransform = CurrentBlock.CheckPoint.transform;
 			PlayerCharacter.transform.position = new Vector3(CurrentBlock.transform.position.x, CurrentBlock.transform.position.y, PlayerCharacter.transform.position.z);
@@ -833,8 +833,8 @@ public class LevelController : MonoBehaviour
         SpawnController.MonstersDestroy();
         SpawnController.GoldDestroy();
 
-        // Unlockable and boss blocks are single-use and destroyed. Pooled blocks are reset and
-        // hidden for reuse.
+        // Unlockable, boss and rescue blocks are single-use and destroyed. Pooled blocks are reset
+        // and hidden for reuse.
         if (PreviousBlock != null && PreviousBlock == UnlockableBlocksInst[UnlockableBlockNum] && UnlockableBlocksInst[UnlockableBlockNum] != null)
         {
             Destroy(UnlockableBlocksInst[UnlockableBlockNum].gameObject);
@@ -842,6 +842,10 @@ public class LevelController : MonoBehaviour
         else if (PreviousBlock != null && PreviousBlock == BossBlock)
         {
             Destroy(BossBlock.gameObject);
+        }
+        else if (PreviousBlock != null && PreviousBlock == _followerSaveBlock)
+        {
+            Destroy(_followerSaveBlock.gameObject);
         }
         else if(PreviousBlock != null)
         {

@@ -45,6 +45,7 @@ public class BlessEffectScript : MonoBehaviour
 		if (!Player || !Player.CharacterControllerTransform)
 		{
 			Destroy(gameObject);
+			return;
 		}
 
 		if (!Player.IsDead)

@@ -135,9 +135,9 @@ public class CameraScript : MonoBehaviour
 
 		_camSize = CamSize ("portrait");
 
-		// Integer division: any portrait screen taller than twice its width makes this greater
-		// than 1, so e.g. 1080x1920 (1920/1080 = 1) keeps the base maximum.
-		if (Screen.height / Screen.width <= 1) {
+		// A portrait screen up to 1.775 times taller than wide keeps the base maximum; a taller
+		// one scales it from there on.
+		if ((float)Screen.height / Screen.width <= 1.775f) {
 			_maxOrtoSize = _basicMaxOrtoSize;
 		} else {
 			// Scales the cap by aspect relative to 1.775; e.g. 1080x2400 gives base * 2.222 /
@@ -259,7 +259,7 @@ public class CameraScript : MonoBehaviour
             case "portrait":
                 switch (GameController.CurWorld) {
                     case "summerland":
-                        if (Screen.height / Screen.width <= 1) {
+                        if ((float)Screen.height / Screen.width <= 1.775f) {
                             _returnSize = PortrSize;
                         }
                         else {
@@ -268,7 +268,7 @@ public class CameraScript : MonoBehaviour
                        
                         break;
                     case "volcano":
-                        if (Screen.height / Screen.width <= 1) {
+                        if ((float)Screen.height / Screen.width <= 1.775f) {
                             _returnSize = _portSizeVolcano;
                         }
                         else {

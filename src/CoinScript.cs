@@ -104,8 +104,8 @@ public class CoinScript : MonoBehaviour {
 
 
 	/// <summary>
-	/// Coins not from the pool are destroyed; pooled ones are reset and deactivated. _speed is not
-	/// reset, so a reused coin keeps its previous speed.
+	/// Coins not from the pool are destroyed; pooled ones are reset, speed included, and
+	/// deactivated.
 	/// </summary>
 	void ReturnToStar(){
 		if (!IsInPool) {
@@ -115,6 +115,7 @@ public class CoinScript : MonoBehaviour {
 		{
 			_transform.position = _startPos;
 			LifeTimer = 0;
+			_speed = 0;
 			_rigidbody.velocity *= 0;
 			gameObject.SetActive (false);
 

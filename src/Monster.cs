@@ -260,7 +260,7 @@ public class Monster : Unit
         {
             // In FixedUpdate, Time.deltaTime gives the fixed step. The monster is destroyed after
             // it has stayed off screen for more than 4 s, and becoming visible again resets the
-            // flag.
+            // flag and the timer.
             _toDestroyTimer += Time.deltaTime;
             if (_toDestroyTimer > 4)
             {
@@ -548,6 +548,10 @@ public class Monster : Unit
             if (_flail)
             {
                 _flail.gameObject.SetActive(false);
+            }
+            if (_flail2)
+            {
+                _flail2.gameObject.SetActive(false);
             }
             if (_selfDeathTrigger)
             {
@@ -1188,6 +1192,7 @@ public class Monster : Unit
 
         _isVisible = true;
         _toDestroy = false;
+        _toDestroyTimer = 0;
     }
 
     void OnBecameInvisible()
@@ -1201,6 +1206,7 @@ public class Monster : Unit
 
         _isVisible = true;
         _toDestroy = false;
+        _toDestroyTimer = 0;
     }
 
     public void BecameInvisible()

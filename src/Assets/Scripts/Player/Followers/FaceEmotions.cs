@@ -43,7 +43,9 @@ namespace Assets.Scripts.Player.Followers
 
         private void CharacterControllerOnRevived(CharacterController characterController)
         {
-            // Reacts to any character's revive, not only the owner's, and restarts the loop.
+            // Reacts to the owner's revive only, and restarts the loop.
+            if (characterController != _follower.Owner)
+                return;
             _sadness.SetActive(false);
 
             UpdateEmotion();

@@ -697,7 +697,7 @@ public class CharacterController : Unit
 			Instantiate(NestBoxBird, transform.position, Quaternion.identity);
 		}
 
-        if (!GameData.Settings.IsSoundsTurnedOff)
+        if (!GameData.Settings.IsSoundsTurnedOff && !IsDashing)
         {
             _audioSource.PlayOneShot(HitSound);
         }

@@ -143,6 +143,17 @@ namespace Game.Tests
             Assert.Equal(new[] { false, true, false }, MainOptim.Canvas.GetComponentsInChildren<WeaponSlot>().Select(s => s.GetComponent<Button>().interactable));
         }
 
+        [Fact]
+        public void APaletteDestroyedBeforeItHadSlotsLetsTheNextRoundStartAndEnd()
+        {
+            Settings.HadWeapon = true;
+            Object.Destroy(new GameObject("WeaponPalette").AddComponent<WeaponPalette>().gameObject, 0.1f);
+            _game.Run("wait 0.5", "tap", "wait 1");
+            _game.DropTheHero();
+            _game.Run("wait 2");
+            Assert.True(GameController.Instance.isGameOver);
+        }
+
         // A monster standing just ahead of the hero.
         private static Monster Monster(float hitPoints)
         {

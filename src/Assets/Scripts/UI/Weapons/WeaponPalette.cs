@@ -71,7 +71,7 @@ namespace Assets.Scripts.UI.Weapons
 
         [SerializeField]
         private WeaponSlot _weaponSlotPrefab;
-        private List<WeaponSlot> _weaponSlots;
+        private List<WeaponSlot> _weaponSlots = new List<WeaponSlot>();
         private WeaponsController _weaponsController;
 
         /// <summary>

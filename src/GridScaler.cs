@@ -2,8 +2,8 @@ using UnityEngine;
 using UnityEngine.UI;
 
 /// <summary>
-/// Shrinks cell width and horizontal spacing in proportion when the grid is wider than its parent,
-/// restoring them otherwise.
+/// Shrinks cell width and horizontal spacing in proportion when the grid at its maximums is wider
+/// than its parent, restoring them otherwise.
 /// </summary>
 public class GridScaler : MonoBehaviour
 {
@@ -37,10 +37,12 @@ public class GridScaler : MonoBehaviour
   {
     if (_evaluatedParentWidth != _parentRect.rect.width)
     {
-      if (_rectTransform.rect.width > _parentRect.rect.width)
+      // The grid's width at the stored maximums, also when it is shrunk already.
+      float maxWidth = _rectTransform.rect.width * _maxCellSize / _grid.cellSize.x;
+      if (maxWidth > _parentRect.rect.width)
       {
         // E.g. grid 1200 wide in a 900 parent: scale 0.75, scaled from the stored maximums.
-        float scale = _parentRect.rect.width / _rectTransform.rect.width;
+        float scale = _parentRect.rect.width / maxWidth;
         _grid.cellSize = new Vector2(_maxCellSize * scale, _grid.cellSize.y);
         _grid.spacing = new Vector2(_maxSpacingX * scale , _grid.spacing.y);
         _evaluatedParentWidth = _parentRect.rect.width;

@@ -142,6 +142,11 @@ namespace Assets.Scripts.UI.Windows
             }
             
             _isInteractive = isInteractive;
+            // OnEnable does this too, but does not run when the window is still active.
+            foreach (var view in _views)
+            {
+                view.IsInteractable = isInteractive;
+            }
                 
             gameObject.SetActive(true);
             _clickBlocker.SetActive(isInteractive);

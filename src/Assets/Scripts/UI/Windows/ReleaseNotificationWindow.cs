@@ -65,10 +65,13 @@ namespace Assets.Scripts.UI.Windows
                 {
                     Settings.ProgressSynchronization.GameProgressIsSyncActivated = result;
                     // Unsubscribed while writing the result so the toggle change does not start
-                    // another sync.
+                    // another sync; a window closed meanwhile subscribes again in OnEnable.
                     _saveProgressToggle.State.Changed -= SaveProgressToggleStateOnChanged;
                     _saveProgressToggle.State.Value = result;
-                    _saveProgressToggle.State.Changed += SaveProgressToggleStateOnChanged;
+                    if (isActiveAndEnabled)
+                    {
+                        _saveProgressToggle.State.Changed += SaveProgressToggleStateOnChanged;
+                    }
                 });
             }
             else

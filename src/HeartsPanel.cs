@@ -120,7 +120,7 @@ public int RequestHearts()
   {
     DateTime currentRecoveryTime = Services.PlayerPrefs.GetDateTime("HeartRecovery", new DateTime());
     TimeSpan span = currentRecoveryTime - UnbiasedTime.Instance.Now();
-    CurHearts = _maxHeart - (int)Math.Ceiling((float)span.TotalSeconds / _recoveryTime);
+    CurHearts = _maxHeart - (int)Math.Ceiling(Math.Max(0f, (float)span.TotalSeconds) / _recoveryTime);
 
     if (CurHearts == 0)
     {

@@ -643,7 +643,8 @@ public class UIController : MonoBehaviour {
             else
             {
                 string productId = GameController.Instance.CharacterList[characterIndex].Id;
-                // If the store is not ready, ArmorPrice keeps whatever text it had before.
+                // If the store is not ready, ArmorPrice shows no price, not the one shown before.
+                ArmorPrice.text = string.Empty;
                 if (Purchaser.Instance.IsInitialized())
                 {
                     Product product = Purchaser.StoreController.products.WithID(productId);

@@ -393,9 +393,9 @@ public class UIController : MonoBehaviour {
         FollowersWindow.Initialize();
     }
 
-    private void IsInitializedOnChanged(bool flag)
+    private void IsInitializedOnChanged(bool isInitialized)
     {
-        if (flag)
+        if (isInitialized)
         {
             // Unsubscribes before initializing, so the window is set up only once even if the flag
             // flips again.
@@ -791,12 +791,12 @@ public class UIController : MonoBehaviour {
 
             // Bottom buttons appear once the player has 5+ sessions, has used the free chest, or
             // holds any non-empty chest slot.
-            bool availableStashChestExists =
+            bool showExtraButtons =
                 GameSettings.GameSessionsAmount >= 5 ||  
                 GameData.Tutorial.IsFreeLockedChestUsed ||
                 _chestPanel.Slots.Any(s => s.State.Value != ChestSlot.SlotState.Empty);
 
-            if (availableStashChestExists)
+            if (showExtraButtons)
             {
                 ShowBotPanel();
 
@@ -873,7 +873,7 @@ public class UIController : MonoBehaviour {
             // Delayed slightly, presumably past this frame's layout; kept as-is.
             MonoSingleton<CoroutinesHolder>.Instance.AfterSeconds(0.01f, () => HeartsPanel.Instance.Show());
 
-            _startMenuScreen.Show(availableStashChestExists);
+            _startMenuScreen.Show(showExtraButtons);
         }
         else
         {

@@ -186,8 +186,8 @@ namespace Assets.Scripts.UI
         int oldHighscoreRank = _leaderboards.GetLeaderboardRankIndex(GameData.Highscore);
         // Ranks are zero-based, so index 3 is fourth place; e.g. moving from rank 6 to rank 2 sets
         // this true.
-        var wasNotInTop4OrRankUp = oldHighscoreRank > 3 && oldHighscoreRank > newHighscoreRank;
-        _shareLastMomentsWindow.Show(true, wasNotInTop4OrRankUp);
+        var wasNotInTop4AndRankedUp = oldHighscoreRank > 3 && oldHighscoreRank > newHighscoreRank;
+        _shareLastMomentsWindow.Show(true, wasNotInTop4AndRankedUp);
         _centralButtonsContainer.SetActive(false);
         UIController.IsGoodRateButtonMoment = true;
         // Applied only after both ranks are read, since

@@ -51,16 +51,16 @@ public class ItemsManager : MonoBehaviour
 			GameController.CharacterList[index].Id);
 		// Counts every owned armor, so milestones fire on the total reached, e.g. the second owned
 		// gives FirstArmor.
-		var times = 0;
+		var ownedArmors = 0;
 		for (var i = 0; i < GameController.AvailableArmors.Length; ++i)
 		{
 			if (GameController.AvailableArmors[i])
 			{
-				times++;
+				ownedArmors++;
 			}
 		}
 
-		switch (times)
+		switch (ownedArmors)
 		{
 			case 2:
 				GameAnalytics.NewDesignEvent("FirstArmor");
@@ -71,7 +71,7 @@ public class ItemsManager : MonoBehaviour
 			case 10:
 			case 20:
 			case 30:
-				GameAnalytics.NewDesignEvent(times + "ArmorsCollected");
+				GameAnalytics.NewDesignEvent(ownedArmors + "ArmorsCollected");
 				break;
 		}
 		

@@ -654,8 +654,7 @@ public class UIController : MonoBehaviour {
                         return;
                     }
 
-                    string price = product.metadata.localizedPriceString;
-                    ArmorPrice.text = price;
+                    ArmorPrice.text = product.metadata.localizedPriceString;
                 }
             }
         }

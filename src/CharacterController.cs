@@ -910,7 +910,7 @@ public class CharacterController : Unit
 		{
 			if (contact.normal.y > 0f) 
 			{
-				if (Coll.gameObject.layer == 21 || Coll.gameObject.layer == 9) 
+				if (Coll.gameObject.layer == LayersData.WallLayer || Coll.gameObject.layer == LayersData.MonstersLayer) 
 				{
 					// A dive that lands on a monster kills it, and the return skips the remaining
 					// contacts of this collision.

@@ -1095,7 +1095,7 @@ public class Monster : Unit
                     {
                         Destroy(NewDialog.gameObject);
                     }
-                    NewDialog = Instantiate(Dialog, Mouth.gameObject.transform.position, Quaternion.identity) as DialogScript;
+                    NewDialog = Instantiate(Dialog, Mouth.gameObject.transform.position, Quaternion.identity);
                     NewDialog.TextLocalizator.SetLocalizationKey(symphrase);
                     NewDialog.Prnt = Mouth.gameObject.transform;
                     _speechTimer = _speechTimeout;
@@ -1115,7 +1115,7 @@ public class Monster : Unit
                     Destroy(NewDialog.gameObject);
                 }
 
-                NewDialog = Instantiate(Dialog, Mouth.gameObject.transform.position, Quaternion.identity) as DialogScript;
+                NewDialog = Instantiate(Dialog, Mouth.gameObject.transform.position, Quaternion.identity);
                 NewDialog.TextLocalizator.SetLocalizationKey(symphrase);
                 NewDialog.Prnt = Mouth.gameObject.transform;
                 NewDialog.transform.localScale *= 1.3f;
@@ -1145,7 +1145,7 @@ public class Monster : Unit
                             Destroy(NewDialog.gameObject);
                         }
 
-                        NewDialog = Instantiate (Dialog, Mouth.gameObject.transform.position, Quaternion.identity) as DialogScript;
+                        NewDialog = Instantiate (Dialog, Mouth.gameObject.transform.position, Quaternion.identity);
                         NewDialog.TextLocalizator.SetLocalizationKey(symphrase);
                         NewDialog.Prnt = Mouth.gameObject.transform;
 					    _speechTimer = _speechTimeout;
@@ -1175,7 +1175,7 @@ public class Monster : Unit
                     Destroy(NewDialog.gameObject);
                 }
 
-                NewDialog = Instantiate (Dialog, Mouth.gameObject.transform.position, Quaternion.identity) as DialogScript;
+                NewDialog = Instantiate (Dialog, Mouth.gameObject.transform.position, Quaternion.identity);
                 NewDialog.TextLocalizator.SetLocalizationKey(symphrase);
                 NewDialog.Prnt = Mouth.gameObject.transform;
             }

@@ -75,12 +75,12 @@ namespace Assets.Scripts.Player.Weapons
                     _levelParameters[(int) Level -1].Damage); 
 
                 // A z of -1 draws the wave in front of the hammer.
-                HammerWave g = Instantiate(_hammerWavePref, transform.position + new Vector3(0, 0, -1), Quaternion.identity);
+                HammerWave wave = Instantiate(_hammerWavePref, transform.position + new Vector3(0, 0, -1), Quaternion.identity);
                 // The wave grows 5% per level above 1, e.g. level 3 gives a scale of 1.1.
-                g.transform.localScale *= 1.0f+((int) Level - 1) * 0.05f; 
+                wave.transform.localScale *= 1.0f+((int) Level - 1) * 0.05f; 
                 // The wave forwards its own hits through this reference, so it must be set before
                 // the wave's first trigger.
-                g.Hammer = this;
+                wave.Hammer = this;
             }
         }
             

@@ -1189,9 +1189,9 @@ public class CharacterController : Unit
 		}
 	}
 
-    public void DragonBreath(bool d)
+    public void DragonBreath(bool isOn)
     {
-        if (d)
+        if (isOn)
         {
             _dragonBreath = true;
             Jump();

@@ -800,8 +800,7 @@ public class CharacterController : Unit
 		_rigidbody.velocity = new Vector2(0f, 0f);
         // A random spin of 0–200 and a random backward push of 0 to −600 make each knockback death
         // look different.
-        var randomNumber = Random.Range(0, 200);
-        _rigidbody.AddTorque(randomNumber);
+        _rigidbody.AddTorque(Random.Range(0, 200));
         var randomX = Random.Range(0, -600);
 		_rigidbody.AddForce(new Vector2(randomX, 0f));
 		CameraScript.Shake();
@@ -831,8 +830,7 @@ public class CharacterController : Unit
 		GameOver();
 		_rigidbody.fixedAngle = false;
 		IsDead = true;
-	    var randomNumber = Random.Range(0, 200);
-		_rigidbody.AddTorque(randomNumber);
+		_rigidbody.AddTorque(Random.Range(0, 200));
         BloodDrops();
         LevelController.FalligDef();
 		LastCry();

@@ -525,8 +525,7 @@ public class Monster : Unit
             {
                 // An explosion is reported as a TnT death with a null source. A windmill blade is
                 // reported as WindmillSpin whatever the weapon type.
-                Explosion exp = source.GetComponent<Explosion>();
-                if (exp == null)
+                if (source.GetComponent<Explosion>() == null)
                 {
                     Died.SafeInvoke(this, source, source.CompareTag("WindmillBlade") ? DeathType.WindmillSpin : weaponType.ToDeathType());
                 }

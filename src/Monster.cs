@@ -525,8 +525,7 @@ public class Monster : Unit
             {
                 // An explosion is reported as a TnT death with a null source. A windmill blade is
                 // reported as WindmillSpin whatever the weapon type.
-                Explosion exp = source.GetComponent<Explosion>();
-                if (exp == null)
+                if (source.GetComponent<Explosion>() == null)
                 {
                     Died.SafeInvoke(this, source, source.CompareTag("WindmillBlade") ? DeathType.WindmillSpin : weaponType.ToDeathType());
                 }
@@ -1095,7 +1094,7 @@ public class Monster : Unit
                     {
                         Destroy(NewDialog.gameObject);
                     }
-                    NewDialog = Instantiate(Dialog, Mouth.gameObject.transform.position, Quaternion.identity) as DialogScript;
+                    NewDialog = Instantiate(Dialog, Mouth.gameObject.transform.position, Quaternion.identity);
                     NewDialog.TextLocalizator.SetLocalizationKey(symphrase);
                     NewDialog.Prnt = Mouth.gameObject.transform;
                     _speechTimer = _speechTimeout;
@@ -1115,7 +1114,7 @@ public class Monster : Unit
                     Destroy(NewDialog.gameObject);
                 }
 
-                NewDialog = Instantiate(Dialog, Mouth.gameObject.transform.position, Quaternion.identity) as DialogScript;
+                NewDialog = Instantiate(Dialog, Mouth.gameObject.transform.position, Quaternion.identity);
                 NewDialog.TextLocalizator.SetLocalizationKey(symphrase);
                 NewDialog.Prnt = Mouth.gameObject.transform;
                 NewDialog.transform.localScale *= 1.3f;
@@ -1145,7 +1144,7 @@ public class Monster : Unit
                             Destroy(NewDialog.gameObject);
                         }
 
-                        NewDialog = Instantiate (Dialog, Mouth.gameObject.transform.position, Quaternion.identity) as DialogScript;
+                        NewDialog = Instantiate (Dialog, Mouth.gameObject.transform.position, Quaternion.identity);
                         NewDialog.TextLocalizator.SetLocalizationKey(symphrase);
                         NewDialog.Prnt = Mouth.gameObject.transform;
 					    _speechTimer = _speechTimeout;
@@ -1175,7 +1174,7 @@ public class Monster : Unit
                     Destroy(NewDialog.gameObject);
                 }
 
-                NewDialog = Instantiate (Dialog, Mouth.gameObject.transform.position, Quaternion.identity) as DialogScript;
+                NewDialog = Instantiate (Dialog, Mouth.gameObject.transform.position, Quaternion.identity);
                 NewDialog.TextLocalizator.SetLocalizationKey(symphrase);
                 NewDialog.Prnt = Mouth.gameObject.transform;
             }

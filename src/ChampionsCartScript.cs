@@ -109,7 +109,7 @@ public class ChampionsCartScript : MonoBehaviour
 	/// </summary>
 	public void GenerateCup()
 	{
-		ChampionsCupScript cup = (ChampionsCupScript)Instantiate(Cup, _transform.position + new Vector3(1, 1, 0), Quaternion.identity);
+		ChampionsCupScript cup = Instantiate(Cup, _transform.position + new Vector3(1, 1, 0), Quaternion.identity);
 		cup.Player = Player;
 	}
 }

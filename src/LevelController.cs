@@ -877,7 +877,7 @@ public class LevelController : MonoBehaviour
                     }
 
                 if (_volcanoBlocksInsts[CurBlock] == null) {
-                    _volcanoBlocksInsts[CurBlock] = (Instantiate (_volcanoBlocks_1 [CurBlock], PreviousBlock.ExitPoint.transform.position, Quaternion.identity) as LevelBlock);
+                    _volcanoBlocksInsts[CurBlock] = Instantiate (_volcanoBlocks_1 [CurBlock], PreviousBlock.ExitPoint.transform.position, Quaternion.identity);
                 }
 
                 CurrentBlock = _volcanoBlocksInsts[CurBlock];
@@ -892,7 +892,7 @@ public class LevelController : MonoBehaviour
             else
             {
                 if (_volcanoExitBlock == null) {
-                    _volcanoExitBlock = (Instantiate (_volcanoExitBlockPref, PreviousBlock.ExitPoint.transform.position, Quaternion.identity) as LevelBlock);
+                    _volcanoExitBlock = Instantiate (_volcanoExitBlockPref, PreviousBlock.ExitPoint.transform.position, Quaternion.identity);
                 }
 
                 CurrentBlock = _volcanoExitBlock;
@@ -927,7 +927,7 @@ public class LevelController : MonoBehaviour
                 Destroy(UnlockableBlocksInst[UnlockableBlockNum].gameObject);
             }
 
-            UnlockableBlocksInst[UnlockableBlockNum] = Instantiate(UnlockableBlocks[UnlockableBlockNum], UnlockableBlocks[UnlockableBlockNum].transform.position, Quaternion.identity) as LevelBlock;
+            UnlockableBlocksInst[UnlockableBlockNum] = Instantiate(UnlockableBlocks[UnlockableBlockNum], UnlockableBlocks[UnlockableBlockNum].transform.position, Quaternion.identity);
             CurrentBlock = UnlockableBlocksInst[UnlockableBlockNum];
 
             IsUnlockableTime = false;
@@ -950,29 +950,29 @@ public class LevelController : MonoBehaviour
             // at BossBlockPref's own position before it is moved to the exit point.
             if (GameController.Phase <= 3)
             {
-                BossBlock = Instantiate(BossBlockPref, BossBlockPref.transform.position, Quaternion.identity) as LevelBlock;
+                BossBlock = Instantiate(BossBlockPref, BossBlockPref.transform.position, Quaternion.identity);
             }
             else if(GameController.Phase <= 5)
             {
-                BossBlock = Instantiate(BossBlock2Pref, BossBlockPref.transform.position, Quaternion.identity) as LevelBlock;
+                BossBlock = Instantiate(BossBlock2Pref, BossBlockPref.transform.position, Quaternion.identity);
             }
             else if (GameController.Phase < 7)
             {
-                BossBlock = Instantiate(BossBlock3Pref, BossBlockPref.transform.position, Quaternion.identity) as LevelBlock;
+                BossBlock = Instantiate(BossBlock3Pref, BossBlockPref.transform.position, Quaternion.identity);
             }
             else if (GameController.Phase < 8)
             {
-                BossBlock = Instantiate(BossBlock4Pref, BossBlockPref.transform.position, Quaternion.identity) as LevelBlock;
+                BossBlock = Instantiate(BossBlock4Pref, BossBlockPref.transform.position, Quaternion.identity);
             }
 
             else if (GameController.Phase < 9)
             {
-                BossBlock = Instantiate(BossBlock5Pref, BossBlockPref.transform.position, Quaternion.identity) as LevelBlock;
+                BossBlock = Instantiate(BossBlock5Pref, BossBlockPref.transform.position, Quaternion.identity);
             }
 
             else if (GameController.Phase >= 9)
             {
-                BossBlock = Instantiate(BossBlock6Pref, BossBlockPref.transform.position, Quaternion.identity) as LevelBlock;
+                BossBlock = Instantiate(BossBlock6Pref, BossBlockPref.transform.position, Quaternion.identity);
             }
 
             CurrentBlock = BossBlock;
@@ -1006,7 +1006,7 @@ public class LevelController : MonoBehaviour
             if (PreviousBlock != null && PreviousBlock == BossBlock && prisoner != null)
             {
                 _followerSaveBlock = Instantiate(prisoner.Value.RescueBlock,
-                    PreviousBlock.ExitPoint.transform.position, Quaternion.identity) as LevelBlock;
+                    PreviousBlock.ExitPoint.transform.position, Quaternion.identity);
                 CurrentBlock = _followerSaveBlock;
                 CurrentBlock.LevelController = this;
                 CurrentBlock.gameObject.SetActive(true);
@@ -1056,7 +1056,7 @@ public class LevelController : MonoBehaviour
     {
             // Background islands spawn 21 units ahead of the camera, at a random height offset of
             // -5..4 (int Range excludes max). All layers are tracked in one list for cleanup.
-            MountainScript mount = Instantiate(SecondPlanIslands[Random.Range(0, SecondPlanIslands.Length)], LevelControllerTransform.position + new Vector3(21, Random.Range(-5, 5), 0f) , Quaternion.identity) as MountainScript;
+            MountainScript mount = Instantiate(SecondPlanIslands[Random.Range(0, SecondPlanIslands.Length)], LevelControllerTransform.position + new Vector3(21, Random.Range(-5, 5), 0f) , Quaternion.identity);
             mount.LevelController = this;
             CurSecondPlanIslandsList.Add(mount);
     }
@@ -1066,13 +1066,13 @@ public class LevelController : MonoBehaviour
 		if (_curWorld == "volcano") {
 			// Volcano background pieces sit lower and further ahead, at fixed offset (35, -15),
 			// with z -1.1.
-			MountainScript mount = Instantiate (_volcanoThirdPlan [Random.Range (0, _volcanoThirdPlan.Length)], LevelControllerTransform.position + new Vector3 (35, -15, -1.1f), Quaternion.identity) as MountainScript;
+			MountainScript mount = Instantiate (_volcanoThirdPlan [Random.Range (0, _volcanoThirdPlan.Length)], LevelControllerTransform.position + new Vector3 (35, -15, -1.1f), Quaternion.identity);
 			mount.LevelController = this;
 			CurSecondPlanIslandsList.Add (mount);
 		}
 		else
 		{
-			MountainScript mount = Instantiate (ThirdPlanIslands [Random.Range (0, ThirdPlanIslands.Length)], LevelControllerTransform.position + new Vector3 (21, Random.Range (-5, 5), 0f), Quaternion.identity) as MountainScript;
+			MountainScript mount = Instantiate (ThirdPlanIslands [Random.Range (0, ThirdPlanIslands.Length)], LevelControllerTransform.position + new Vector3 (21, Random.Range (-5, 5), 0f), Quaternion.identity);
 			mount.LevelController = this;
 			CurSecondPlanIslandsList.Add (mount);
 		}
@@ -1080,7 +1080,7 @@ public class LevelController : MonoBehaviour
 
     public void FourthPlanObjSet()
     {
-        MountainScript mount = Instantiate(FourthPlanIslands[Random.Range(0, FourthPlanIslands.Length)], LevelControllerTransform.position + new Vector3(21, Random.Range(-5, 5), 2f), Quaternion.identity) as MountainScript;
+        MountainScript mount = Instantiate(FourthPlanIslands[Random.Range(0, FourthPlanIslands.Length)], LevelControllerTransform.position + new Vector3(21, Random.Range(-5, 5), 2f), Quaternion.identity);
         mount.LevelController = this;
         CurSecondPlanIslandsList.Add(mount);
     }

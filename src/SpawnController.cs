@@ -113,13 +113,13 @@ public class SpawnController : MonoBehaviour
 			GameObject lockedChest = LockedChestsSpawner.Instance.RequestChest();
 			if (lockedChest != null)
 			{
-				point.Monster = (GameObject)Instantiate(lockedChest, point.transform.position, Quaternion.identity);
+				point.Monster = Instantiate(lockedChest, point.transform.position, Quaternion.identity);
 			}
 			else
 			{
 				if (IsChestTime)
 				{
-					point.Monster = (GameObject)Instantiate(Chest, point.transform.position, Quaternion.identity);
+					point.Monster = Instantiate(Chest, point.transform.position, Quaternion.identity);
 					// Each flag is consumed by one point, so a single block gets at most one of
 					// each special item.
 					IsChestTime = false;
@@ -128,21 +128,21 @@ public class SpawnController : MonoBehaviour
 				{
 					if (IsScrollTime)
 					{
-						point.Monster = (GameObject)Instantiate(Scroll, point.transform.position, Quaternion.identity);
+						point.Monster = Instantiate(Scroll, point.transform.position, Quaternion.identity);
 						IsScrollTime = false;
 					}
 					else
 					{
 						if (IsBossTime)
 						{
-							point.Monster = (GameObject)Instantiate(Boss, point.transform.position, Quaternion.identity);
+							point.Monster = Instantiate(Boss, point.transform.position, Quaternion.identity);
 							IsBossTime = false;
 						}
 						else
 						{
 							if (IsLockedChestTime)
 							{
-								point.Monster = (GameObject)Instantiate(LockedChest, point.transform.position,
+								point.Monster = Instantiate(LockedChest, point.transform.position,
 									Quaternion.identity);
 								IsLockedChestTime = false;
 							}
@@ -153,7 +153,6 @@ public class SpawnController : MonoBehaviour
 								// throw.
 								MonsterNum = Random.Range(0, Phases[GameController.Phase].Length);
 								point.Monster =
-									(GameObject)
 										Instantiate(Phases[GameController.Phase][MonsterNum], point.transform.position,
 											Quaternion.identity);
 							}
@@ -243,7 +242,7 @@ public class SpawnController : MonoBehaviour
 			// point.
 			if (prob <= LevelController.CurrentBlock.GoldSpawPrbability)
 			{
-				point.FlGold = (GameObject) Instantiate(FlGold, point.transform.position, Quaternion.identity);
+				point.FlGold = Instantiate(FlGold, point.transform.position, Quaternion.identity);
 				// Parented to the spawn point so the coin moves with its block.
 				point.FlGold.gameObject.transform.parent = point.gameObject.transform;
 			}

@@ -142,7 +142,7 @@ public class CameraScript : MonoBehaviour
 		} else {
 			// Scales the cap by aspect relative to 1.775; e.g. 1080x2400 gives base * 2.222 /
 			// 1.775, about base * 1.25.
-			_maxOrtoSize = _basicMaxOrtoSize * (float)Screen.height / (float)Screen.width / 1.775f;
+			_maxOrtoSize = _basicMaxOrtoSize * (float)Screen.height / Screen.width / 1.775f;
 		}
 
 		// Worlds other than these two keep the camera's previous local position.
@@ -263,7 +263,7 @@ public class CameraScript : MonoBehaviour
                             _returnSize = PortrSize;
                         }
                         else {
-                            _returnSize = PortrSize * (float)Screen.height / (float)Screen.width / 1.775f;
+                            _returnSize = PortrSize * (float)Screen.height / Screen.width / 1.775f;
                         }
                        
                         break;
@@ -272,7 +272,7 @@ public class CameraScript : MonoBehaviour
                             _returnSize = _portSizeVolcano;
                         }
                         else {
-                            _returnSize = _portSizeVolcano * (float)Screen.height / (float)Screen.width / 1.775f;
+                            _returnSize = _portSizeVolcano * (float)Screen.height / Screen.width / 1.775f;
                         }
                         break;
                 }

@@ -21,7 +21,7 @@ public class CoinScript : MonoBehaviour {
 	public int CoinPrice;
 	float _x;
 	float _y;
-	float _t;
+	float _torque;
 	public float Acceleration;
 	Vector3 _startPos;
 	public bool IsInPool;
@@ -68,8 +68,8 @@ public class CoinScript : MonoBehaviour {
 		_x = UnityEngine.Random.Range (-50, 50);
 		_y = UnityEngine.Random.Range (VertForce, VertForce * 1.2f);
 		_rigidbody.AddForce(new Vector2(_x, _y));
-		_t = UnityEngine.Random.Range (-100, 100);
-		_rigidbody.AddTorque (_t);
+		_torque = UnityEngine.Random.Range (-100, 100);
+		_rigidbody.AddTorque (_torque);
 	}
 
 

@@ -707,9 +707,9 @@ public class LevelController : MonoBehaviour
 			{
 				PlayerCharacter.gameObject.GetComponent<EffectController>().AdjustColor("volcano");
 			}
-			PortalScript hal = Instantiate<PortalScript>(_portalFromSummerlandPref, new Vector3(CurrentBlock.transform.position.x, CurrentBlock.transform.position.y-1, CurrentBlock.transform.position.z+1) , Quaternion.identity);
+			PortalScript portal = Instantiate<PortalScript>(_portalFromSummerlandPref, new Vector3(CurrentBlock.transform.position.x, CurrentBlock.transform.position.y-1, CurrentBlock.transform.position.z+1) , Quaternion.identity);
 			// The portal effect cleans itself up after 4 s.
-			Destroy(hal.gameObject, 4f);
+			Destroy(portal.gameObject, 4f);
 			_curWorld = "volcano";
             GameController.CurWorld = "volcano";
             CurrentBlock.LevelController = this;
@@ -775,8 +775,8 @@ public class LevelController : MonoBehaviour
 			{
 				PlayerCharacter.gameObject.GetComponent<EffectController>().AdjustColor("summerland");
 			}
-			PortalScript hal = Instantiate<PortalScript>(_portalFromVolcanoPref, new Vector3(PlayerCharacter.transform.position.x, CurrentBlock.transform.position.y, CurrentBlock.transform.position.z+1) , Quaternion.identity);
-			Destroy(hal.gameObject, 4f);
+			PortalScript portal = Instantiate<PortalScript>(_portalFromVolcanoPref, new Vector3(PlayerCharacter.transform.position.x, CurrentBlock.transform.position.y, CurrentBlock.transform.position.z+1) , Quaternion.identity);
+			Destroy(portal.gameObject, 4f);
 			_curWorld = "summerland";
             GameController.CurWorld = "summerland";
             CurrentBlock.LevelController = this;

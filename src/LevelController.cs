@@ -1098,15 +1098,14 @@ public class LevelController : MonoBehaviour
 			{
 				prisoner = Assets.Scripts.Extentions.SingletonResourcesAsset<Assets.Scripts.Player.Followers.FollowersData>.Instance.FirstOrDefault(d => d.Key == FollowerType.Princess);
 			}
-			var dictionElement = prisoner;
 
-            if(dictionElement == null)
+            if(prisoner == null)
             {
                 Debug.LogError("Unable to get intro block!");
                 return;
             }
 
-            IntroBlock = Instantiate(dictionElement.Value.IntroBlock);
+            IntroBlock = Instantiate(prisoner.Value.IntroBlock);
         }
         else if (introBlockNum > 0)
         {

@@ -16,7 +16,7 @@ public class BloodBlockPull : MonoBehaviour
 	{
 		for (int i = 0; i < 50; i++)
 		{
-			BloodsCubeList.Add((BloodScript)Instantiate(BloodCube, BloodCube.transform.position, Quaternion.identity));
+			BloodsCubeList.Add(Instantiate(BloodCube, BloodCube.transform.position, Quaternion.identity));
 			BloodsCubeList[i].gameObject.transform.parent = gameObject.transform;
 		}
 	}

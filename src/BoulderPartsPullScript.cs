@@ -16,7 +16,7 @@ public class BoulderPartsPullScript : MonoBehaviour
 	{
 		for (int i = 0; i < 50; i++)
 		{
-			BoulderPartList.Add((BloodScript)Instantiate(BoulderPart, BoulderPart.transform.position, Quaternion.identity));
+			BoulderPartList.Add(Instantiate(BoulderPart, BoulderPart.transform.position, Quaternion.identity));
 			BoulderPartList[i].gameObject.transform.parent = gameObject.transform;
 		}
 	}

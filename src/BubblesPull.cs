@@ -24,7 +24,7 @@ public class BubblesPull : MonoBehaviour
 	{
 		for (int i = 0; i < _pullSize; i++)
 		{
-			ObjectList.Add((BloodScript) Instantiate(Object, Object.transform.position, Quaternion.identity));
+			ObjectList.Add(Instantiate(Object, Object.transform.position, Quaternion.identity));
 			ObjectList[i].gameObject.transform.parent = gameObject.transform;
 		}
 	}

@@ -20,7 +20,7 @@ public class MillSpawnerScript : MonoBehaviour
         // Spawns only the first time. Later enables reuse the existing object and only parent it
         // to this spawner again.
         if (SpawnObject == null)
-            SpawnObject = (GameObject)Instantiate(SpawnRef, transform.position, Quaternion.identity);
+            SpawnObject = Instantiate(SpawnRef, transform.position, Quaternion.identity);
         SpawnObject.transform.parent = transform;
     }
 }

@@ -22,7 +22,7 @@ public class UnlockableSpawn : MonoBehaviour
         {
             if (_transform.position.x - GameController.PlayerCharacter.CachedTransform.position.x < 10)
             {
-                SpawnObject = (GameObject) Instantiate(SpawnRef, transform.position, Quaternion.identity);
+                SpawnObject = Instantiate(SpawnRef, transform.position, Quaternion.identity);
                 SpawnObject.transform.parent = transform;
                 _isSpawned = true;
             }
@@ -43,12 +43,11 @@ public class UnlockableSpawn : MonoBehaviour
             return;
         // Random.Range(1, 4) gives 1 to 3, so SpawnRef_2 is chosen about one time in three.
         if (SpawnRef_2 && Random.Range(1, 4) == 3)
-            SpawnObject = (GameObject) Instantiate(SpawnRef_2, transform.position, Quaternion.identity);
+            SpawnObject = Instantiate(SpawnRef_2, transform.position, Quaternion.identity);
         else if (SpawnRef)
-            SpawnObject = (GameObject) Instantiate(SpawnRef, transform.position, Quaternion.identity);
+            SpawnObject = Instantiate(SpawnRef, transform.position, Quaternion.identity);
         else if (_spawnPrefAlt.Length > 0)
             SpawnObject =
-                (GameObject)
                     Instantiate(_spawnPrefAlt[Random.Range(0, _spawnPrefAlt.Length)], transform.position,
                         Quaternion.identity);
 

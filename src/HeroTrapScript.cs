@@ -24,7 +24,7 @@ public class HeroTrapScript : MonoBehaviour
     private void OnTriggerEnter2D(Collider2D myTrigger)
     {
         // Reacts only to a boss Monster on layer 9 or 21. Other colliders do nothing.
-        if (myTrigger.gameObject.layer == 9 || myTrigger.gameObject.layer == 21)
+        if (myTrigger.gameObject.layer == LayersData.MonstersLayer || myTrigger.gameObject.layer == LayersData.WallLayer)
         {
             if (myTrigger.gameObject.GetComponent<Monster>() && myTrigger.gameObject.GetComponent<Monster>().IsBoss)
             {

@@ -23,10 +23,10 @@ public class HelmScript : MonoBehaviour
 		// 650 with random x. Removed after 3 seconds.
 		gameObject.GetComponent<Transform>().parent = null;
 		_rigidbody.isKinematic = false;
-		int i = Random.Range(-700, 700);
-		_rigidbody.AddTorque(i);
-		int da = Random.Range(-600, 600);
-		_rigidbody.AddForce(new Vector2(da, 650));
+		int torque = Random.Range(-700, 700);
+		_rigidbody.AddTorque(torque);
+		int xForce = Random.Range(-600, 600);
+		_rigidbody.AddForce(new Vector2(xForce, 650));
 		Destroy(gameObject, 3);
 	}
 }

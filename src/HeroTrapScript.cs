@@ -47,8 +47,8 @@ public class HeroTrapScript : MonoBehaviour
                         warrior.GetComponent<Rigidbody2D>().isKinematic = false;
                         // Torque between −200 and 199, x force between −800 and 799, and y force
                         // between 400 and 799, so warriors always fly upward.
-                        int i = UnityEngine.Random.Range(-200, 200);
-                        warrior.GetComponent<Rigidbody2D>().AddTorque(i);
+                        int torque = UnityEngine.Random.Range(-200, 200);
+                        warrior.GetComponent<Rigidbody2D>().AddTorque(torque);
                         int xForce = UnityEngine.Random.Range(-800, 800);
                         int yForce = UnityEngine.Random.Range(400, 800);
                         warrior.GetComponent<Rigidbody2D>().AddForce(new Vector2(xForce, yForce));

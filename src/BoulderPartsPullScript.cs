@@ -10,7 +10,7 @@ public class BoulderPartsPullScript : MonoBehaviour
 
 	[SerializeField]
 	private BloodScript BoulderPart;
-	private static int _curBloodNum;
+	private static int _curPartNum;
 	// Use this for initialization
 	void Start ()
 	{
@@ -32,13 +32,13 @@ public class BoulderPartsPullScript : MonoBehaviour
 		// last list slot.
 		for (int i = 0; i <= count; i++)
 		{
-			_curBloodNum++;
-			BoulderPartList[_curBloodNum].transform.position = pos;
-			BoulderPartList[_curBloodNum].gameObject.SetActive(true);
-			BoulderPartList[_curBloodNum].Shot();
-			if (_curBloodNum == BoulderPartList.Count - 1)
+			_curPartNum++;
+			BoulderPartList[_curPartNum].transform.position = pos;
+			BoulderPartList[_curPartNum].gameObject.SetActive(true);
+			BoulderPartList[_curPartNum].Shot();
+			if (_curPartNum == BoulderPartList.Count - 1)
 			{
-				_curBloodNum = 0;
+				_curPartNum = 0;
 			}
 		}
 	}

@@ -13,7 +13,7 @@ public class CoinPullScript : MonoBehaviour
 	/// empty list.
 	/// </summary>
 	static List<CoinScript> CoinsStatic = new List<CoinScript>();
-	static int _curBloodNum;
+	static int _curCoinNum;
 
 
 	void Start () 
@@ -42,13 +42,13 @@ public class CoinPullScript : MonoBehaviour
 		{
 			// Incrementing before use means slot 0 is skipped on the first pass; wrapping at
 			// Count-1 recycles coins still flying when more than 199 are out.
-			_curBloodNum++;
-			CoinsStatic[_curBloodNum].transform.position = pos;
-			CoinsStatic[_curBloodNum].gameObject.SetActive (true);
-			CoinsStatic [_curBloodNum].Shot ();
-			if (_curBloodNum == (CoinsStatic.Count - 1))
+			_curCoinNum++;
+			CoinsStatic[_curCoinNum].transform.position = pos;
+			CoinsStatic[_curCoinNum].gameObject.SetActive (true);
+			CoinsStatic [_curCoinNum].Shot ();
+			if (_curCoinNum == (CoinsStatic.Count - 1))
 			{
-				_curBloodNum = 0;
+				_curCoinNum = 0;
 			}
 		}
 	}

@@ -29,9 +29,9 @@ namespace Assets.Scripts.UI
             _toggle.State.Changed -= ToggleStateOnChanged;
         }
 
-        private void ToggleStateOnChanged(bool flag)
+        private void ToggleStateOnChanged(bool isOn)
         {
-            if (flag)
+            if (isOn)
             {
                 _videoRecorder.StartRecording();
             }

@@ -48,9 +48,9 @@ namespace Assets.Scripts.UI.Components
             State.Value = !State.Value;
         }
 
-        private void StateOnChanged(bool flag)
+        private void StateOnChanged(bool isOn)
         {
-            _checkMark.SetActive(flag);
+            _checkMark.SetActive(isOn);
         }
     }
 }

@@ -85,7 +85,7 @@ namespace Assets.Scripts.UI.Followers
 			}
 		}
 
-		private void SelectionToggleStateOnChanged(bool flag)
+		private void SelectionToggleStateOnChanged(bool isOn)
 		{
 			if (FollowerData == null)
             {
@@ -93,7 +93,7 @@ namespace Assets.Scripts.UI.Followers
             }
 			// Switching this toggle off clears the selection to none, rather than leaving the
 			// previous companion chosen.
-			Assets.Scripts.Services.GameData.Followers.SelectedFollowerType.Value = flag ? (FollowerType?)FollowerData.Key : null;
+			Assets.Scripts.Services.GameData.Followers.SelectedFollowerType.Value = isOn ? (FollowerType?)FollowerData.Key : null;
 		}
 	}
 }

@@ -96,7 +96,7 @@ namespace Assets.Scripts.UI.Weapons
             UpdateView();
         }
 
-        private void IsActiveOnChanged(bool flag)
+        private void IsActiveOnChanged(bool isActive)
         {
             UpdateView();
         }

@@ -54,10 +54,10 @@ namespace Assets.Scripts.UI.Windows
             Hide();
         }
 
-        private void DontShowToggleStateOnChanged(bool flag)
+        private void DontShowToggleStateOnChanged(bool isOn)
         {
             // Unticking does not clear the stored flag; once set it stays set.
-            if (flag)
+            if (isOn)
             {
                 PlayerPrefs.SetBoolean("IsReleaseNotificationVkGroupShown", true);
             }

@@ -57,9 +57,9 @@ namespace Assets.Scripts.UI.Windows
         /// Turning on starts a sync and the toggle follows its result; turning off only clears the
         /// setting.
         /// </summary>
-        private void SaveProgressToggleStateOnChanged(bool flag)
+        private void SaveProgressToggleStateOnChanged(bool isOn)
         {
-            if (flag)
+            if (isOn)
             {
                 SocialNetworksManager.Instance.ProgressSavingManager.TryToSyncProgress(true, true, (result) =>
                 {

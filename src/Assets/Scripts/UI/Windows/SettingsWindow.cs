@@ -29,17 +29,17 @@ namespace Assets.Scripts.UI.Windows
             _bloodToggle.State.Changed -= BloodToggleStateOnChanged;
         }
 
-        private void SoundToggleStateOnChanged(bool flag)
+        private void SoundToggleStateOnChanged(bool isOn)
         {
-            Settings.IsSoundsTurnedOff = !flag;
+            Settings.IsSoundsTurnedOff = !isOn;
             UiAudioManager.Instance.UpdateState();
             MusicScript.Instance.UpdateState();
         }
 
-        private void BloodToggleStateOnChanged(bool flag)
+        private void BloodToggleStateOnChanged(bool isOn)
         {
-            Settings.IsBloodTurnedOff = !flag;
-            GameController.IsNoBlood = !flag;
+            Settings.IsBloodTurnedOff = !isOn;
+            GameController.IsNoBlood = !isOn;
         }
     }
 }

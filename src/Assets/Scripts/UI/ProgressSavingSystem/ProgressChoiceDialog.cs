@@ -62,10 +62,10 @@ namespace Assets.Scripts.UI.ProgressSavingSystem
         /// <summary>
         /// Closes before answering, so the callback may open the dialog again.
         /// </summary>
-        private void Answer(GameProgress progress, bool flag)
+        private void Answer(GameProgress progress, bool isChosen)
         {
             gameObject.SetActive(false);
-            _callback.SafeInvoke(progress, flag);
+            _callback.SafeInvoke(progress, isChosen);
         }
     }
 }

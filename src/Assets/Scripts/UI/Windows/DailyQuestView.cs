@@ -78,9 +78,9 @@ namespace Assets.Scripts.UI.Windows
         /// </summary>
         private void DiscardButtonOnClick()
         {
-            DiscardDialog.Display(flag =>
+            DiscardDialog.Display(isConfirmed =>
             {
-                if (flag)
+                if (isConfirmed)
                 {
                     FinishQuest();
                 }

@@ -9,9 +9,9 @@ namespace Assets.Scripts.UI.Windows
     {
         public void Show()
         {
-            Display(flag =>
+            Display(isConfirmed =>
             {
-                if (flag)
+                if (isConfirmed)
                 {
                     Application.Quit();
                 }

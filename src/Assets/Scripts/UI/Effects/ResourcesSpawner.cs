@@ -71,14 +71,14 @@ namespace Assets.Scripts.UI.Effects
 		/// </summary>
 		public static List<ResourceElement> SpawnResourceElements(ResourceType resourceType, int resourceAmount, int resourcePerElement, RectTransform spawnOrigin)
 		{
-			var currentAmount = resourceAmount / resourcePerElement;
+			var elementsCount = resourceAmount / resourcePerElement;
 			var remainderAmount = resourceAmount % resourcePerElement;
 			var list = new List<ResourceElement>();
 
-			for (var i = 0; i < currentAmount ; i++)
+			for (var i = 0; i < elementsCount ; i++)
 			{
 				// A null element from an unknown type would fail on the next lines.
-				var element = GetResourceElement(resourceType, resourcePerElement + ((i == currentAmount - 1) ? remainderAmount : 0));
+				var element = GetResourceElement(resourceType, resourcePerElement + ((i == elementsCount - 1) ? remainderAmount : 0));
 				list.Add(element);
 				element.transform.SetParent(spawnOrigin, false);
 				element.transform.localScale = Vector3.one;

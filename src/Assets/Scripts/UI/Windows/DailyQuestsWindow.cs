@@ -110,17 +110,17 @@ namespace Assets.Scripts.UI.Windows
         {
             // Matches by reference, so a click from any object not created here is logged and
             // ignored.
-            var objectComponent = _views.FirstOrDefault(v => v == buttonComponent);
-            if (objectComponent == null)
+            var view = _views.FirstOrDefault(v => v == buttonComponent);
+            if (view == null)
             {
                 Debug.LogError("Unable to find view, request ignored!");
                 return;
             }
             // Clicks on unfinished quests do nothing; the reward window calls back into the view
             // to finish the quest.
-            if (objectComponent.Model != null && objectComponent.Model.IsComplete)
+            if (view.Model != null && view.Model.IsComplete)
             {
-                _rewardWindow.Show(objectComponent.FinishQuest);
+                _rewardWindow.Show(view.FinishQuest);
             }
         }
 

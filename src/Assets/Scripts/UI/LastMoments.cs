@@ -46,12 +46,12 @@ namespace Assets.Scripts.UI
     {
       if (texture.width > texture.height)
       {
-        float aspectRatiodY = (float)texture.width / (float)texture.height;
+        float aspectRatiodY = (float)texture.width / texture.height;
         _rectTransform.sizeDelta = new Vector2(_height * aspectRatiodY, _height);
       }
       else
       {
-        float aspectRatiodX = (float)texture.height / (float)texture.width;
+        float aspectRatiodX = (float)texture.height / texture.width;
         _rectTransform.sizeDelta = new Vector2(_width, _width * aspectRatiodX);
       }
     }

@@ -40,7 +40,7 @@ namespace Assets.Scripts.Player.Followers
                     return;
                 }
 
-                if (myTrigger.gameObject.layer == 21 || myTrigger.gameObject.layer == 9)
+                if (myTrigger.gameObject.layer == LayersData.WallLayer || myTrigger.gameObject.layer == LayersData.MonstersLayer)
                 {
                     var monster = myTrigger.gameObject.GetComponent<Monster>();
                     // Dead or monster-less targets leave the arrow flying so it can still hit

@@ -153,7 +153,7 @@ namespace Assets.Scripts.Player.Followers
 
         private void OnTriggerEnter2D(Collider2D myTrigger)
         {
-            if (myTrigger.gameObject.layer == 21 || myTrigger.gameObject.layer == 9)
+            if (myTrigger.gameObject.layer == LayersData.WallLayer || myTrigger.gameObject.layer == LayersData.MonstersLayer)
             {
                 if (myTrigger.gameObject.GetComponent<Monster>())
                 {

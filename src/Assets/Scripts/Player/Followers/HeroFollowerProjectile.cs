@@ -49,7 +49,7 @@ namespace Assets.Scripts.Player.Followers
 
         protected virtual void OnTriggerEnter2D(Collider2D myTrigger)
         {
-            if (myTrigger.gameObject.layer == 21 || myTrigger.gameObject.layer == 9)
+            if (myTrigger.gameObject.layer == LayersData.WallLayer || myTrigger.gameObject.layer == LayersData.MonstersLayer)
             {
                 if (myTrigger.gameObject.GetComponent<Monster>())
                 {

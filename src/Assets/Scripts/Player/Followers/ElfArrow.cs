@@ -21,7 +21,7 @@ namespace Assets.Scripts.Player.Followers
                 
                 // Acos of the normalized y gives the angle from straight up in radians, turned to
                 // degrees; a stuck arrow keeps its last angle.
-                _transform.localRotation = Quaternion.AngleAxis(Mathf.Acos(_velocityVector.y) * 57.29578f, Vector3.back);//Mathf.Rad2Deg = 57.29578
+                _transform.localRotation = Quaternion.AngleAxis(Mathf.Acos(_velocityVector.y) * Mathf.Rad2Deg, Vector3.back);
             }
         }
 

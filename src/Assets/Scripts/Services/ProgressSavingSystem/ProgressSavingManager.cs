@@ -64,9 +64,9 @@ namespace Assets.Scripts.Services.ProgressSavingSystem
                     if (_progressSavingSystem.UserId != GameData.ProgressSynchronization.GameProgressSyncAccountId
                         && !string.IsNullOrEmpty(GameData.ProgressSynchronization.GameProgressSyncAccountId))
                     {
-                        ProgressSavingSystemController.AccountsMismatchDialog.Display(_progressSavingSystem.Username, GameData.ProgressSynchronization.GameProgressSyncAccountName, GameProgress.Local, cloudGameProgress, (progress, flag) =>
+                        ProgressSavingSystemController.AccountsMismatchDialog.Display(_progressSavingSystem.Username, GameData.ProgressSynchronization.GameProgressSyncAccountName, GameProgress.Local, cloudGameProgress, (progress, isChosen) =>
                         {
-                            if (flag)
+                            if (isChosen)
                             {
                                 ApplyAndSaveProgress(cloudGameProgress == progress, progress, callback);
                             }
@@ -161,9 +161,9 @@ namespace Assets.Scripts.Services.ProgressSavingSystem
                             }
 
                             //progress conflict - user should select which progress is up-to-date
-                            ProgressSavingSystemController.ConflictDialog.Display(GameProgress.Local, cloudGameProgress, (progress, flag) =>
+                            ProgressSavingSystemController.ConflictDialog.Display(GameProgress.Local, cloudGameProgress, (progress, isChosen) =>
                             {
-                                if (flag)
+                                if (isChosen)
                                 {
                                     ApplyAndSaveProgress(cloudGameProgress == progress, progress, callback);
                                 }
@@ -257,9 +257,9 @@ namespace Assets.Scripts.Services.ProgressSavingSystem
 
                             if (quickProgressSyncResult)
                             {
-                                _progressSavingSystem.Save(cloudGameProgress, flag =>
+                                _progressSavingSystem.Save(cloudGameProgress, isSaved =>
                                 {
-                                    callback.SafeInvoke(flag);
+                                    callback.SafeInvoke(isSaved);
                                 });
                                 GameData.ProgressSynchronization.GameProgressSyncAccountId = _progressSavingSystem.UserId;
                                 GameData.ProgressSynchronization.GameProgressSyncAccountName = _progressSavingSystem.Username;

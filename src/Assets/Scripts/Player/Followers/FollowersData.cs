@@ -133,7 +133,7 @@ namespace Assets.Scripts.Player.Followers
 
         IEnumerator IEnumerable.GetEnumerator()
         {
-            return (IEnumerator)this.GetEnumerator();
+            return this.GetEnumerator();
         }
     }
 }

@@ -122,8 +122,7 @@ namespace Assets.Scripts.Player.Followers
         /// </summary>
         public static FollowersData.DictionaryElement GetElement(Func<FollowersData.DictionaryElement, bool> predicate)
         {
-            var element = Instance._data.FirstOrDefault<FollowersData.DictionaryElement>(predicate);
-            return element == null ? null : element;
+            return Instance._data.FirstOrDefault<FollowersData.DictionaryElement>(predicate);
         }
 
         public IEnumerator<DictionaryElement> GetEnumerator()

@@ -21,7 +21,7 @@ namespace Assets.Scripts.Player.Followers
                 
                 // Acos of the normalized y gives the angle from straight up in radians, turned to
                 // degrees; a stuck arrow keeps its last angle.
-                _transform.localRotation = Quaternion.AngleAxis(Mathf.Acos(_velocityVector.y) * 57.29578f, Vector3.back);//Mathf.Rad2Deg = 57.29578
+                _transform.localRotation = Quaternion.AngleAxis(Mathf.Acos(_velocityVector.y) * Mathf.Rad2Deg, Vector3.back);
             }
         }
 
@@ -40,7 +40,7 @@ namespace Assets.Scripts.Player.Followers
                     return;
                 }
 
-                if (myTrigger.gameObject.layer == 21 || myTrigger.gameObject.layer == 9)
+                if (myTrigger.gameObject.layer == LayersData.WallLayer || myTrigger.gameObject.layer == LayersData.MonstersLayer)
                 {
                     var monster = myTrigger.gameObject.GetComponent<Monster>();
                     // Dead or monster-less targets leave the arrow flying so it can still hit

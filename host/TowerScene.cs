@@ -1,6 +1,5 @@
 using System.Linq;
 using Assets.Scripts.HeroTower;
-using Assets.Scripts.Tutorial;
 using UnityEngine;
 
 namespace Host
@@ -32,7 +31,7 @@ namespace Host
             SceneKit.OnClick(ui.UpgradeTowerButton, tower.Upgrade);
             SceneKit.Set(ui.TowerSpellInformationWindow,
                 "_spellName", UiScene.Localized("SpellName", ui.TowerSpellInformationWindow.transform, string.Empty),
-                "_tutorialController", (TutorialController)SceneKit.Get(game, "_tutorialController"));
+                "_tutorialController", SceneKit.Get(game, "_tutorialController"));
             UiScene.Localized("Text", ui.TowerPowerUpgradeNotification.transform, "Tower Power Up");
         }
 

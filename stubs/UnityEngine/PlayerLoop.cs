@@ -391,8 +391,7 @@ namespace UnityEngine
             }
             try
             {
-                var result = m.Invoke(target, args);
-                var routine = result as IEnumerator;
+                var routine = m.Invoke(target, args) as IEnumerator;
                 var mb = target as MonoBehaviour;
                 if (routine != null && mb != null)
                 {

@@ -92,9 +92,9 @@ namespace UnityEngine
             }
             foreach (var child in go._transform._children)
             {
-                var cc = CloneTree(child._gameObject, map, clones);
-                cc._transform._parent = clone._transform;
-                clone._transform._children.Add(cc._transform);
+                var childClone = CloneTree(child._gameObject, map, clones);
+                childClone._transform._parent = clone._transform;
+                clone._transform._children.Add(childClone._transform);
             }
             return clone;
         }

@@ -21,23 +21,23 @@ public class FollowerButton : ButtonComponent
 
     private void OnEnable()
     {
-        Click += new System.Action<ButtonComponent>(ButtonOnClick);
-        Assets.Scripts.Services.GameData.Followers.SelectedFollowerType.Changed += new System.Action<System.Nullable<Assets.Scripts.Player.Followers.FollowerType>>(SelectedFollowerOnChanged);
+        Click += ButtonOnClick;
+        Assets.Scripts.Services.GameData.Followers.SelectedFollowerType.Changed += SelectedFollowerOnChanged;
         // Applied once on enable, since Changed only reports later changes.
         SelectedFollowerOnChanged(Assets.Scripts.Services.GameData.Followers.SelectedFollowerType);
     }
 
     private void OnDisable()
     {
-        Click -= new System.Action<ButtonComponent>(ButtonOnClick);
-        Assets.Scripts.Services.GameData.Followers.SelectedFollowerType.Changed -= new System.Action<System.Nullable<Assets.Scripts.Player.Followers.FollowerType>>(SelectedFollowerOnChanged);
+        Click -= ButtonOnClick;
+        Assets.Scripts.Services.GameData.Followers.SelectedFollowerType.Changed -= SelectedFollowerOnChanged;
     }
 
     private void SelectedFollowerOnChanged(FollowerType? followerType)
     {
         // No selection and an unknown type both fall through to the placeholder.
         FollowersData.DictionaryElement dictionaryElement = followerType.HasValue
-            ? FollowersData.GetElement(new System.Func<FollowersData.DictionaryElement, bool>((FollowersData.DictionaryElement e) => e.Key == followerType.Value))
+            ? FollowersData.GetElement(e => e.Key == followerType.Value)
             : null;
         if (dictionaryElement == null)
         {

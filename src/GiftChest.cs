@@ -234,7 +234,7 @@ public class GiftChest : MonoBehaviour
 
 	private void OnCollisionStay2D(Collision2D Coll) //Контролировать положение в случае соприкосновения сверху
 	{
-		// Layer 8 is the platform layer per the existing comment.
+		// Layer 8 is the platform layer.
 		if (Coll.gameObject.layer == 8 && JumpTime > 0.2f) //Layer платформы
 		        foreach (var point in Coll.contacts)
         {

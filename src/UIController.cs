@@ -869,7 +869,7 @@ public class UIController : MonoBehaviour {
             BestScore.gameObject.SetActive(true);
             BestScore.SetParams(GameData.Highscore);
 
-            // Delayed slightly, presumably past this frame's layout; kept as-is.
+            // Delayed slightly, presumably past this frame's layout.
             MonoSingleton<CoroutinesHolder>.Instance.AfterSeconds(0.01f, () => HeartsPanel.Instance.Show());
 
             _startMenuScreen.Show(showExtraButtons);
